@@ -1,0 +1,10 @@
+namespace UnityEngine.UI.Extensions
+{
+    public enum ResolutionMode
+    {
+        None,
+        PerSegment,
+        PerLine
+    }
+
+}

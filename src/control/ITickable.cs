@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace meldenex.control{
+    internal interface ITickable{
+        void TickUpdate();
+    }
+}

@@ -1,0 +1,7 @@
+namespace meldenex.data {
+    public enum AreaType{
+        StartArea,
+        MetropolisArea,
+        InfiniteArea,
+    }
+}

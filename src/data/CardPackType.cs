@@ -1,0 +1,9 @@
+namespace meldenex.data{
+  public enum CardPackType{
+      FreePack,
+      NormalPack,
+      EpicPack,
+      LegendaryPack,
+    }
+
+}

@@ -1,0 +1,8 @@
+namespace meldenex.data{
+    public enum MapTaskType{
+        MetropolisQuest,
+        PassengerTransfer,
+        AreaUnlock,
+        TechUnlock,
+    }
+}

@@ -1,0 +1,9 @@
+namespace meldenex.data{
+    public enum MetropolisQuestsType{
+        Starting,
+        Normal,
+        OnlyRaw,
+        OnlySecondary
+    }
+
+}

@@ -1,0 +1,5 @@
+namespace meldenex.data {
+    public enum PlatformType {
+        Android,
+    }
+}

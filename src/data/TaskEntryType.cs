@@ -1,0 +1,7 @@
+namespace meldenex.data{
+    public enum TaskEntryType{
+        Goal,
+        Reward,
+    }
+
+}

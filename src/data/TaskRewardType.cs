@@ -1,0 +1,10 @@
+namespace meldenex.data{
+    public enum TaskRewardType{
+        None,
+        Gold,
+        Key,
+        TimeCrystal,
+        Friendship,
+    }
+
+}

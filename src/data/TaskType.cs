@@ -1,0 +1,8 @@
+namespace meldenex.data{
+    public enum TaskType{
+        Tutorial,
+        Task,
+        Map,
+        Metropolis,
+    }
+}

@@ -1,0 +1,9 @@
+namespace meldenex.data {
+    public enum TechSpecialType{
+        Boost,
+        Gold,
+        Key,
+        Colonists
+    }
+
+}

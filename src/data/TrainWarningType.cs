@@ -1,0 +1,13 @@
+namespace meldenex.data{
+    public enum TrainWarningType{
+        None,
+        TargetFull,
+        TargetAlmostFull,
+        NoMaterialsAvailable,
+        DisabledStop,
+        TrainFull,
+        TrainAlmostFull,
+        Error
+    }
+
+}

@@ -1,0 +1,10 @@
+namespace meldenex.data{
+    public enum WarningType{
+        None,
+        Green,
+        Yellow,
+        Red,
+        Off,
+    }
+
+}

@@ -1,0 +1,8 @@
+namespace meldenex.ui{
+    public enum BuildingEventType{
+        UpdateBuilding,
+        UpdateMode,
+        ChangeSlotEquipment,
+        Produce,
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace meldenex.ui{
+    public enum ButtonEvent {
+        PointerDown,
+        PointerUp,
+     }
+}

@@ -1,0 +1,6 @@
+namespace meldenex.ui {
+    public enum CameraEventType {
+        Moved,
+        Zoom,
+    }
+}

@@ -1,0 +1,10 @@
+namespace meldenex.ui{
+    public enum FloorType{
+        Management,
+        Production,
+        Storage,
+        Crafting,
+        Transport,
+    }
+
+}

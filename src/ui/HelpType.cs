@@ -1,0 +1,15 @@
+namespace meldenex.ui{
+    public enum HelpType{
+        HowToPlay,
+        Hints,
+        MainScreen,
+        Create,
+        Extractor,
+        Factory,
+        Transportation,
+        Cities,
+        Fabricator,
+        Progress,
+        Warehouse,
+    }
+}

@@ -1,0 +1,10 @@
+namespace meldenex.ui{
+    public enum ShopPage{
+        Boosters,
+        Packs,
+        Coins,
+        Cola,
+        SmarteX,
+        DailyX,
+    }
+}

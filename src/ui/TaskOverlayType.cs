@@ -1,0 +1,7 @@
+namespace meldenex.ui {
+    public enum TaskOverlayType {
+        None,
+        Tutorial,
+        TrainTutorial,
+    }
+}

@@ -1,0 +1,11 @@
+namespace meldenex.ui{
+    public enum TrainEventType{
+        Create,
+        Delete,
+        Change,
+        Update,
+        Edit,
+        ViewStation,
+        DeleteStation,
+    }
+}

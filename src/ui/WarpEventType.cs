@@ -1,0 +1,6 @@
+namespace meldenex.ui{
+    public enum WarpEventType{
+        Tick,
+        Complete,
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace meldenex.ui.components
+{
+    public class UICardDrop : MonoBehaviour
+    {
+    }
+}
