@@ -4,14 +4,12 @@ using UnityEngine;
 using meldenex.data;
 using meldenex.data.location;
 using meldenex.assets;
-using meldenex.assets.values.industry;
 using meldenex.industry;
 using meldenex.industry.cards;
 using meldenex.industry.transfer;
 using meldenex.control;
 using meldenex.serialize;
 using CodeStage.AntiCheat.ObscuredTypes;
-using meldenex.managers.popup;
 
 namespace meldenex.industry{
 	public class Building : ITickable, ISerializable, ICardReceiver, ITransferBuilding{

@@ -3,17 +3,12 @@ using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using meldenex.data;
-using meldenex.game;
-using meldenex.util;
 using meldenex.data.location;
 using meldenex.industry;
 using meldenex.industry.buildings;
 using meldenex.industry.transfer;
 using meldenex.industry.transport;
-using meldenex.util.collections;
 using meldenex.control;
-using meldenex.control.ui;
-using meldenex.serialize.data;
 
 namespace meldenex.serialize.load {
 	public class LoadManager56 {

@@ -4,13 +4,9 @@ using meldenex.control;
 using meldenex.data;
 using meldenex.data.location;
 using meldenex.industry;
-using meldenex.notify;
-using meldenex.sound;
 using meldenex.ui;
 using meldenex.ui.components;
 using meldenex.ui.overlays;
-using meldenex.util;
-using meldenex.vfx;
 
 namespace meldenex.tasks.quests
 {

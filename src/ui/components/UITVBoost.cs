@@ -1,7 +1,6 @@
 using TMPro;
 using UnityEngine;
 using meldenex.control;
-using meldenex.tv;
 using meldenex.utils;
 
 namespace meldenex.ui.components {

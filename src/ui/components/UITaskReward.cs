@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using meldenex.task;
 using meldenex.tasks.task;
 
 namespace meldenex.ui.components

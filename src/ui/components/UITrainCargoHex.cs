@@ -1,6 +1,5 @@
 using UnityEngine;
 using meldenex.data;
-using meldenex.extensions;
 using meldenex.industry;
 using meldenex.industry.transfer;
 using meldenex.utils;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using meldenex.control;
 using meldenex.industry;
-using meldenex.ui.window;
 using meldenex.utils;
 
 namespace meldenex.ui.components

@@ -2,10 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using TMPro;
-using meldenex.signals;
 using meldenex.utils;
 using meldenex.control;
-using meldenex.game.logic;
 
 namespace meldenex.ui.overlays
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using meldenex.ui.panels;
-using meldenex.signals;
 
 namespace meldenex.ui.overlays
 {

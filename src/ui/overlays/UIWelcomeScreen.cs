@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using meldenex.signals;
 using meldenex.control;
-using meldenex.file;
 
 namespace meldenex.ui.overlays
 {

@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using TMPro;
-using meldenex.signals;
-using meldenex.game.logic;
 using meldenex.utils;
 using meldenex.control;
 

@@ -2,7 +2,6 @@ using DG.Tweening;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using meldenex.components;
 using meldenex.control;
 using meldenex.data;
 using meldenex.ui.components;
