@@ -327,7 +327,7 @@ namespace meldenex.control
         /// <summary>
         /// SaveGame
         /// </summary>
-        public void SaveGame(string mapData, bool full, string mapid)
+        public void SaveGame(string mapData, bool full, string mapid = null)
         {
             if (!isClientLoggedIn || !isOnline)
             {

@@ -136,7 +136,7 @@ namespace meldenex.control
                     var j = craftingLength;
                     for (; j >= 0; j--)
                     {
-                        if (craftingBuildings[j].factory.mode == BuildingMode.Stop) continue;
+                        if (craftingBuildings[j].factory.mode == BuildingMode.Off) continue;
                         craftingBuildings[j].TickUpdate();
                     }
                     GameControl.game.map.transfer.TickUpdate();
@@ -192,7 +192,7 @@ namespace meldenex.control
                 try
                 {
                     var extractor = extractorBuildings[j].extractor;
-                    if (extractor.mode == BuildingMode.Stop) continue;
+                    if (extractor.mode == BuildingMode.Off) continue;
                     HandleDirectTransfers(extractor, remainingSeconds);
                 }
                 catch (Exception e)
@@ -593,7 +593,7 @@ namespace meldenex.control
 
         internal void CalculateProduction(int remainingSeconds)
         {
-            if (factory.mode == BuildingMode.Stop) return;
+            if (factory.mode == BuildingMode.Off) return;
 
             var factorialT = factory.CalculateBaseProduction(remainingSeconds, 1);
             factory.storage.stored += factory.CalculateFinalProduction(factorialT);

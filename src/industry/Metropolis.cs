@@ -291,7 +291,7 @@ namespace meldenex.industry {
             task.cashReward *= GameControl.game.gameData.boostGoldMultiplier;
 
             if (hasCard) {
-                if (card.cardData.boostType == CardBoostType.Coins) {
+                if (card.cardData.boostType == CardBoostType.QuestReward) {
                     task.cashReward *= card.percent;
                 }
 

@@ -85,7 +85,7 @@ namespace meldenex.map
 
         protected void UpdateResourseIcon()
         {
-            if (_tileData.resourceType != ResourceType.None)
+            if (_tileData.resourceType != ResourceType.NULL)
             {
                 icon.gameObject.SetActive(true);
                 icon.sprite = GameControl.game.values.resourceIcons.ResolveType(_tileData.resourceType);
@@ -133,7 +133,7 @@ namespace meldenex.map
 
             if (_tileData.hasBuilding)
             {
-                if (_tileData.building.type == BuildingType.Rover)
+                if (_tileData.building.type == BuildingType.Extractor)
                 {
                     _animatingUpgrade = true;
                     building.gameObject.SetActive(false);
@@ -198,7 +198,7 @@ namespace meldenex.map
                 if (_tileData.building is ExtractorBuilding)
                 {
                     if (_tileData.building is Metropolis && 
-                        (_tileData.building as Metropolis).factoryResource.ingredient1.type != ResourceType.None)
+                        (_tileData.building as Metropolis).factoryResource.ingredient1.type != ResourceType.NULL)
                     {
                         icon.sprite = GameControl.game.values.resourceIcons.ResolveType(
                             (_tileData.building as Metropolis).factoryResource.ingredient1.type);

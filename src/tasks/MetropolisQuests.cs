@@ -28,7 +28,7 @@ namespace meldenex.tasks
 
             task.resourceType = taskType;
             
-            if(entry.type != QuestType.Start)
+            if(entry.type != ResourceType.NULL)
             {
                 task.title = entry.title;
                 int startValue = UnityEngine.Random.Range(2, 100);

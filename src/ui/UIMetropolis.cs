@@ -175,7 +175,7 @@ namespace meldenex.ui
 
                 keyReward.SetActive(metropolis.level + 1 == Metropolis.KeyLevel1 || metropolis.level + 1 == Metropolis.KeyLevel2);
 
-                if (metropolis.task.resourceType != ResourceType.None)
+                if (metropolis.task.resourceType != ResourceType.NULL)
                 {
                     icon1.gameObject.SetActive(true);
                     icon1.sprite = GameControl.game.values.resourceIcons.ResolveType(metropolis.factoryResource.ingredient1.type);

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace meldenex.utils
 {
-    public class Formater
+    public static class Formater
     {
         #region NumberSuffixes
         static string Space = " ";
@@ -101,7 +101,7 @@ namespace meldenex.utils
         }
 
         //Main Formater function
-        public static string FormatNumber(double value, bool shortSuffix = false)
+        public static string FormatNumber(this double value, bool shortSuffix = false)
         {
             string number = string.Empty;
             string suffix = string.Empty;
@@ -156,7 +156,7 @@ namespace meldenex.utils
             return number + Space + suffix;
         } //Return is in the form of a string
 
-        public static string FormatTime(double seconds)
+        public static string FormatTime(this double seconds)
         {
             double hours = Math.Floor(seconds / 3600);
             double minutes = Math.Floor((seconds % 3600) / 60);
@@ -175,7 +175,7 @@ namespace meldenex.utils
             return string.Format("{0}s", secs.ToString("00"));
         }
 
-        public static string FormatTimeSingle(double seconds)
+        public static string FormatTimeSingle(this double seconds)
         {
             double hours = Math.Floor(seconds / 3600);
             double minutes = Math.Floor((seconds % 3600) / 60);

@@ -41,7 +41,7 @@ namespace meldenex.utils
             TileType compare;
             do
             {
-                compare = mapValues.RandomAreaTileType(startingSeed);
+                compare = mapValues.RandomAreaTileType(startingSeed, 0, 0);
                 startingSeed++;
             }
             while (compare != type);

@@ -125,7 +125,7 @@ namespace meldenex.data.location{
 		public virtual void InitMap(){
 		}
 
-		public void AddCash(double amount, bool useTVBoost){
+		public void AddCash(double amount, bool useTVBoost = false){
 			if (useTVBoost) {
 				amount *= GameControl.game.gameData.boostGoldMultiplier;
 			}

@@ -126,7 +126,7 @@ namespace meldenex.industry.transfer
 
         public void RemoveTypeTransfers(Building building, ResourceType type)
         {
-            if (type == ResourceType.Null)
+            if (type == ResourceType.NULL)
                 return;
 
             MaterialTransfer transfer;
@@ -226,7 +226,7 @@ namespace meldenex.industry.transfer
                     for (int i = resources.Count - 1; i >= 0; i--)
                     {
                         type = resources[i];
-                        if (type == ResourceType.Null)
+                        if (type == ResourceType.NULL)
                             continue;
 
                         if (neighboorBuilding.HasCraftingRequirement(type))
@@ -241,7 +241,7 @@ namespace meldenex.industry.transfer
                     for (int i = resources.Count - 1; i >= 0; i--)
                     {
                         type = resources[i];
-                        if (type == ResourceType.Null)
+                        if (type == ResourceType.NULL)
                             continue;
 
                         if (building.HasCraftingRequirement(type))
@@ -272,7 +272,7 @@ namespace meldenex.industry.transfer
 
         public void AddDirectTransfer(ResourceType type, Building source, Building target)
         {
-            if (type == ResourceType.Null)
+            if (type == ResourceType.NULL)
                 return;
 
             MaterialTransfer transfer;
@@ -553,7 +553,7 @@ namespace meldenex.industry.transfer
         //Train Tranfers
         public void AddTrainTransfers(Building building, ResourceType type)
         {
-            if (type == ResourceType.Null)
+            if (type == ResourceType.NULL)
                 return;
             
             Tile tile;
@@ -612,7 +612,7 @@ namespace meldenex.industry.transfer
         public MaterialTransfer AddTrainTransfer(ResourceType type, Building source, Building target, Train train)
         {
 
-            if (type == ResourceType.Null)
+            if (type == ResourceType.NULL)
                 return null;
 
             MaterialTransfer transfer;

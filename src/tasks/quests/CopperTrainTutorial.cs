@@ -54,7 +54,7 @@ namespace meldenex.tasks.quests
 
         public override void Activate()
         {
-            if(GameControl.game.map.GetTile(-4,-1).hasBuilding && GameControl.game.map.GetTile(-4,-1).building.type != BuildingType.None)
+            if(GameControl.game.map.GetTile(-4,-1).hasBuilding && GameControl.game.map.GetTile(-4,-1).building.type != BuildingType.Extractor)
             {
                 Complete();
                 return;

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using meldenex.ui.panels;
 using meldenex.control;
 using meldenex.utils;
+using meldenex.data;
 using RecyclableListView;
 
 namespace meldenex.ui.components {

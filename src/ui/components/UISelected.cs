@@ -28,7 +28,7 @@ namespace meldenex.ui.components
 			}
 			else {
 				var resourceType = tile.resourceType;
-				if(tile.hasAccess && resourceType != data.ResourceType.None){
+				if(tile.hasAccess && resourceType != data.ResourceType.NULL){
 					Icon.sprite = GameControl.game.values.resourceIcons.ResolveType(resourceType);
 					ResType.text = TypeUtil.GetTypeString(resourceType.ToString());
 				}

@@ -160,7 +160,7 @@ namespace meldenex.ui.panels
                 gold.interactable        = techPointsOld >= goldCostTemp;
                 key.interactable        = techPointsOld >= keyCostTemp;
 
-                colonists.interactable   = GameControl.game.map.planet != Planet.Martian && techPointsOld >= GameControl.game.values.TechColonistsCost;
+                colonists.interactable   = GameControl.game.map.planet != Planet.Mars && techPointsOld >= GameControl.game.values.TechColonistsCost;
            }
         }
 

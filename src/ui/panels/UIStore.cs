@@ -230,7 +230,7 @@ namespace meldenex.ui.panels
                 coin3Cost.text          = GameControl.game.values.GetColaPrice(BoosterType.Coins3).ToString();
 
                 // Update the store if we're on android - don't for testing in the unity editor!
-                if (GameControl.game.gameSparks.platform.type == PlatformType.android)
+                if (GameControl.game.gameSparks.platform.type == PlatformType.Android)
                 {
                     var products = AndroidControl.android.products;
 
@@ -362,7 +362,7 @@ namespace meldenex.ui.panels
                 return;
             }
 
-            if (GameControl.game.gameSparks.platform.type == PlatformType.android)
+            if (GameControl.game.gameSparks.platform.type == PlatformType.Android)
             {
                 AndroidControl.android.PurchaseItem(item);
             }
