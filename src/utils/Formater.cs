@@ -156,6 +156,12 @@ namespace meldenex.utils
             return number + Space + suffix;
         } //Return is in the form of a string
 
+        public static string FormatNumber(this float value, bool shortSuffix = false) { return FormatNumber((double)value, shortSuffix); }
+
+        public static string FormatNumber(this long value, bool shortSuffix = false) { return FormatNumber((double)value, shortSuffix); }
+
+        public static string FormatTime(this long seconds) { return FormatTime((double)seconds); }
+
         public static string FormatTime(this double seconds)
         {
             double hours = Math.Floor(seconds / 3600);

@@ -17,6 +17,7 @@ namespace DG.Tweening
     public class Tween
     {
         internal object target;
+        internal object id;
         internal float duration, delay;
         internal double elapsed;
         internal bool ignoreTimeScale, started, active = true;
@@ -81,6 +82,7 @@ namespace DG.Tweening
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
+        public static T SetId<T>(this T t, object id) where T : Tween { t.id = id; return t; }
 
         /// <summary>The target jumps to the given end value now and tweens back to where it was.</summary>
         public static T From<T>(this T t) where T : Tweener { t.from?.Invoke(); return t; }
@@ -170,12 +172,12 @@ namespace DG.Tweening.Core
             tweens.RemoveAll(t => !t.active);
         }
 
-        /// <summary>Kills the tweens of a target, or all of them when target is null.</summary>
+        /// <summary>Kills the tweens of a target or id, or all of them when target is null.</summary>
         internal static int Kill(object target, bool complete)
         {
             int count = 0;
             foreach (var t in tweens.ToArray())
-                if (t.active && (target == null || Equals(t.target, target)))
+                if (t.active && (target == null || Equals(t.target, target) || Equals(t.id, target)))
                 {
                     t.Kill(complete);
                     count++;

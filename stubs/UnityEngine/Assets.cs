@@ -17,7 +17,13 @@ namespace UnityEngine
         public Rect rect => new Rect(0, 0, texture.width, texture.height);
         public Bounds bounds => new Bounds(Vector3.zero, new Vector3(1, 1, 0));
     }
-    public class Material : Object { public Color color = Color.white; }
+    public class Material : Object
+    {
+        public Color color = Color.white;
+        public int renderQueue;
+        public Vector2 mainTextureOffset;
+        public void SetTextureOffset(string propertyName, Vector2 offset) => mainTextureOffset = offset;
+    }
     public class Font : Object { }
     public class AudioClip : Object { }
     public class TextAsset : Object
@@ -43,6 +49,7 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material material = new Material();
+        public Material sharedMaterial { get => material; set => material = value; }
         public int sortingOrder;
         public string sortingLayerName = "Default";
         public Bounds bounds => new Bounds(transform.position, Vector3.one);
@@ -61,7 +68,7 @@ namespace UnityEngine
         public string lastTrigger;
         public void SetTrigger(string name) => lastTrigger = name;
         public void ResetTrigger(string name) { if (lastTrigger == name) lastTrigger = null; }
-        public void Play(string stateName) => lastTrigger = stateName;
+        public void Play(string stateName, int layer = -1, float normalizedTime = 0f) => lastTrigger = stateName;
         public void SetBool(string name, bool value) { }
         public void SetInteger(string name, int value) { }
         public void SetFloat(string name, float value) { }

@@ -141,6 +141,14 @@ namespace UnityEngine
             foreach (var c in go.transform.children.ToList()) Subtree(c.gameObject, into);
         }
 
+        /// <summary>Loads a scene's tree as Unity deserializes it: every script's serialized fields are filled, active or not; nothing wakes.</summary>
+        public static void Load(GameObject root)
+        {
+            var tree = new List<GameObject>();
+            Subtree(root, tree);
+            foreach (var b in tree.SelectMany(g => g.components.ToList()).OfType<Behaviour>()) Fill(b, new List<Object>());
+        }
+
         /// <summary>Brings a subtree that became active alive: scene fill, then Awake and OnEnable.</summary>
         static void Wake(GameObject root)
         {

@@ -120,7 +120,7 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         internal bool enabledValue = true;
-        internal bool awakened, onEnableCalled, started;
+        [NonSerialized] internal bool awakened, onEnableCalled, started;
         public bool enabled { get => enabledValue; set => Engine.SetEnabled(this, value); }
         public bool isActiveAndEnabled => enabledValue && gameObject != null && gameObject.activeInHierarchy;
     }
@@ -195,6 +195,8 @@ namespace UnityEngine
         }
         public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);
         public void Translate(Vector3 v) => localPosition += v;
+        public Vector3 TransformPoint(Vector3 p) => position + p;
+        public Vector3 InverseTransformPoint(Vector3 p) => p - position;
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     }
 

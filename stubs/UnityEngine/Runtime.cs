@@ -12,12 +12,12 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime => deltaTime;
+        public static float unscaledDeltaTime { get; private set; }
         public static float timeScale = 1f;
         public static float realtimeSinceStartup { get; private set; }
         public static float unscaledTime => realtimeSinceStartup;
         public static int frameCount => Engine.frameCount;
-        internal static void Advance(float dt) { deltaTime = dt * timeScale; time += deltaTime; realtimeSinceStartup += dt; }
+        internal static void Advance(float dt) { unscaledDeltaTime = dt; deltaTime = dt * timeScale; time += deltaTime; realtimeSinceStartup += dt; }
         internal static void Reset() { time = 0; deltaTime = 0; realtimeSinceStartup = 0; timeScale = 1f; }
     }
 

@@ -8,9 +8,7 @@ namespace meldenex.control.platforms
 {
     public class AndroidControl : MonoBehaviour, IPlatform, IStoreListener
     {
-        // The store's product ids are these plus the names UIStore buys by.
-        public const string ProductPrefix = "com.dorronix.rvtih.";
-
+        // The store's products, by the names UIStore buys them with.
         private static readonly string[] Consumables = {
             "cola30", "cola60", "cola130", "cola350", "cola850",
             "specialpack1", "specialpack2", "normalpack", "epicpack", "legendarypack",
@@ -47,9 +45,9 @@ namespace meldenex.control.platforms
 
             foreach (string name in Consumables)
             {
-                builder.AddProduct(ProductPrefix + name, ProductType.Consumable);
+                builder.AddProduct(name, ProductType.Consumable);
             }
-            builder.AddProduct(ProductPrefix + RemoveAds, ProductType.NonConsumable);
+            builder.AddProduct(RemoveAds, ProductType.NonConsumable);
 
             UnityPurchasing.Initialize(this, builder);
         }
@@ -89,7 +87,7 @@ namespace meldenex.control.platforms
                 return;
             }
 
-            _store.InitiatePurchase(_store.products.WithID(ProductPrefix + name));
+            _store.InitiatePurchase(_store.products.WithID(name));
         }
 
         #region IStoreListener
