@@ -23,7 +23,7 @@ namespace meldenex.serialize
             GameControl.game.gameSparks.SaveGame(mapData, false);
             yield return wait;
 
-            for (int i = (int)Planet.Mars; i <= (int)GameControl.game.gameData.maxMap; i++)
+            for (int i = (int)Planet.Earth; i <= (int)GameControl.game.gameData.maxMap; i++)
             {
                 Map map;
                 if (GameControl.game.maps.TryGetValue((Planet)i, out map))
@@ -130,7 +130,7 @@ namespace meldenex.serialize
                     GameControl.game.gameSparks.LogError(e.Message, e.StackTrace);
                 }
 
-                for (int i = (int)Planet.Mars; i <= (int)GameControl.game.gameData.maxMap; i++)
+                for (int i = (int)Planet.Earth; i <= (int)GameControl.game.gameData.maxMap; i++)
                 {
                     if (ObscuredPrefs.HasKey("map" + i))
                     {
@@ -156,7 +156,7 @@ namespace meldenex.serialize
             {
                 GameControl.game.gameData.Deserialize(ProcessEncodedStringJSON(data as string), SerializeType.Static);
             }
-            for (int i = (int)Planet.Mars; i <= (int)Planet.Earth; i++)
+            for (int i = (int)Planet.Earth; i <= (int)Planet.Earth; i++)
             {
                 if (saveData.TryGetValue(i.ToString(), out data))
                 {
@@ -234,7 +234,7 @@ namespace meldenex.serialize
                         case "0.56":
                             LoadManager56 loader56 = new LoadManager56();
                             loader56.Load(data);
-                            for (int i = (int)Planet.Mars; i <= (int)GameControl.game.gameData.maxMap; i++)
+                            for (int i = (int)Planet.Earth; i <= (int)GameControl.game.gameData.maxMap; i++)
                             {
                                 Dictionary<string, object> mapData;
                                 Map map;

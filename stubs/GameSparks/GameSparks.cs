@@ -10,7 +10,7 @@ namespace GameSparks.Core
 {
     public static class GS
     {
-        /// <summary>False until the stand-in has "connected", a frame after it is first used (or after Engine.Reset).</summary>
+        /// <summary>The local server is always there.</summary>
         public static bool Available { get; private set; }
         public static event Action<bool> GameSparksAvailable;
 
@@ -27,14 +27,8 @@ namespace GameSparks.Core
         {
             queue.Clear();
             GameSparksAvailable = null;
-            Available = false;
             LocalServer.Reset();
-            // Frame 1 is when the scene's scripts start; the connection comes the frame after.
-            queue.Add((Math.Max(Engine.frameCount, 1), () =>
-            {
-                Available = true;
-                GameSparksAvailable?.Invoke(true);
-            }));
+            Available = true;
         }
 
         /// <summary>Runs the action at the frame hook of the frame after this one.</summary>

@@ -214,13 +214,15 @@ namespace UnityEngine
                 var type = f.FieldType;
                 var value = f.GetValue(target);
                 if (type == typeof(string)) { if (value == null) f.SetValue(target, ""); continue; }
-                if (type.IsArray && typeof(Object).IsAssignableFrom(type.GetElementType()))
+                var element = type.IsArray ? type.GetElementType()
+                    : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
+                if (element != null && typeof(Object).IsAssignableFrom(element))
                 {
-                    var array = (Array)value ?? Array.CreateInstance(type.GetElementType(), 0);
-                    for (int i = 0; i < array.Length; i++)
-                        if (array.GetValue(i) as Object == null)
-                            array.SetValue(Make(type.GetElementType(), target, f.Name + i, above), i);
-                    f.SetValue(target, array);
+                    var list = (IList)value ?? (IList)(type.IsArray ? Array.CreateInstance(element, 0) : Activator.CreateInstance(type));
+                    for (int i = 0; i < list.Count; i++)
+                        if (list[i] as Object == null)
+                            list[i] = Make(element, target, f.Name + i, above);
+                    f.SetValue(target, list);
                     continue;
                 }
                 if (value != null && !(value is Object ov && ov.destroyed)) continue;

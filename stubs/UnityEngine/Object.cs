@@ -82,11 +82,12 @@ namespace UnityEngine
             Collect(this, found, includeInactive);
             return found.ToArray();
         }
+        /// <summary>The object itself is always searched; its children only when active, unless includeInactive.</summary>
         static void Collect<T>(GameObject go, List<T> found, bool includeInactive)
         {
-            if (!includeInactive && !go.activeInHierarchy) return;
             found.AddRange(go.GetComponents<T>());
-            foreach (var child in go.transform.children.ToList()) Collect(child.gameObject, found, includeInactive);
+            foreach (var child in go.transform.children.ToList())
+                if (includeInactive || child.gameObject.activeInHierarchy) Collect(child.gameObject, found, includeInactive);
         }
         public T GetComponentInParent<T>()
         {
