@@ -1,0 +1,45 @@
+// Plays the game as a player would: a scene of its own in a fresh data folder, frames run in
+// game time, taps through the game's own buttons and handlers.
+using System;
+using System.IO;
+using System.Linq;
+using Host;
+using meldenex.control;
+using meldenex.data.location;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    public static class Play
+    {
+        public static string NewFolder() => Path.Combine(Path.GetTempPath(), "meldenex-tests", Guid.NewGuid().ToString("N"));
+
+        /// <summary>Starts the game on the given data folder (a fresh one by default) and waits for its map.</summary>
+        public static GameControl Start(string folder = null)
+        {
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", folder ?? NewFolder());
+            var game = SceneBuilder.Build();
+            Run(2);
+            Assert.NotNull(game.map);
+            return game;
+        }
+
+        public static void Run(float seconds, float frame = 0.1f)
+        {
+            for (float t = 0; t < seconds; t += frame) Engine.RunFrame(frame);
+        }
+
+        /// <summary>A tap on a map tile, where TouchCamera's tap ends.</summary>
+        public static void Tap(Tile tile)
+        {
+            GameControl.game.OnSelectTile(tile);
+            Run(0.2f);
+        }
+
+        public static Tile FindTile(Func<Tile, bool> match) =>
+            GameControl.game.map.tiles.Values.SelectMany(row => row.Values).First(match);
+    }
+}
