@@ -235,8 +235,7 @@ namespace UnityEngine
 
         static Object Make(Type type, object owner, string name, List<Object> above)
         {
-            var same = above.LastOrDefault(a => type.IsInstanceOfType(a))
-                       ?? above.OfType<Component>().Select(c => c.gameObject).LastOrDefault(g => type.IsInstanceOfType(g));
+            var same = above.LastOrDefault(a => type.IsInstanceOfType(a));
             if (same != null) return same;
             if (type.IsAbstract || type.IsInterface) return null;
             var parent = (owner as Component)?.transform;

@@ -25,8 +25,8 @@ namespace UnityEngine
     {
         public static void Log(object message) => Console.WriteLine(message);
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
-        public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
-        public static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);
+        public static void LogError(object message) => Console.WriteLine("Error: " + message);
+        public static void LogException(Exception exception) => Console.WriteLine("Exception: " + exception);
     }
 
     public enum RuntimePlatform { Android, IPhonePlayer, WebGLPlayer, WindowsPlayer, LinuxPlayer, OSXPlayer, WindowsEditor, LinuxEditor, OSXEditor }
