@@ -154,6 +154,11 @@ namespace Host
             Length(ui.buyAmount, "Choices", 5);
             Length(ui.buyAmount, "ChoicesLabels", 5);
             Length(ui.buyAmount, "ChoicesSelected", 5);
+            foreach (var line in ui.GetComponentsInChildren<UIProductionLine>(true))
+            {
+                Length(line, "batch1", 5);
+                Length(line, "batch2", 5);
+            }
             var list = ui.buildingList;
             list.TypeTemplate = Prefab<UIBuildingListType>("TypeItem");
             list.TypeTemplate.GetComponent<UIBuildingListType>().select = list.TypeTemplate.AddComponent<UITapButton>();

@@ -27,6 +27,16 @@ namespace Tests
             return game;
         }
 
+        /// <summary>Ends the tutorial's steps with its Skip button, as a player may.</summary>
+        public static void SkipTutorial()
+        {
+            for (int i = 0; i < 20 && GameControl.game.taskControl.currentTask?.type == meldenex.data.TaskType.Tutorial; i++)
+            {
+                GameControl.game.uiGame.taskOverlays.Tutorial.Skip.onClick.Invoke();
+                Run(0.5f);
+            }
+        }
+
         public static void Run(float seconds, float frame = 0.1f)
         {
             for (float t = 0; t < seconds; t += frame) Engine.RunFrame(frame);
@@ -40,6 +50,10 @@ namespace Tests
         }
 
         public static Tile FindTile(Func<Tile, bool> match) =>
-            GameControl.game.map.tiles.Values.SelectMany(row => row.Values).First(match);
+            GameControl.game.map.idTiles.Values.First(match);
+
+        /// <summary>An empty explored tile with access and the given resource.</summary>
+        public static Tile FreeTile(meldenex.data.ResourceType type) =>
+            FindTile(t => t.area.explored && t.hasAccess && !t.hasBuilding && t.resourceType == type);
     }
 }
