@@ -3,6 +3,8 @@ using meldenex.control;
 using meldenex.data;
 using meldenex.industry;
 using meldenex.utils;
+using meldenex.data.location;
+using meldenex.ui.components;
 using Xunit;
 
 namespace Tests
@@ -14,6 +16,30 @@ namespace Tests
             var game = Play.Start();
             Play.SkipTutorial();
             return game;
+        }
+
+        static Building Build(Tile tile, UnityEngine.UI.Button button)
+        {
+            Play.Tap(tile);
+            button.onClick.Invoke();
+            Play.Run(0.2f);
+            return tile.building;
+        }
+
+        /// <summary>A free tile with free tiles of both resources beside it.</summary>
+        static (Tile at, Tile first, Tile second) FreeBeside(ResourceType first, ResourceType second)
+        {
+            var map = GameControl.game.map;
+            bool Free(Tile t) => t != null && t.area.explored && t.hasAccess && !t.hasBuilding;
+            foreach (var tile in map.idTiles.Values.Where(Free))
+            {
+                var around = new[] { Direction.E, Direction.NE, Direction.SE, Direction.W, Direction.SW, Direction.NW }
+                    .Select(d => map.Neighboor(tile, d)).Where(Free).ToList();
+                var a = around.FirstOrDefault(t => t.resourceType == first);
+                var b = around.FirstOrDefault(t => t.resourceType == second && t != a);
+                if (a != null && b != null) return (tile, a, b);
+            }
+            return default;
         }
 
         [Fact]
@@ -58,6 +84,31 @@ namespace Tests
             Play.Run(0.2f);
             Assert.Single(game.map.extractorsBuildings);
             Assert.Equal(1d, (double)game.map.cash);
+        }
+    
+        [Fact]
+        public void AFactoryBesideExtractorsOfItsIngredientsReceivesThemAndCrafts()
+        {
+            var game = NewGame();
+            var create = game.uiGame.controls.create;
+            var (at, water, coal) = FreeBeside(ResourceType.Water, ResourceType.Coal);
+            Build(water, create.Extractor);
+            Build(coal, create.Extractor);
+
+            double cash = game.map.cash;
+            Play.Tap(at);
+            create.Factory.onClick.Invoke();
+            Play.Run(0.2f);
+            var panel = game.uiGame.createBuilding;
+            Assert.True(panel.gameObject.activeSelf);
+            var carbon = panel.RList.itemsList.Cast<UICreateBuildingType>().Single(i => i.type == ResourceType.Carbon);
+            carbon.clickArea.onClick.Invoke();
+            Play.Run(0.2f);
+            var factory = Assert.IsType<FactoryBuilding>(at.building);
+            Assert.Equal(cash - carbon.baseCost, (double)game.map.cash, 3);
+
+            Play.Run(20);
+            Assert.True(factory.lastTickProduced > 0);
         }
     }
 }
