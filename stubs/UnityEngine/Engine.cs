@@ -13,6 +13,8 @@ namespace UnityEngine
     public static class Engine
     {
         static readonly List<GameObject> objects = new List<GameObject>();
+        static readonly List<Behaviour> ticking = new List<Behaviour>();
+        static readonly Dictionary<Type, bool> ticks = new Dictionary<Type, bool>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<Object> toDestroy = new List<Object>();
         static readonly List<Invocation> invocations = new List<Invocation>();
@@ -26,7 +28,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in objects.ToList()) DestroyNow(go);
-            objects.Clear(); coroutines.Clear(); toDestroy.Clear(); invocations.Clear();
+            objects.Clear(); ticking.Clear(); coroutines.Clear(); toDestroy.Clear(); invocations.Clear();
             Time.Reset();
             frameCount = 0;
             ResetHooks?.Invoke();
@@ -42,7 +44,8 @@ namespace UnityEngine
         {
             Time.Advance(deltaTime);
             frameCount++;
-            var live = Behaviours().ToList();
+            ticking.RemoveAll(b => b.destroyed);
+            var live = ticking.ToList();
             foreach (var b in live)
                 if (!b.started && b.isActiveAndEnabled && !b.destroyed)
                 {
@@ -77,13 +80,7 @@ namespace UnityEngine
 
         static object Call(object target, string name, params object[] args)
         {
-            var key = (target.GetType(), name);
-            if (!methods.TryGetValue(key, out var m))
-            {
-                for (var t = target.GetType(); t != null && m == null; t = t.BaseType)
-                    m = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                methods[key] = m;
-            }
+            var m = Method(target.GetType(), name);
             if (m == null) return null;
             try
             {
@@ -98,11 +95,32 @@ namespace UnityEngine
 
         internal static void Register(GameObject go) => objects.Add(go);
 
+        /// <summary>Whether a script type has a message the frame calls (Start, Update, LateUpdate).</summary>
+        static bool Ticks(Type type)
+        {
+            if (!ticks.TryGetValue(type, out var has))
+                ticks[type] = has = new[] { "Start", "Update", "LateUpdate" }.Any(m => Method(type, m) != null);
+            return has;
+        }
+
+        static MethodInfo Method(Type type, string name)
+        {
+            var key = (type, name);
+            if (!methods.TryGetValue(key, out var m))
+            {
+                for (var t = type; t != null && m == null; t = t.BaseType)
+                    m = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                methods[key] = m;
+            }
+            return m;
+        }
+
         internal static Component AddComponent(GameObject go, Type type, bool wake)
         {
             var c = (Component)Activator.CreateInstance(type, true);
             c.Attach(go);
             go.components.Add(c);
+            if (c is Behaviour b && Ticks(type)) ticking.Add(b);
             if (wake && go.activeInHierarchy) Wake(go);
             return c;
         }
