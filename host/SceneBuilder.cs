@@ -55,6 +55,9 @@ namespace Host
             foreach (var planet in new MapValues[] { game.values.earthValues, game.values.marsValues, game.values.asteroidValues })
                 SetTechTree(game.uiGame.techTree, planet);
             Engine.Load(scene);
+            var amounts = game.uiGame.buyAmount.gameObject.AddComponent<ToggleGroup>();
+            foreach (var choice in game.uiGame.buyAmount.Choices) choice.group = amounts;
+            game.uiGame.buyAmount.Choices[0].isOn = true;
             foreach (var window in scene.GetComponentsInChildren<UIWindow>(true)) window.gameObject.SetActive(false);
             foreach (var window in new MonoBehaviour[] { game.uiGame.agreement, game.uiGame.welcome, game.uiGame.timeTravel, game.uiGame.keyReward, game.uiGame.rateUs, game.uiGame.changeResourceHelp, game.uiGame.controls.fabricator })
                 window.gameObject.SetActive(false);

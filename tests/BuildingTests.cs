@@ -110,5 +110,107 @@ namespace Tests
             Play.Run(20);
             Assert.True(factory.lastTickProduced > 0);
         }
+    
+        [Fact]
+        public void SpecialBuildingsStationsAndTracksAreBoughtAtTheirCost()
+        {
+            var game = NewGame();
+            var create = game.uiGame.controls.create;
+            var panel = game.uiGame.createBuilding;
+            double cash = game.map.cash;
+            Play.Tap(Play.FindTile(t => t.area.explored && t.hasAccess && !t.hasBuilding));
+            create.Special.onClick.Invoke();
+            Play.Run(0.2f);
+            double warehouseCost = panel.CreateWarehouse.baseCost;
+            Assert.Equal(warehouseCost.FormatNumber(), panel.CreateWarehouse.cost.text);
+            panel.CreateWarehouse.clickArea.onClick.Invoke();
+            Play.Run(0.2f);
+            Assert.IsType<Warehouse>(game.currentTile.building);
+            Assert.Equal(cash - warehouseCost, (double)game.map.cash, 3);
+
+            game.map.cash = 1e12;
+            Play.Tap(Play.FindTile(t => t.area.explored && t.hasAccess && !t.hasBuilding));
+            create.Special.onClick.Invoke();
+            panel.CreateLauncher.clickArea.onClick.Invoke();
+            Play.Run(0.2f);
+            Assert.IsType<LaunchPad>(game.currentTile.building);
+
+            var station = Build(Play.FindTile(t => t.area.explored && t.hasAccess && !t.hasBuilding), create.Station);
+            Assert.IsType<TrainStation>(station);
+            var next = game.map.Neighboor(station.tile, Direction.E);
+            Assert.IsType<TrainTracks>(Build(next, create.Track));
+            Assert.Equal(1e12 - game.values.GetLaunchPadBaseCost(0) - game.values.GetStationBaseCost(0) - game.values.GetTracksBaseCost(0), (double)game.map.cash, 0);
+        }
+
+        [Fact]
+        public void UpgradesFollowEveryBuyAmount()
+        {
+            var game = NewGame();
+            var ui = game.uiGame;
+            var panel = ui.controls.extractor;
+            var extractor = (ExtractorBuilding)Build(Play.FreeTile(ResourceType.Coal), ui.controls.create.Extractor);
+            var resource = extractor.resource;
+            double Bulk(int amount, int level) => Enumerable.Range(level, amount).Sum(l => resource.baseCost * System.Math.Pow(resource.baseCostMultiplier, l));
+
+            void Upgrade(int levels)
+            {
+                double cost = extractor.updateCost, cash = game.map.cash;
+                int level = extractor.level;
+                Assert.Equal(Bulk(levels, extractor.baseLevel), cost, 3);
+                Assert.Equal(cost.FormatNumber(true), panel.labelUpdateCost.text);
+                Assert.Equal("+" + ((double)levels).FormatNumber(true), panel.labelUpdateProduction.text);
+                panel.buttonUpdate.onClick.Invoke();
+                Play.Run(0.2f);
+                Assert.Equal(level + levels, extractor.level);
+                Assert.Equal(cash - cost, (double)game.map.cash, 3);
+                Assert.Equal(((double)extractor.level).FormatNumber(true), panel.Level.text);
+            }
+
+            Upgrade(1);
+            ui.buyAmount.Choices[1].isOn = true;
+            Upgrade(10);
+            ui.buyAmount.ChangeMode.onClick.Invoke();
+            ui.buyAmount.Choices[1].isOn = false;
+            ui.buyAmount.Choices[1].isOn = true;
+            Upgrade(extractor.level);
+
+            game.map.cash = 0;
+            int before = extractor.level;
+            panel.buttonUpdate.onClick.Invoke();
+            Assert.Equal(before, extractor.level);
+        }
+
+        [Fact]
+        public void ModeTapAndSuperchargeChangeWhatAnExtractorMakes()
+        {
+            var game = NewGame();
+            var panel = game.uiGame.controls.extractor;
+            var extractor = (ExtractorBuilding)Build(Play.FreeTile(ResourceType.Coal), game.uiGame.controls.create.Extractor);
+
+            panel.buildingModeSlider.value = (float)BuildingMode.Off;
+            Assert.Equal(BuildingMode.Off, extractor.mode);
+            Assert.True(panel.offIcon.activeSelf);
+            long stored = extractor.storage.stored;
+            Play.Run(3);
+            Assert.Equal(stored, extractor.storage.stored);
+
+            panel.buildingModeSlider.value = (float)BuildingMode.Store;
+            Play.Run(3);
+            Assert.True(extractor.storage.stored > stored);
+
+            panel.buildingModeSlider.value = (float)BuildingMode.Sell;
+            double cash = game.map.cash;
+            Play.Run(3);
+            Assert.True(game.map.cash > cash);
+
+            long produced = extractor.produced;
+            panel.buttonProduce.onClick.Invoke();
+            Assert.True(extractor.produced > produced);
+
+            game.gameData.crystals = 1;
+            panel.buttonSuper.onClick.Invoke();
+            Assert.True(extractor.superCharge);
+            Assert.Equal(0, (int)game.gameData.crystals);
+        }
     }
 }

@@ -77,6 +77,15 @@ namespace UnityEngine.UI
         public ToggleEvent onValueChanged = new ToggleEvent();
         [SerializeField] bool m_IsOn;
 
+        ToggleGroup m_Group;
+
+        /// <summary>The scene's toggle group: turning one on turns the others off first.</summary>
+        public ToggleGroup group
+        {
+            get => m_Group;
+            set { m_Group?.toggles.Remove(this); m_Group = value; m_Group?.toggles.Add(this); }
+        }
+
         public bool isOn
         {
             get => m_IsOn;
@@ -84,9 +93,17 @@ namespace UnityEngine.UI
             {
                 if (m_IsOn == value) return;
                 m_IsOn = value;
+                if (value && m_Group != null)
+                    foreach (var other in m_Group.toggles.ToArray())
+                        if (other != this) other.isOn = false;
                 onValueChanged.Invoke(m_IsOn);
             }
         }
+    }
+
+    public class ToggleGroup : UIBehaviour
+    {
+        internal readonly System.Collections.Generic.List<Toggle> toggles = new System.Collections.Generic.List<Toggle>();
     }
 
     /// <summary>The game never sets a slider's range (the scene did), so values are kept as given.</summary>
