@@ -212,5 +212,36 @@ namespace Tests
             Assert.True(extractor.superCharge);
             Assert.Equal(0, (int)game.gameData.crystals);
         }
+    
+        [Fact]
+        public void ProductionReachesTheHudAndTheConsoleRaisesEveryBuildingOfAType()
+        {
+            var game = NewGame();
+            var ui = game.uiGame;
+            var first = (ExtractorBuilding)Build(Play.FreeTile(ResourceType.Coal), ui.controls.create.Extractor);
+            var second = (ExtractorBuilding)Build(Play.FreeTile(ResourceType.Coal), ui.controls.create.Extractor);
+            ui.controls.extractor.buildingModeSlider.value = (float)BuildingMode.Sell;
+            double cash = game.map.cash;
+            Play.Run(2.5f);
+            Assert.True(game.map.moneyPS > 0);
+            Assert.True(game.map.cash > cash);
+            Assert.Equal(((double)game.map.cash).FormatNumber(), ui.money.text);
+
+            ui.openControl.onClick.Invoke();
+            Play.Run(0.2f);
+            var list = ui.buildingList;
+            Assert.True(list.gameObject.activeSelf);
+            var coal = list.TList.itemsList.Cast<UIBuildingListType>().Single(t => t.resource == ResourceType.Coal);
+            Assert.Equal(BuildingType.Extractor, coal.buildingType);
+            coal.select.onClick.Invoke();
+            Assert.Equal(2, list.RList.itemsList.Count);
+
+            game.map.cash = 1e12;
+            list.AllP10.onClick.Invoke();
+            int target = int.Parse(list.labelLevel.text);
+            list.buttonUpdate.onClick.Invoke();
+            Assert.Equal(target, first.baseLevel);
+            Assert.Equal(target, second.baseLevel);
+        }
     }
 }
