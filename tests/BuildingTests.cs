@@ -243,5 +243,52 @@ namespace Tests
             Assert.Equal(target, first.baseLevel);
             Assert.Equal(target, second.baseLevel);
         }
+    
+        [Fact]
+        public void AWarehouseSlotStoresIsUpgradedSoldAndDeleted()
+        {
+            var game = NewGame();
+            var ui = game.uiGame;
+            var (at, coal, _) = FreeBeside(ResourceType.Coal, ResourceType.Water);
+            var extractor = (ExtractorBuilding)Build(coal, ui.controls.create.Extractor);
+            ui.controls.extractor.buildingModeSlider.value = (float)BuildingMode.Store;
+            Play.Tap(at);
+            ui.controls.create.Special.onClick.Invoke();
+            ui.createBuilding.CreateWarehouse.clickArea.onClick.Invoke();
+            Play.Run(0.2f);
+            var warehouse = Assert.IsType<Warehouse>(at.building);
+            var panel = ui.controls.warehouse;
+            Assert.True(panel.gameObject.activeSelf);
+
+            panel.Create.onClick.Invoke();
+            Assert.True(ui.changeResource.gameObject.activeSelf);
+            ui.changeResource.RList.itemsList.Cast<UIResourceType>().Single(i => i.type == ResourceType.Coal).select.onClick.Invoke();
+            Assert.False(ui.changeResource.gameObject.activeSelf);
+            var slot = Assert.Single(panel.RList.itemsList.Cast<UIWarehouseSlot>());
+            var storage = warehouse.storages[ResourceType.Coal];
+
+            Play.Run(10);
+            Assert.True(storage.stored > 0);
+
+            long limit = storage.limit;
+            double cash = game.map.cash, cost = storage.updateCost;
+            slot.buttonUpdateStorage.onClick.Invoke();
+            Assert.True(storage.limit > limit);
+            Assert.Equal(cash - cost, (double)game.map.cash, 3);
+
+            cash = game.map.cash;
+            slot.buttonSellAll.onClick.Invoke();
+            Assert.Equal(0, storage.stored);
+            Assert.True(game.map.cash > cash);
+
+            panel.Request.isOn = true;
+            Assert.True(warehouse.main);
+
+            slot.buttonDelete.onClick.Invoke();
+            Assert.True(ui.deleteSlotConfirm.gameObject.activeSelf);
+            ui.deleteSlotConfirm.confirm.onClick.Invoke();
+            Assert.Empty(warehouse.storageTypes);
+            Assert.Empty(panel.RList.itemsList);
+        }
     }
 }
