@@ -135,6 +135,8 @@ namespace Host
         static void SetUI(UIGameControl ui)
         {
             var controls = ui.controls;
+            foreach (var panel in new Component[] { controls.extractor, controls.factory, controls.station, controls.warehouse, controls.train })
+                Child(panel.gameObject, "EditName").AddComponent<UIEditName>();
             controls.create = controls.createEarth;
             controls.station.TrainControl = Prefab<UITrainControl>("TrainControl");
             controls.warehouse.WarehouseCell = Prefab<UIWarehouseSlot>("WarehouseCell");

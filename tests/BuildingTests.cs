@@ -290,5 +290,52 @@ namespace Tests
             Assert.Empty(warehouse.storageTypes);
             Assert.Empty(panel.RList.itemsList);
         }
+    
+        [Fact]
+        public void BuildingsAreDeletedOneByOneOrBulldozed()
+        {
+            var game = NewGame();
+            var ui = game.uiGame;
+            var first = Build(Play.FreeTile(ResourceType.Coal), ui.controls.create.Extractor).tile;
+            ui.OpenDeleteConfirm();
+            Assert.True(ui.deleteConfirm.gameObject.activeSelf);
+            ui.deleteConfirm.confirm.onClick.Invoke();
+            Assert.False(first.hasBuilding);
+            Assert.Empty(game.map.extractorsBuildings);
+            Assert.True(ui.controls.create.gameObject.activeSelf);
+
+            var second = Build(Play.FreeTile(ResourceType.Coal), ui.controls.create.Extractor).tile;
+            var third = Build(Play.FreeTile(ResourceType.Water), ui.controls.create.Extractor).tile;
+            ui.openMassDelete.onClick.Invoke();
+            game.touchCamera.tileSelected(second);
+            Assert.True(ui.massDelete.deleteConfirm.gameObject.activeSelf);
+            ui.massDelete.deleteConfirm.confirm.onClick.Invoke();
+            ui.massDelete.AutoDelete.isOn = true;
+            game.touchCamera.tileSelected(third);
+            game.touchCamera.tileSelected(game.map.GetArea(0, 0).metropolis.tile);
+            Assert.False(second.hasBuilding);
+            Assert.False(third.hasBuilding);
+            Assert.True(game.map.GetArea(0, 0).metropolis.tile.hasBuilding);
+        }
+
+        [Fact]
+        public void ABuildingIsRenamedAndAnEmptyTileLeadsToItsCity()
+        {
+            var game = NewGame();
+            var ui = game.uiGame;
+            var extractor = Build(Play.FreeTile(ResourceType.Coal), ui.controls.create.Extractor);
+            var rename = ui.controls.extractor.GetComponentInChildren<UIEditName>();
+            rename.Edit.onClick.Invoke();
+            Assert.Equal(extractor.name, rename.NewName.text);
+            rename.NewName.onEndEdit.Invoke("Pit");
+            Assert.Equal("Pit", extractor.name);
+            Assert.Equal("Pit", ui.controls.extractor.Name.text);
+
+            var empty = Play.FindTile(t => t.area.explored && t.hasAccess && !t.hasBuilding);
+            Play.Tap(empty);
+            ui.controls.create.ViewMetropolis.onClick.Invoke();
+            Assert.Same(empty.area.metropolis.tile, game.currentTile);
+            Assert.True(ui.controls.metropolis.gameObject.activeSelf);
+        }
     }
 }
