@@ -185,7 +185,9 @@ namespace Host
             {
                 var resources = planet.TechTreeResources(t);
                 var tier = resources[resources.Count - 1];
-                Child(planet.techTabs, tier.ToString()).AddComponent<UITechItemTab>().TechType = tier;
+                var tab = Child(planet.techTabs, tier.ToString());
+                tab.AddComponent<Button>();
+                tab.AddComponent<UITechItemTab>().TechType = tier;
                 var page = Child(techTree.Pages, tier.ToString());
                 foreach (var type in resources) Child(page, type.ToString()).AddComponent<UITechItem>().TechType = type;
                 techTree.pagesTypes.Add(new UITechTree.PageType(page, tier));

@@ -5,6 +5,8 @@ using meldenex.industry;
 using meldenex.utils;
 using meldenex.data.location;
 using meldenex.ui.components;
+using meldenex.ui.panels;
+using meldenex.resources;
 using Xunit;
 
 namespace Tests
@@ -336,6 +338,49 @@ namespace Tests
             ui.controls.create.ViewMetropolis.onClick.Invoke();
             Assert.Same(empty.area.metropolis.tile, game.currentTile);
             Assert.True(ui.controls.metropolis.gameObject.activeSelf);
+        }
+    
+        /// <summary>Builds what makes a resource, and first what makes its ingredients.</summary>
+        static void Own(ResourceType type)
+        {
+            var game = GameControl.game;
+            if (game.map.mapValues.HasBuilding(type)) return;
+            var ui = game.uiGame;
+            if (game.map.mapValues.techValues.resources[type] is FactoryResource recipe)
+            {
+                Own(recipe.ingredient1.type);
+                if (recipe.doubleIngredients) Own(recipe.ingredient2.type);
+                Play.Tap(Play.FindTile(t => t.area.explored && t.hasAccess && !t.hasBuilding));
+                ui.controls.create.Factory.onClick.Invoke();
+                ui.createBuilding.RList.itemsList.Cast<UICreateBuildingType>().Single(i => i.type == type).clickArea.onClick.Invoke();
+                Play.Run(0.2f);
+            }
+            else Build(Play.FreeTile(type), ui.controls.create.Extractor);
+        }
+
+        [Fact]
+        public void TheTabsProductRaisesTheTechLevelAndUnlocksTheNextTab()
+        {
+            var game = NewGame();
+            var ui = game.uiGame;
+            int level = game.map.techLevel;
+            var tabs = game.map.mapValues.techTreeTabs;
+            var product = tabs[level - 1];
+
+            game.map.cash = 1e12;
+            Own(product);
+            Assert.Equal(level + 1, game.map.techLevel);
+            Assert.True(ui.techLevelUp.gameObject.activeSelf);
+
+            ui.openTech.onClick.Invoke();
+            Play.Run(0.2f);
+            Assert.True(ui.techTree.gameObject.activeSelf);
+            var next = ui.techTree.Tabs.GetComponentsInChildren<UITechItemTab>(true).Single(t => t.TechType == tabs[level]);
+            Assert.True(next.tabButton.interactable);
+            var item = ui.techTree.Pages.GetComponentsInChildren<UITechItem>(true).First(i => game.map.mapValues.TechTreeResources(level).Contains(i.TechType));
+            item.ClickArea.onClick.Invoke();
+            Assert.True(ui.techTree.tectItemInfo.gameObject.activeSelf);
+            Assert.Equal(TypeUtil.GetTypeString(item.TechType.ToString()), ui.techTree.tectItemInfo.title.text);
         }
     }
 }
