@@ -4,7 +4,10 @@ using meldenex.data;
 using meldenex.industry.transport;
 using meldenex.map.moving;
 using meldenex.utils;
+using meldenex.industry;
+using UnityEngine.UI;
 using Xunit;
+using Drop = UnityEngine.UI.Extensions.ReorderableList.ReorderableListEventStruct;
 
 namespace Tests
 {
@@ -69,6 +72,46 @@ namespace Tests
             Assert.NotNull(moving);
             Assert.True(moving.gameObject.activeSelf);
             Assert.Equal(train.name, moving.label.text);
+        }
+    
+        static TrainStation StationAt(GameControl game, int row, int col) => (TrainStation)game.map.GetTile(row, col).building;
+
+        [Fact]
+        public void ARouteIsBuiltReorderedAndCutThroughTheMapStops()
+        {
+            var game = StartWithLine();
+            Build(game, 0, 2, BuildingType.Station);
+            var train = BuyTrain(game);
+            var ui = game.uiGame.controls.train;
+            TrainStation a = StationAt(game, 3, 0), b = StationAt(game, 0, 1), c = StationAt(game, 0, 2);
+
+            var hexB = ui.GetTrainStopHex(b);
+            Assert.True(hexB.gameObject.activeSelf && hexB.Add.gameObject.activeSelf);
+            hexB.Add.onClick.Invoke();
+            Play.Run(0.2f);
+            Assert.Equal(new[] { a, b }, train.route);
+            Assert.True(train.hasPath);
+            Assert.Equal("Stations 2 / 5", ui.Stations.text);
+            Assert.Equal(train.pathL, ui.trainLine.GetComponentsInChildren<Image>().Length);
+
+            foreach (var s in new[] { c, b, c }) ui.GetTrainStopHex(s).Add.onClick.Invoke();
+            Play.Run(0.2f);
+            Assert.Equal(new[] { a, b, c, b, c }, train.route);
+            var hexA = ui.GetTrainStopHex(a);
+            Assert.True(hexA.gameObject.activeSelf && hexA.Delete.gameObject.activeSelf);
+
+            hexA.Delete.onClick.Invoke();
+            Play.Run(0.2f);
+            Assert.Equal(new[] { b, c, b, c }, train.route);
+            Assert.Same(b, train.station);
+
+            ui.StationsList.OnElementDropped.Invoke(new Drop { FromIndex = 3, ToIndex = 0 });
+            Play.Run(0.2f);
+            Assert.Equal(new[] { c, b, c, b }, train.route);
+            Assert.Same(c, ui.TrainStationItems[0].station);
+
+            ui.CloseWindow();
+            Assert.Empty(ui.trainLine.GetComponentsInChildren<Image>());
         }
     }
 }
