@@ -5,6 +5,8 @@ using meldenex.industry.transport;
 using meldenex.map.moving;
 using meldenex.utils;
 using meldenex.industry;
+using meldenex.ui.components;
+using meldenex.ui.panels;
 using UnityEngine.UI;
 using Xunit;
 using Drop = UnityEngine.UI.Extensions.ReorderableList.ReorderableListEventStruct;
@@ -112,6 +114,63 @@ namespace Tests
 
             ui.CloseWindow();
             Assert.Empty(ui.trainLine.GetComponentsInChildren<Image>());
+        }
+    
+        /// <summary>The most a value reaches over the given seconds of play.</summary>
+        static long MaxOver(float seconds, System.Func<long> value)
+        {
+            long max = value();
+            for (float t = 0; t < seconds; t += 0.5f)
+            {
+                Play.Run(0.5f);
+                max = System.Math.Max(max, value());
+            }
+            return max;
+        }
+
+        [Fact]
+        public void ATrainCarriesGoodsFromAnExtractorToAFactoryUntilItsStopsAreTurnedOff()
+        {
+            var game = StartWithLine();
+            Play.Tap(game.map.GetTile(2, 2));
+            game.uiGame.controls.create.Extractor.onClick.Invoke();
+            Play.Tap(game.map.GetTile(3, -1));
+            game.Create(BuildingType.Factory, ResourceType.Hydrogen);
+            var extractor = (ExtractorBuilding)game.map.GetTile(2, 2).building;
+            var factory = (FactoryBuilding)game.map.GetTile(3, -1).building;
+            var train = BuyTrain(game, 0, 1);
+            var ui = game.uiGame.controls.train;
+            ui.GetTrainStopHex(StationAt(game, 3, 0)).Add.onClick.Invoke();
+            Play.Run(1);
+
+            var stop = (UICargoStop)Assert.Single(ui.RList.itemsList);
+            Assert.Equal(extractor.name, stop.source.text);
+            Assert.Equal(factory.name, stop.target.text);
+            Assert.True(stop.checkMark.activeSelf);
+            Assert.True(MaxOver(10, () => train.weight) > 0);
+            Assert.True(MaxOver(10, () => factory.factoryStorages[ResourceType.Water].stored) > 0);
+            Assert.Equal(stop.trainStop.amount.ToString(), stop.warning.text);
+
+            ui.toggleOff.onClick.Invoke();
+            Play.Run(5);
+            Assert.False(ui.AutoAdd.isOn);
+            Assert.True(stop.off.activeSelf && !stop.checkMark.activeSelf);
+            Assert.Equal(0, MaxOver(10, () => train.weight));
+            Assert.Equal(UITrain.DisabledStop, stop.warning.text);
+
+            ui.toggleOn.onClick.Invoke();
+            Assert.True(ui.AutoAdd.isOn);
+            Assert.True(MaxOver(10, () => train.weight) > 0);
+
+            stop.clickArea.onClick.Invoke();
+            Play.Run(5);
+            Assert.False(ui.AutoAdd.isOn);
+            Assert.Equal(0, MaxOver(10, () => train.weight));
+
+            ui.AutoAdd.isOn = true;
+            Play.Run(1);
+            Assert.True(stop.checkMark.activeSelf);
+            Assert.True(MaxOver(10, () => train.weight) > 0);
         }
     }
 }
