@@ -145,6 +145,7 @@ namespace Host
             controls.train.CargoHexTemplate = Prefab<UITrainCargoHex>("CargoHex");
             controls.train.StationsList.ContentLayout = controls.train.StationsList.gameObject.AddComponent<VerticalLayoutGroup>();
             Length(controls.train, "TrainStationItems", 5);
+            Child(controls.train.gameObject, "EditName").AddComponent<UIEditName>();
             Length(controls.metropolis, "relations", 5);
             foreach (var line in new[] { controls.extractor.productionLine, controls.factory.productionLine })
             {

@@ -172,5 +172,76 @@ namespace Tests
             Assert.True(stop.checkMark.activeSelf);
             Assert.True(MaxOver(10, () => train.weight) > 0);
         }
+    
+        [Fact]
+        public void UpgradingATrainPaysItsCostAndGrowsItsCapacityOnlyWithCashEnough()
+        {
+            var game = StartWithLine();
+            var train = BuyTrain(game);
+            var ui = game.uiGame.controls.train;
+            double cash = game.map.cash, cost = train.updateCost;
+            long limit = train.weightLimit;
+            Assert.Equal(cost.FormatNumber(true), ui.labelUpdateCost.text);
+
+            ui.buttonUpdateTrain.onClick.Invoke();
+            Assert.Equal(2, train.level);
+            Assert.Equal(cash - cost, (double)game.map.cash, 3);
+            Assert.Equal(game.values.GetTrainLimit(2), train.weightLimit);
+            Assert.True(train.weightLimit > limit);
+            Assert.Equal(train.updateCost.FormatNumber(true), ui.labelUpdateCost.text);
+
+            game.map.cash = train.updateCost - 1;
+            Play.Run(1);
+            Assert.False(ui.buttonUpdateTrain.interactable);
+            ui.buttonUpdateTrain.onClick.Invoke();
+            Assert.Equal(2, train.level);
+            Assert.Equal(train.updateCost - 1, (double)game.map.cash, 3);
+        }
+
+        [Fact]
+        public void RenamingATrainShowsItsNewNameInItsPanelAndOnTheMap()
+        {
+            var game = StartWithLine();
+            var train = BuyTrain(game);
+            var edit = game.uiGame.controls.train.GetComponentInChildren<UIEditName>();
+
+            edit.Edit.onClick.Invoke();
+            Assert.True(edit.EditName.activeSelf);
+            Assert.Equal(train.name, edit.NewName.text);
+            edit.NewName.text = "Express";
+            edit.NewName.onEndEdit.Invoke("Express");
+
+            Assert.False(edit.EditName.activeSelf);
+            Assert.Equal("Express", train.name);
+            Assert.Equal("Express", game.uiGame.controls.train.Name.text);
+            Assert.Equal("Express", OnMap(game, train).label.text);
+        }
+
+        [Fact]
+        public void DeletingATrainTakesItOffTheMapAndItsStationOnceConfirmed()
+        {
+            var game = StartWithLine();
+            var train = BuyTrain(game);
+            var ui = game.uiGame.controls.train;
+            ui.GetTrainStopHex(StationAt(game, 0, 1)).Add.onClick.Invoke();
+            Play.Run(1);
+            var confirm = game.uiGame.deleteTrain;
+
+            ui.deleteTrain.onClick.Invoke();
+            Assert.True(confirm.gameObject.activeSelf);
+            confirm.close.onClick.Invoke();
+            Assert.False(confirm.gameObject.activeSelf);
+            Assert.Contains(train, game.map.trains);
+
+            ui.deleteTrain.onClick.Invoke();
+            confirm.confirm.onClick.Invoke();
+            Play.Run(2);
+            Assert.False(confirm.gameObject.activeSelf);
+            Assert.False(ui.gameObject.activeSelf);
+            Assert.Empty(game.map.trains);
+            Assert.Null(OnMap(game, train));
+            Assert.Empty(StationAt(game, 3, 0).trains);
+            Assert.Equal(0, StationAt(game, 3, 0).numTrains);
+        }
     }
 }
