@@ -174,6 +174,34 @@ namespace Tests
         }
     
         [Fact]
+        public void ATrainFeedsTheCityItsOrderFromAFactoryUntilTheOrderIsMet()
+        {
+            var game = StartWithLine();
+            Play.Tap(game.map.GetTile(3, -2));
+            game.uiGame.controls.create.Extractor.onClick.Invoke();
+            Play.Tap(game.map.GetTile(3, -1));
+            game.Create(BuildingType.Factory, ResourceType.Wood);
+            var factory = game.map.GetTile(3, -1).building;
+            var city = game.map.GetArea(0, 0).metropolis;
+            var order = city.factoryResource.ingredient1;
+            Assert.Equal(ResourceType.Wood, order.type);
+            long wanted = order.quantity;
+            var train = BuyTrain(game);
+            var ui = game.uiGame.controls.train;
+            ui.GetTrainStopHex(StationAt(game, 0, 1)).Add.onClick.Invoke();
+            Play.Run(1);
+
+            var stop = (UICargoStop)Assert.Single(ui.RList.itemsList);
+            Assert.Equal(factory.name, stop.source.text);
+            Assert.Equal(city.name, stop.target.text);
+            Play.Run(10);
+            Assert.InRange(order.quantity, 1, wanted - 1);
+            Play.Run(30);
+            Assert.NotEqual(ResourceType.Wood, city.factoryResource.ingredient1.type);
+            Assert.Empty(train.transfers);
+        }
+
+        [Fact]
         public void UpgradingATrainPaysItsCostAndGrowsItsCapacityOnlyWithCashEnough()
         {
             var game = StartWithLine();
