@@ -61,6 +61,16 @@ namespace Tests
             double cash = game.map.cash, cost = game.values.GetTrainBaseCost(0);
             Assert.Equal(cost.FormatNumber(true), station.CreateCost.text);
 
+            game.map.cash = cost - 1;
+            Play.Tap(game.map.GetTile(0, 1));
+            Play.Tap(game.map.GetTile(3, 0));
+            Assert.False(station.Create.interactable);
+            station.Create.onClick.Invoke();
+            Play.Run(0.5f);
+            Assert.Empty(game.map.trains);
+            Assert.False(game.uiGame.controls.train.gameObject.activeSelf);
+
+            game.map.cash = cash;
             station.Create.onClick.Invoke();
             Play.Run(0.5f);
 
