@@ -1,0 +1,85 @@
+using System.Linq;
+using meldenex.control;
+using meldenex.data;
+using meldenex.data.location;
+using meldenex.industry;
+using meldenex.tasks.task;
+using meldenex.ui.components;
+using meldenex.utils;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Tests
+{
+    public class CityTests
+    {
+        readonly ITestOutputHelper output;
+        public CityTests(ITestOutputHelper output) { this.output = output; }
+
+        /// <summary>Ends the tutorial's steps with its Skip button, as a player may.</summary>
+        public static void SkipTutorial(GameControl game)
+        {
+            for (int i = 0; i < 40 && game.taskControl.currentTask?.type == TaskType.Tutorial; i++)
+            {
+                game.uiGame.taskOverlays.Tutorial.Skip.onClick.Invoke();
+                Play.Run(0.5f);
+            }
+        }
+
+        /// <summary>Builds on a tile through the create panel: an extractor, or a factory of the given type.</summary>
+        public static void Build(GameControl game, Tile tile, ResourceType factory = ResourceType.NULL)
+        {
+            Play.Tap(tile);
+            if (factory == ResourceType.NULL) { game.uiGame.controls.create.Extractor.onClick.Invoke(); Play.Run(0.2f); return; }
+            game.uiGame.controls.create.Factory.onClick.Invoke();
+            Play.Run(0.2f);
+            var cell = game.uiGame.createBuilding.RList.GetComponentsInChildren<UICreateBuildingType>().First(c => c.type == factory);
+            cell.clickArea.onClick.Invoke();
+            Play.Run(0.2f);
+        }
+
+        [Fact]
+        public void GoodsFromANeighbourFinishTheCityQuestAndKeyLevelsGiveKeys()
+        {
+            var game = Play.Start();
+            SkipTutorial(game);
+            var city = game.map.GetArea(0, 0).metropolis;
+            var ui = game.uiGame.controls.metropolis;
+            Assert.Equal(ResourceType.Wood, city.factoryResource.ingredient1.type);
+            var around = Enumerable.Range(0, 6).Select(d => game.map.Neighboor(city.tile, (Direction)d)).ToList();
+            var rawWood = around.First(t => t.resourceType == ResourceType.RawWood);
+            Build(game, rawWood);
+            Build(game, around.First(t => t.building == null && Enumerable.Range(0, 6).Any(d => game.map.Neighboor(t, (Direction)d) == rawWood)), ResourceType.Wood);
+            Play.Tap(city.tile);
+            Assert.True(ui.gameObject.activeInHierarchy);
+            long left = city.factoryResource.ingredient1.quantity;
+            Play.Run(2);
+            Assert.True(city.factoryResource.ingredient1.quantity < left);
+            Assert.Equal((city.factoryResource.ingredient1.quantityTotal - city.factoryResource.ingredient1.quantity).FormatNumber(true) + "/ "
+                + city.factoryResource.ingredient1.quantityTotal.FormatNumber(true), ui.amount1.text);
+
+            double cash = game.map.cash;
+            int friendliness = city.friendliness;
+            Play.Run(30);
+            Assert.Equal(1, city.level);
+            Assert.True(game.map.cash > cash + 100000);
+            Assert.True(city.xp > 0);
+            Assert.Equal(friendliness + 1, city.friendliness);
+            Assert.NotEqual(ResourceType.Wood, city.factoryResource.ingredient1.type);
+            Assert.True(game.uiGame.cityReward.gameObject.activeSelf);
+            Assert.Equal(city.name, game.uiGame.cityReward.cityName.text);
+
+            int keys = game.map.keys;
+            city.level = Metropolis.KeyLevel1 - 1;
+            city.AddResource(city.factoryResource.ingredient1.type, city.factoryResource.ingredient1.quantity);
+            Play.Run(0.5f);
+            Assert.Equal(keys + 1, game.map.keys);
+            Assert.Equal((keys + 1).ToString(), game.uiGame.KeysAmount.text);
+            Assert.True(game.uiGame.keyReward.gameObject.activeSelf);
+            Play.Run(3);
+            Assert.False(game.uiGame.keyReward.gameObject.activeSelf);
+            city.AddResource(city.factoryResource.ingredient1.type, city.factoryResource.ingredient1.quantity);
+            Assert.Equal(keys + 1, game.map.keys);
+        }
+    }
+}
