@@ -38,18 +38,21 @@ namespace Tests
             Play.Run(0.2f);
         }
 
+        public static Tile[] Around(GameControl game, Tile tile) =>
+            Enumerable.Range(0, 6).Select(d => game.map.Neighboor(tile, (Direction)d)).Where(t => t != null && t.area.explored).ToArray();
+
         [Fact]
         public void GoodsFromANeighbourFinishTheCityQuestAndKeyLevelsGiveKeys()
         {
+            UnityEngine.Random.InitState(12345);
             var game = Play.Start();
             SkipTutorial(game);
             var city = game.map.GetArea(0, 0).metropolis;
             var ui = game.uiGame.controls.metropolis;
             Assert.Equal(ResourceType.Wood, city.factoryResource.ingredient1.type);
-            var around = Enumerable.Range(0, 6).Select(d => game.map.Neighboor(city.tile, (Direction)d)).ToList();
-            var rawWood = around.First(t => t.resourceType == ResourceType.RawWood);
-            Build(game, rawWood);
-            Build(game, around.First(t => t.building == null && Enumerable.Range(0, 6).Any(d => game.map.Neighboor(t, (Direction)d) == rawWood)), ResourceType.Wood);
+            var factory = Around(game, city.tile).First(t => Around(game, t).Any(n => n.resourceType == ResourceType.RawWood && n.building == null));
+            Build(game, Around(game, factory).First(n => n.resourceType == ResourceType.RawWood && n.building == null));
+            Build(game, factory, ResourceType.Wood);
             Play.Tap(city.tile);
             Assert.True(ui.gameObject.activeInHierarchy);
             long left = city.factoryResource.ingredient1.quantity;
