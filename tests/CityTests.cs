@@ -84,5 +84,44 @@ namespace Tests
             city.AddResource(city.factoryResource.ingredient1.type, city.factoryResource.ingredient1.quantity);
             Assert.Equal(keys + 1, game.map.keys);
         }
+    
+        [Fact]
+        public void CityUpgradeRunsItsTimerAndTechBoostSpendsPoints()
+        {
+            var game = Play.Start();
+            SkipTutorial(game);
+            var city = game.map.GetArea(0, 0).metropolis;
+            var ui = game.uiGame.controls.metropolis;
+            Play.Tap(city.tile);
+            Play.Run(1);
+            Assert.False(ui.upgrade.gameObject.activeSelf);
+            city.AddXP(city.requieredXp);
+            Play.Run(1);
+            Assert.True(ui.upgrade.gameObject.activeSelf);
+            ui.upgrade.onClick.Invoke();
+            Play.Run(1.5f);
+            Assert.True(city.upgrading);
+            Assert.True(ui.upgradingLabel.gameObject.activeSelf);
+            int time = city.upgradeTime;
+            Assert.Equal(((long)time).FormatTime(), ui.upgradeTime.text);
+            Play.Run(time + 2);
+            Assert.False(city.upgrading);
+            Assert.Equal(2, city.baseLevel);
+            Assert.Equal("2", ui.levelLabel.text);
+
+            var area = city.tile.area;
+            double cost = game.values.GetTechCost(game.GetBuyAmount(city.techBoost), city.techBoost);
+            game.map.techPoints = cost - 1;
+            ui.Boost.onClick.Invoke();
+            Assert.Equal(0, city.techBoost);
+            game.map.techPoints = cost;
+            float boost = area.boost;
+            ui.Boost.onClick.Invoke();
+            Play.Run(1);
+            Assert.Equal(0d, (double)game.map.techPoints);
+            Assert.True(city.techBoost > 0);
+            Assert.True(area.boost > boost);
+            Assert.Equal((area.techBoost * 100f).FormatNumber(true) + "%", ui.TechBoostAmount.text);
+        }
     }
 }
