@@ -1,5 +1,7 @@
 using System.Linq;
+using meldenex.control;
 using meldenex.data;
+using meldenex.utils;
 using meldenex.industry;
 using Xunit;
 
@@ -40,6 +42,75 @@ namespace Tests
             Assert.True(game.map.idAreas.Count > areas);
             var next = Play.FindTile(t => t.building is UnlockBuilding && System.Math.Abs(t.area.coords.row - area.coords.row) + System.Math.Abs(t.area.coords.col - area.coords.col) == 1);
             Assert.False(next.area.explored);
+        }
+    
+        [Fact]
+        public void PrestigeGivesTechPointsOnAFreshMapKeepingResetsBoostsAndColonists()
+        {
+            var game = Play.Start();
+            CityTests.SkipTutorial(game);
+            var city = game.map.GetArea(0, 0).metropolis;
+            CityTests.Build(game, CityTests.Around(game, city.tile)[0]);
+            var old = game.map;
+            old.boostLevels = 3;
+            old.specialCash = 1234;
+            old.AddCash(old.lastSpecialLimit);
+            double points = System.Math.Ceiling(old.cashSession / old.mapValues.TechGoldCost);
+            var ui = game.uiGame.specialTech;
+            game.uiGame.openSpecial.onClick.Invoke();
+            Play.Run(0.5f);
+            Assert.True(ui.gameObject.activeSelf);
+            Assert.Equal(points.FormatNumber(true), ui.earned.text);
+            Assert.True(ui.reset.interactable);
+            ui.reset.onClick.Invoke();
+            Assert.True(ui.resetConfirm.gameObject.activeSelf);
+            ui.resetConfirm.confirm.onClick.Invoke();
+            Play.Run(2);
+
+            var map = game.map;
+            Assert.NotSame(old, map);
+            Assert.Equal(points, (double)map.techPoints);
+            Assert.True(game.uiGame.techReward.gameObject.activeSelf);
+            Assert.Equal(points.FormatNumber(), game.uiGame.techReward.Reward1.label.text);
+            Assert.Empty(map.extractorsBuildings);
+            Assert.Equal(1, map.resets);
+            Assert.Equal(3, map.boostLevels);
+            Assert.Equal(1234d, map.specialCash);
+            Assert.False(ui.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void SpecialTechPurchasesSpendPointsAndAreRefusedBelowTheirCost()
+        {
+            var game = Play.Start();
+            CityTests.SkipTutorial(game);
+            var map = game.map;
+            var ui = game.uiGame.specialTech;
+            game.uiGame.openSpecial.onClick.Invoke();
+            var values = game.values;
+            Buy(ui.boost, values.GetTechGoldExchange(1, map.boostLevels), () => map.boostLevels);
+            Buy(ui.gold, values.TechBuyGoldExhange, () => map.cash);
+            Buy(ui.key, values.GetKeyBaseCost(map.unlockedAreas + map.keys), () => map.keys);
+            Buy(ui.colonists, values.TechColonistsCost, () => map.specialCash);
+            Assert.Equal("1", game.uiGame.KeysAmount.text);
+        }
+
+        static void Buy(UnityEngine.UI.Button button, double cost, System.Func<double> state)
+        {
+            var map = GameControl.game.map;
+            map.techPoints = cost - 1;
+            double before = state();
+            Play.Run(1.1f);
+            Assert.False(button.interactable);
+            button.onClick.Invoke();
+            Assert.Equal(before, state());
+            Assert.Equal(cost - 1, (double)map.techPoints);
+            map.techPoints = cost;
+            Play.Run(1.1f);
+            Assert.True(button.interactable);
+            button.onClick.Invoke();
+            Assert.True(state() > before);
+            Assert.Equal(0d, (double)map.techPoints);
         }
     }
 }
