@@ -647,6 +647,7 @@ namespace meldenex.control
 							break;
 					}
 
+					SaveDataManager.SaveMap(maps[gameData.maxMap]);
 					Save(true);
 					SelectNone();
 				}

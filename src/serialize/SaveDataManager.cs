@@ -72,12 +72,13 @@ namespace meldenex.serialize
 
         #region Save
 
-        public static void SaveMap()
+        public static void SaveMap(Map map = null)
         {
+            if (map == null) map = GameControl.game.map;
             Dictionary<string, object> mapdata;
             try
             {
-                mapdata = SaveManager.SaveMap(GameControl.game.map);
+                mapdata = SaveManager.SaveMap(map);
             }
             catch (System.Exception e)
             {
@@ -88,7 +89,7 @@ namespace meldenex.serialize
             GameControl.game.gameData.Serialize(SerializeType.Static, out serData);
 
             ObscuredPrefs.SetByteArray("gmd", ObjectToBytes(serData));
-            ObscuredPrefs.SetByteArray("map" + (int)GameControl.game.map.planet, ObjectToBytes(mapdata));
+            ObscuredPrefs.SetByteArray("map" + (int)map.planet, ObjectToBytes(mapdata));
             ObscuredPrefs.SetFloat("lvr", SaveManager.VER);
             ObscuredPrefs.SetLong("sts", GameControl.game.gameData.PlaySeconds());
         }
