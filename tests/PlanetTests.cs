@@ -73,5 +73,55 @@ namespace Tests
             Assert.True(loaded.maps.ContainsKey(Planet.Mars));
             Assert.Equal(colonists, loaded.maps[Planet.Mars].specialCash);
         }
+    
+        /// <summary>The space map's planet button, then the welcome screen's wait.</summary>
+        static void Travel(GameControl game, System.Func<meldenex.ui.panels.UISpaceMap, meldenex.ui.components.UITapButton> planet)
+        {
+            game.uiGame.openSpaceMap.onClick.Invoke();
+            Play.Run(0.2f);
+            Assert.True(game.uiGame.spaceMap.gameObject.activeSelf);
+            Assert.True(planet(game.uiGame.spaceMap).interactable);
+            planet(game.uiGame.spaceMap).onClick.Invoke();
+            Assert.True(game.uiGame.welcome.gameObject.activeSelf);
+            Play.Run(7);
+            Assert.False(game.uiGame.welcome.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void EachPlanetShowsItsOwnMapAndKeepsItWhenThePlayerComesBack()
+        {
+            var game = Play.Start();
+            CityTests.SkipTutorial(game);
+            Launch(game, BuildLaunchPad(game), 10);
+            var earth = game.map;
+            int earthTiles = earth.idTiles.Count;
+            game.uiGame.openSpaceMap.onClick.Invoke();
+            Play.Run(0.2f);
+            Assert.False(game.uiGame.spaceMap.asteroids.interactable);
+            game.uiGame.spaceMap.close.onClick.Invoke();
+
+            Travel(game, s => s.mars);
+            var mars = game.map;
+            Assert.Equal(Planet.Mars, mars.planet);
+            Assert.Same(game.values.marsValues, mars.mapValues);
+            Assert.Equal(((double)mars.cash).FormatNumber(), game.uiGame.money.text);
+            Assert.Equal(mars.specialCash.FormatNumber(), game.uiGame.SpecialCash.text);
+            Assert.True(game.uiGame.SpecialCashContainer.activeSelf);
+            Assert.Empty(mars.launchBuildings);
+            CityTests.Build(game, CityTests.Around(game, mars.GetArea(0, 0).metropolis.tile)[0]);
+            Assert.Single(mars.extractorsBuildings);
+            double marsCash = mars.cash;
+
+            Travel(game, s => s.earth);
+            Assert.Same(earth, game.map);
+            Assert.Single(game.map.launchBuildings);
+            Assert.Equal(earthTiles, game.map.idTiles.Count);
+            Assert.False(game.uiGame.SpecialCashContainer.activeSelf);
+
+            Travel(game, s => s.mars);
+            Assert.Same(mars, game.map);
+            Assert.Single(game.map.extractorsBuildings);
+            Assert.True(game.map.cash >= marsCash);
+        }
     }
 }
