@@ -138,6 +138,8 @@ namespace Host
             foreach (var panel in new Component[] { controls.extractor, controls.factory, controls.station, controls.warehouse, controls.train })
                 Child(panel.gameObject, "EditName").AddComponent<UIEditName>();
             controls.create = controls.createEarth;
+            UnityEngine.Object.Destroy(controls.createAsteroid.gameObject);
+            controls.createAsteroid = Child(controls.gameObject, "createAsteroid").AddComponent<UICreateAsteroid>();
             controls.station.TrainControl = Prefab<UITrainControl>("TrainControl");
             controls.warehouse.WarehouseCell = Prefab<UIWarehouseSlot>("WarehouseCell");
             controls.train.CellTrackTemplate = Prefab<UICargoStop>("CellTrack");

@@ -17,7 +17,7 @@ namespace Tests
         public CityTests(ITestOutputHelper output) { this.output = output; }
 
         /// <summary>Ends the tutorial's steps with its Skip button, as a player may.</summary>
-        public static void SkipTutorial(GameControl game)
+        internal static void SkipTutorial(GameControl game)
         {
             for (int i = 0; i < 40 && game.taskControl.currentTask?.type == TaskType.Tutorial; i++)
             {
@@ -27,7 +27,7 @@ namespace Tests
         }
 
         /// <summary>Builds on a tile through the create panel: an extractor, or a factory of the given type.</summary>
-        public static void Build(GameControl game, Tile tile, ResourceType factory = ResourceType.NULL)
+        internal static void Build(GameControl game, Tile tile, ResourceType factory = ResourceType.NULL)
         {
             Play.Tap(tile);
             if (factory == ResourceType.NULL) { game.uiGame.controls.create.Extractor.onClick.Invoke(); Play.Run(0.2f); return; }
@@ -38,7 +38,7 @@ namespace Tests
             Play.Run(0.2f);
         }
 
-        public static Tile[] Around(GameControl game, Tile tile) =>
+        internal static Tile[] Around(GameControl game, Tile tile) =>
             Enumerable.Range(0, 6).Select(d => game.map.Neighboor(tile, (Direction)d)).Where(t => t != null && t.area.explored).ToArray();
 
         [Fact]

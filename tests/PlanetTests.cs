@@ -1,6 +1,7 @@
 using System.Linq;
 using meldenex.control;
 using meldenex.data;
+using meldenex.data.location;
 using meldenex.industry;
 using meldenex.utils;
 using Xunit;
@@ -122,6 +123,52 @@ namespace Tests
             Assert.Same(mars, game.map);
             Assert.Single(game.map.extractorsBuildings);
             Assert.True(game.map.cash >= marsCash);
+        }
+    
+        [Fact]
+        public void MarsUpgradesCostColonistsCitiesAddThemAndAsteroidsNeedSpaceFrames()
+        {
+            var game = Play.Start();
+            CityTests.SkipTutorial(game);
+            Launch(game, BuildLaunchPad(game), 10);
+            Travel(game, s => s.mars);
+            var mars = game.map;
+            double colonists = mars.specialCash;
+            Play.Run(5);
+            Assert.InRange(mars.specialCash, colonists + 4, colonists + 6);
+
+            var tile = CityTests.Around(game, mars.GetArea(0, 0).metropolis.tile).First(t => t.building == null);
+            CityTests.Build(game, tile);
+            var extractor = tile.building;
+            var upgrade = game.uiGame.controls.extractor.buttonUpdate;
+            int level = extractor.level;
+            mars.specialCash = 0;
+            upgrade.onClick.Invoke();
+            Assert.Equal(level, extractor.level);
+            mars.specialCash = 10;
+            upgrade.onClick.Invoke();
+            Assert.True(extractor.level > level);
+            Assert.Equal(10d - game.gameData.buyAmount, mars.specialCash);
+
+            Launch(game, BuildLaunchPad(game), 10);
+            Travel(game, s => s.asteroids);
+            var asteroids = (AsteroidMap)game.map;
+            var frame = (AsteroidTile)Play.FindTile(t => t is AsteroidTile a && a.type == TileType.AsteroidVoid && a.canScafold && a.area.explored);
+            Play.Tap(frame);
+            var create = (meldenex.ui.components.UICreateAsteroid)game.uiGame.controls.createAsteroid;
+            Assert.True(create.SpaceFrame.gameObject.activeSelf);
+            Assert.False(create.Factory.gameObject.activeSelf);
+            double bots = asteroids.specialCash;
+            double cost = game.values.GetBuildBotsBaseCost(asteroids.spaceFrames + 1);
+            asteroids.specialCash = cost - 1;
+            create.SpaceFrame.onClick.Invoke();
+            Assert.False(frame.hasScafolding);
+            asteroids.specialCash = bots;
+            create.SpaceFrame.onClick.Invoke();
+            Play.Run(0.2f);
+            Assert.True(frame.hasScafolding);
+            Assert.Equal(bots - cost, asteroids.specialCash, 0);
+            Assert.True(create.Factory.gameObject.activeSelf);
         }
     }
 }
