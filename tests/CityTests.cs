@@ -7,15 +7,11 @@ using meldenex.tasks.task;
 using meldenex.ui.components;
 using meldenex.utils;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Tests
 {
     public class CityTests
     {
-        readonly ITestOutputHelper output;
-        public CityTests(ITestOutputHelper output) { this.output = output; }
-
         /// <summary>Ends the tutorial's steps with its Skip button, as a player may.</summary>
         internal static void SkipTutorial(GameControl game)
         {
@@ -38,6 +34,7 @@ namespace Tests
             Play.Run(0.2f);
         }
 
+        /// <summary>A tile's neighbours in explored areas.</summary>
         internal static Tile[] Around(GameControl game, Tile tile) =>
             Enumerable.Range(0, 6).Select(d => game.map.Neighboor(tile, (Direction)d)).Where(t => t != null && t.area.explored).ToArray();
 
