@@ -169,7 +169,6 @@ namespace meldenex.tasks.quests
             overlays.Show(ui.TaskOverlayType.Tutorial);
 
             overlays.Tutorial.Skip.gameObject.SetActive(true);
-            overlays.Tutorial.Skip.onClick.AddListener(OnSkip);
 
             GameControl.game.touchCamera.tileSelected -= OnStep0;
             overlays.Tutorial.Tutorial_CarbonStart.SetActive(false);

@@ -79,7 +79,6 @@ namespace meldenex.tasks.quests
             GameControl.game.touchCamera.MoveCameraTo(new Vector3(0, 0), false);
 
             overlays.Tutorial.Skip.gameObject.SetActive(true);
-            overlays.Tutorial.Skip.onClick.AddListener(OnSkip);
             overlays.Tutorial.MapBlock.gameObject.SetActive(true);
             GameControl.game.touchCamera.tileSelected -= OnStep1;
 

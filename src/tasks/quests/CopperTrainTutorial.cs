@@ -190,7 +190,6 @@ namespace meldenex.tasks.quests
             overlays.Tutorial.CopperTutorial_Start.SetActive(false);
             overlays.Tutorial.CopperTutorial_Tile.SetActive(true);
             overlays.Tutorial.Skip.gameObject.SetActive(true);
-            overlays.Tutorial.Skip.onClick.AddListener(OnSkip);
             overlays.Tutorial.SetTutorial(TextString0, TextString0Action);
 
             GameControl.game.touchCamera.tileSelected += OnStep1;

@@ -71,7 +71,6 @@ namespace meldenex.tasks.quests
       overlays.Show(TaskOverlayType.Tutorial);
       overlays.Tutorial.Tutorial_FactoryStart.SetActive(false);
       overlays.Tutorial.Skip.gameObject.SetActive(true);
-      overlays.Tutorial.Skip.onClick.AddListener(OnSkip);
       overlays.Tutorial.SetTutorial("Factories produce based on how many resources they have stored and their level.");
       overlays.Tutorial.MapBlock.gameObject.SetActive(true);
       overlays.Tutorial.TapClick.gameObject.SetActive(true);

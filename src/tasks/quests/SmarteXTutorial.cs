@@ -78,7 +78,6 @@ namespace meldenex.tasks.quests
       overlays.Show(TaskOverlayType.Tutorial);
       overlays.Tutorial.SmarteX_Start.SetActive(false);
       overlays.Tutorial.Skip.gameObject.SetActive(true);
-      overlays.Tutorial.Skip.onClick.AddListener(OnSkip);
       overlays.Tutorial.SetTutorial(TextString1);
       overlays.Tutorial.TapClick.gameObject.SetActive(true);
       overlays.Tutorial.TapClick.onClick.AddListener(OnStep1);

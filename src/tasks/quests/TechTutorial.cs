@@ -65,7 +65,6 @@ namespace meldenex.tasks.quests
       overlays.Show(TaskOverlayType.Tutorial);
       overlays.Tutorial.Tech_Start.SetActive(false);
       overlays.Tutorial.Skip.gameObject.SetActive(true);
-      overlays.Tutorial.Skip.onClick.AddListener(OnSkip);
       overlays.Tutorial.SetTutorial(TextString1);
       overlays.Tutorial.MapBlock.gameObject.SetActive(true);
       overlays.Tutorial.TapClick.gameObject.SetActive(true);

@@ -150,7 +150,6 @@ namespace meldenex.tasks.quests
 			overlays.Tutorial.TrainTutorial_Start.SetActive(false);
 			overlays.Tutorial.TrainTutorial_Station1TileSelect.SetActive(true);
 			overlays.Tutorial.Skip.gameObject.SetActive(true);
-			overlays.Tutorial.Skip.onClick.AddListener(OnSkip);
 			overlays.Tutorial.SetTutorial(TextString0, TextString0Action);
 			
 			GameControl.game.touchCamera.tileSelected += OnStep1;

@@ -1,0 +1,116 @@
+using System.Linq;
+using meldenex.control;
+using meldenex.data;
+using meldenex.industry;
+using meldenex.tasks.quests;
+using meldenex.ui.components;
+using meldenex.ui.overlays;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class TutorialTests
+    {
+        static GameControl Game => GameControl.game;
+        static UITutorial Overlay => Game.uiGame.taskOverlays.Tutorial;
+
+        /// <summary>A tap on the map as TouchCamera hands it on: to everyone listening for a selected tile.</summary>
+        static void TapMap(int row, int col)
+        {
+            Game.touchCamera.tileSelected(Game.map.GetTile(row, col));
+            Play.Run(0.2f);
+        }
+
+        static void Click(Button button)
+        {
+            Assert.True(button.gameObject.activeInHierarchy, button.name + " is not shown");
+            button.onClick.Invoke();
+            Play.Run(0.2f);
+        }
+
+        static void AssertStep(int step, string text)
+        {
+            Assert.Equal(step, Game.gameData.tutorialStep);
+            Assert.True(Overlay.gameObject.activeInHierarchy);
+            Assert.StartsWith(text, Overlay.TutorialText.text);
+        }
+
+        [Fact]
+        public void TutorialStepsPlayThroughWithTheGamesButtonsAndSkipOneAtATime()
+        {
+            var folder = Play.NewFolder();
+            var game = Play.Start(folder);
+            AssertStep(1, "Hello, boss!");
+            Click(Overlay.TapClick);
+            TapMap(3, -2);
+            AssertStep(1, "First thing on our list is to build an Extractor!");
+            Click(game.uiGame.controls.create.Extractor);
+            Assert.Equal(BuildingType.Extractor, game.map.GetTile(3, -2).building.type);
+            Click(Overlay.TapClick);
+            TapMap(3, -1);
+            Click(game.uiGame.controls.create.Factory);
+            AssertStep(1, "Select the Wood Factory");
+            Click(game.uiGame.createBuilding.RList.itemsList.Cast<UICreateBuildingType>().First(c => c.type == ResourceType.Wood).clickArea);
+            Assert.Equal(BuildingType.Factory, game.map.GetTile(3, -1).building.type);
+            AssertStep(1, "The Wood Factory automatically takes Raw Wood");
+            Click(Overlay.TapClick);
+            Click(Overlay.TapClick);
+
+            Assert.IsType<CityTutorial>(game.taskControl.currentTask);
+            Assert.Equal(2, game.gameData.tutorialStep);
+            Assert.True(game.uiGame.tasks.gameObject.activeSelf);
+            Assert.Equal(game.taskControl.currentTask.title, game.uiGame.tasks.Description.text);
+            TapMap(0, 0);
+            AssertStep(2, "Welcome to our City!");
+            Click(Overlay.TapClick);
+            Click(Overlay.TapClick);
+            Click(game.uiGame.controls.metropolis.cityInfo);
+            AssertStep(2, "Also when you complete a City request");
+            Click(Overlay.TapClick);
+            Click(Overlay.TapClick);
+
+            Assert.IsType<TrainTutorial>(game.taskControl.currentTask);
+            TapMap(3, -1);
+            AssertStep(3, "To transfer resources you will need a train network.");
+            TapMap(3, 0);
+            Click(game.uiGame.controls.create.Station);
+            TapMap(0, 1);
+            Click(game.uiGame.controls.create.Station);
+            TapMap(2, 1);
+            Click(game.uiGame.controls.create.Track);
+            TapMap(1, 1);
+            Click(game.uiGame.controls.create.Track);
+            AssertStep(3, "Our small train network is ready!");
+            TapMap(3, 0);
+            Click(game.uiGame.controls.station.Create);
+            Assert.Single(game.map.trains);
+            AssertStep(3, "Your Train needs one or more destinations");
+            Click(game.uiGame.controls.train.GetTrainStopHex(game.map.GetTile(0, 1).building as TrainStation).Add);
+            AssertStep(3, "Stellar!");
+            Click(Overlay.TapClick);
+
+            Assert.IsType<ExtractorTutorial>(game.taskControl.currentTask);
+            Assert.Equal(4, game.gameData.tutorialStep);
+            Assert.Equal(game.taskControl.currentTask.title, game.uiGame.tasks.Description.text);
+
+            System.Threading.Thread.Sleep(5100); // the game saves when over five seconds of wall time have passed since its last save
+            Play.Run(31);
+            var loaded = Play.Start(folder);
+            Assert.IsType<ExtractorTutorial>(loaded.taskControl.currentTask);
+            // each step's first action brings its overlay; Skip then moves on by exactly one step
+            var starts = new System.Action[] { () => TapMap(3, -2), () => TapMap(3, -1), () => Click(loaded.uiGame.openTech),
+                () => Click(loaded.uiGame.openCards), () => TapMap(0, 0) };
+            for (int step = 4; step <= 8; step++)
+            {
+                Assert.Equal(step, loaded.gameData.tutorialStep);
+                Assert.Equal(loaded.taskControl.currentTask.title, loaded.uiGame.tasks.Description.text);
+                starts[step - 4]();
+                Assert.True(Overlay.gameObject.activeInHierarchy);
+                Click(Overlay.Skip);
+            }
+            Assert.IsType<CopperTrainTutorial>(loaded.taskControl.currentTask);
+            Assert.Equal(loaded.taskControl.currentTask.title, loaded.uiGame.tasks.Description.text);
+        }
+    }
+}
