@@ -94,7 +94,7 @@ namespace Tests
             Assert.Equal(4, game.gameData.tutorialStep);
             Assert.Equal(game.taskControl.currentTask.title, game.uiGame.tasks.Description.text);
 
-            System.Threading.Thread.Sleep(5100); // the game saves when over five seconds of wall time have passed since its last save
+            System.Threading.Thread.Sleep(6100); // the game saves when over five whole seconds of wall time have passed since its last save
             Play.Run(31);
             var loaded = Play.Start(folder);
             Assert.IsType<ExtractorTutorial>(loaded.taskControl.currentTask);
