@@ -168,6 +168,8 @@ namespace Host
                 Length(line, "batch1", 5);
                 Length(line, "batch2", 5);
             }
+            foreach (var pointer in new[] { ui.taskOverlays.Tutorial.Tutorial_ExtractorUpgrade, ui.taskOverlays.Tutorial.Tutorial_ExtractorBoost })
+                Child(pointer, "Count").AddComponent<TMPro.TextMeshProUGUI>();
             var list = ui.buildingList;
             list.TypeTemplate = Prefab<UIBuildingListType>("TypeItem");
             list.TypeTemplate.GetComponent<UIBuildingListType>().select = list.TypeTemplate.AddComponent<UITapButton>();

@@ -98,14 +98,38 @@ namespace Tests
             Play.Run(31);
             var loaded = Play.Start(folder);
             Assert.IsType<ExtractorTutorial>(loaded.taskControl.currentTask);
+            TapMap(3, -2);
+            AssertStep(4, "Extractors level affects how many resources");
+            Click(Overlay.TapClick);
+            Click(Overlay.TapClick);
+            var extractor = loaded.uiGame.controls.extractor;
+            int level = loaded.map.GetTile(3, -2).building.level;
+            for (int i = 0; i < 10; i++) Click(extractor.buttonUpdate);
+            Assert.Equal(level + 10, loaded.map.GetTile(3, -2).building.level);
+            AssertStep(4, "If you need to give a temporary boost");
+            for (int i = 0; i < 10; i++) Click(extractor.buttonProduce);
+            Play.Run(2);
+            Click(Overlay.TapClick);
+
+            TapMap(3, -1);
+            AssertStep(5, "Factories produce based on");
+            Click(Overlay.TapClick);
+            Click(Overlay.TapClick);
+            level = loaded.map.GetTile(3, -1).building.level;
+            for (int i = 0; i < 10; i++) Click(loaded.uiGame.controls.factory.buttonUpdate);
+            Assert.Equal(level + 10, loaded.map.GetTile(3, -1).building.level);
+            AssertStep(5, "The required resources have been increased.");
+            Play.Run(2);
+            Click(Overlay.TapClick);
+
             // each step's first action brings its overlay; Skip then moves on by exactly one step
-            var starts = new System.Action[] { () => TapMap(3, -2), () => TapMap(3, -1), () => Click(loaded.uiGame.openTech),
+            var starts = new System.Action[] { () => Click(loaded.uiGame.openTech),
                 () => Click(loaded.uiGame.openCards), () => TapMap(0, 0) };
-            for (int step = 4; step <= 8; step++)
+            for (int step = 6; step <= 8; step++)
             {
                 Assert.Equal(step, loaded.gameData.tutorialStep);
                 Assert.Equal(loaded.taskControl.currentTask.title, loaded.uiGame.tasks.Description.text);
-                starts[step - 4]();
+                starts[step - 6]();
                 Assert.True(Overlay.gameObject.activeInHierarchy);
                 Click(Overlay.Skip);
             }
