@@ -122,17 +122,37 @@ namespace Tests
             Play.Run(2);
             Click(Overlay.TapClick);
 
-            // each step's first action brings its overlay; Skip then moves on by exactly one step
-            var starts = new System.Action[] { () => Click(loaded.uiGame.openTech),
-                () => Click(loaded.uiGame.openCards), () => TapMap(0, 0) };
-            for (int step = 6; step <= 8; step++)
-            {
-                Assert.Equal(step, loaded.gameData.tutorialStep);
-                Assert.Equal(loaded.taskControl.currentTask.title, loaded.uiGame.tasks.Description.text);
-                starts[step - 6]();
-                Assert.True(Overlay.gameObject.activeInHierarchy);
-                Click(Overlay.Skip);
-            }
+            Click(loaded.uiGame.openTech);
+            Assert.True(loaded.uiGame.techTree.gameObject.activeSelf);
+            AssertStep(6, "Study the Tech Tree carefully");
+            for (int i = 0; i < 5; i++) Click(Overlay.TapClick);
+            Click(Overlay.UITech_Wood);
+            AssertStep(6, "In this panel you can see how much the Wood Factory costs");
+            Click(Overlay.TapClick);
+
+            Click(loaded.uiGame.openCards);
+            AssertStep(7, "SmarteX technology enhances");
+            Click(Overlay.TapClick);
+            Click(Overlay.TapClick);
+            Click(loaded.uiGame.cards.MyCards);
+            Click(Overlay.TapClick);
+            Click(loaded.uiGame.cards.Close);
+            TapMap(0, 0);
+            Click(loaded.uiGame.controls.metropolis.buttonCards);
+            AssertStep(7, "Here you can see all combatible SmarteX");
+            var row = (UICardRow)loaded.uiGame.cardsSelect.cardList.itemsList[0];
+            Click(row.cards[0].select);
+            Assert.True(loaded.map.GetArea(0, 0).metropolis.hasCard);
+            Play.Run(2);
+            AssertStep(7, "This SmarteX will now work with this City");
+            Click(Overlay.TapClick);
+
+            // Skip moves on by exactly one step
+            Assert.Equal(loaded.taskControl.currentTask.title, loaded.uiGame.tasks.Description.text);
+            TapMap(0, 0);
+            AssertStep(8, "");
+            Click(Overlay.Skip);
+            Assert.Equal(9, loaded.gameData.tutorialStep);
             Assert.IsType<CopperTrainTutorial>(loaded.taskControl.currentTask);
             Assert.Equal(loaded.taskControl.currentTask.title, loaded.uiGame.tasks.Description.text);
         }
