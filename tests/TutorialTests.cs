@@ -37,7 +37,25 @@ namespace Tests
         }
 
         [Fact]
-        public void TutorialStepsPlayThroughWithTheGamesButtonsAndSkipOneAtATime()
+        public void SkipEndsOneStepOnly()
+        {
+            var game = Play.Start();
+            Click(Overlay.Skip);
+            Assert.Equal(2, game.gameData.tutorialStep);
+            TapMap(0, 0);
+            AssertStep(2, "Welcome to our City!");
+            Click(Overlay.Skip);
+            Assert.Equal(6, game.gameData.tutorialStep); // the train, extractor and factory steps pass on without their buildings
+            Click(game.uiGame.openTech);
+            AssertStep(6, "Study the Tech Tree carefully");
+            Click(Overlay.Skip);
+            Assert.Equal(7, game.gameData.tutorialStep);
+            Assert.IsType<SmarteXTutorial>(game.taskControl.currentTask);
+            Assert.False(Overlay.gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void TutorialStepsPlayThroughWithTheGamesButtonsAndSurviveARestart()
         {
             var folder = Play.NewFolder();
             var game = Play.Start(folder);
@@ -147,11 +165,21 @@ namespace Tests
             AssertStep(7, "This SmarteX will now work with this City");
             Click(Overlay.TapClick);
 
-            // Skip moves on by exactly one step
             Assert.Equal(loaded.taskControl.currentTask.title, loaded.uiGame.tasks.Description.text);
             TapMap(0, 0);
             AssertStep(8, "");
-            Click(Overlay.Skip);
+            TapMap(2, 2);
+            Click(loaded.uiGame.controls.create.Extractor);
+            Assert.Equal(ResourceType.Water, loaded.map.GetTile(2, 2).building.GetProductionType());
+            TapMap(1, 2);
+            Click(loaded.uiGame.controls.create.Extractor);
+            Assert.Equal(ResourceType.Coal, loaded.map.GetTile(1, 2).building.GetProductionType());
+            TapMap(1, 0);
+            Click(loaded.uiGame.controls.create.Factory);
+            Click(loaded.uiGame.createBuilding.RList.itemsList.Cast<UICreateBuildingType>().First(c => c.type == ResourceType.Carbon).clickArea);
+            Assert.Equal(ResourceType.Carbon, loaded.map.GetTile(1, 0).building.GetProductionType());
+            Click(Overlay.TapClick);
+            Click(Overlay.TapClick);
             Assert.Equal(9, loaded.gameData.tutorialStep);
             Assert.IsType<CopperTrainTutorial>(loaded.taskControl.currentTask);
             Assert.Equal(loaded.taskControl.currentTask.title, loaded.uiGame.tasks.Description.text);

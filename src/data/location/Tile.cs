@@ -57,6 +57,7 @@ namespace meldenex.data.location{
 		public void SetBaseResourceType(ResourceType rtype){
 			this.baseResourceType = rtype;
 			this.resourceType = rtype;
+			DataChanged (SerializeType.Static);
 		}
 
 		public void AddBuilding(meldenex.industry.Building building){
