@@ -67,7 +67,7 @@ namespace Tests
 
             Click(options.SaveGame);
             Play.Run(2);
-            Assert.NotEqual("", options.LastSaveLabel.text);
+            Assert.StartsWith("Last Save: ", options.LastSaveLabel.text);
 
             game.map.cash = 5;
             Play.Run(10); // a new game can start ten seconds after the last one
