@@ -148,8 +148,6 @@ namespace Host
             controls.train.StationsList.ContentLayout = controls.train.StationsList.gameObject.AddComponent<VerticalLayoutGroup>();
             Length(controls.train, "TrainStationItems", 5);
             Length(controls.metropolis, "relations", 5);
-            foreach (var line in new[] { controls.extractor.productionLine, controls.factory.productionLine })
-            { Length(line, "batch1", 5); Length(line, "batch2", 5); }
             ui.changeResource.CellTemplate = Prefab<UIResourceType>("ResourceCell");
             ui.createBuilding.CellTemplate = Prefab<UICreateBuildingType>("BuildingCell");
             var cardRow = Prefab<UICardRow>("CardRow");
