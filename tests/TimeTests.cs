@@ -1,0 +1,99 @@
+using System;
+using meldenex.control;
+using meldenex.data;
+using meldenex.serialize;
+using meldenex.utils;
+using Xunit;
+
+namespace Tests
+{
+    public class TimeTests
+    {
+        /// <summary>A new game past its tutorial with a raw wood extractor whose full store sells what it makes.</summary>
+        static GameControl GameWithExtractor(string folder = null)
+        {
+            var game = Play.Start(folder);
+            Play.SkipTutorial();
+            Play.Tap(Play.FreeTile(ResourceType.RawWood));
+            game.uiGame.controls.create.Extractor.onClick.Invoke();
+            Play.Run(30);
+            return game;
+        }
+
+        /// <summary>Cash the running game earns in a second.</summary>
+        static double EarnedPerSecond(GameControl game)
+        {
+            double cash = game.map.cash;
+            Play.Run(10);
+            return (game.map.cash - cash) / 10;
+        }
+
+        /// <summary>Saves the map as last saved the given seconds ago.</summary>
+        static void SavedSecondsAgo(GameControl game, int seconds)
+        {
+            game.map.lastTimeStamp = DateTime.Now.AddSeconds(-seconds);
+            game.map.staticChanged = true;
+            game.map.DataChanged(SerializeType.Static);
+            SaveDataManager.SaveMap();
+        }
+
+        /// <summary>Runs frames until the time-travel screen, opened a second after the load, has closed again.</summary>
+        static void RunWhileTravelling(GameControl game)
+        {
+            Play.Run(1);
+            for (int i = 0; i < 60 && game.uiGame.timeTravel.gameObject.activeSelf; i++) Play.Run(1);
+        }
+
+        /// <summary>Asserts the resume window shows the time away and the earnings added to the cash.</summary>
+        static void AssertResumed(GameControl game, double cashBefore, string away, double expected)
+        {
+            var resume = game.uiGame.resume;
+            Assert.False(game.uiGame.timeTravel.gameObject.activeSelf);
+            Assert.True(resume.gameObject.activeSelf);
+            Assert.Equal(away, resume.TimeLabel.text);
+            Assert.InRange(resume.amount, expected * 0.9, expected * 1.1);
+            Assert.Equal(resume.amount.FormatNumber(false), resume.EarningLabel.text);
+            Assert.InRange((double)game.map.cash - cashBefore, resume.amount, resume.amount + 1000);
+            double cash = game.map.cash;
+            Play.Run(3);
+            Assert.True(game.map.cash > cash);
+        }
+
+        [Fact]
+        public void LoadingAfterHoursAwayTravelsThatTimeAndShowsTheEarnings()
+        {
+            var folder = Play.NewFolder();
+            var game = GameWithExtractor(folder);
+            double perSecond = EarnedPerSecond(game);
+            Assert.True(perSecond > 0);
+            SavedSecondsAgo(game, 2 * 3600);
+            double cash = game.map.cash;
+
+            var loaded = Play.Start(folder);
+            Play.Run(2);
+            Assert.True(loaded.uiGame.timeTravel.gameObject.activeSelf);
+            Assert.EndsWith("%", loaded.uiGame.timeTravel.progress.text);
+            RunWhileTravelling(loaded);
+            AssertResumed(loaded, cash, "You were away for 120 minutes", perSecond * 2 * 3600);
+        }
+
+        [Fact]
+        public void AbsencesAreCappedAtTwelveHoursAndShortOnesAreNotTravelled()
+        {
+            var folder = Play.NewFolder();
+            var game = GameWithExtractor(folder);
+            SavedSecondsAgo(game, 20 * 60);
+            var loaded = Play.Start(folder);
+            Play.Run(3);
+            Assert.False(loaded.uiGame.timeTravel.gameObject.activeSelf);
+            Assert.False(loaded.uiGame.resume.gameObject.activeSelf);
+
+            double perSecond = EarnedPerSecond(loaded);
+            SavedSecondsAgo(loaded, 30 * 3600);
+            double cash = loaded.map.cash;
+            loaded = Play.Start(folder);
+            RunWhileTravelling(loaded);
+            AssertResumed(loaded, cash, "You were away for 720 minutes", perSecond * 12 * 3600);
+        }
+    }
+}
