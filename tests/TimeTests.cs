@@ -3,6 +3,7 @@ using meldenex.control;
 using meldenex.data;
 using meldenex.serialize;
 using meldenex.utils;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -94,6 +95,27 @@ namespace Tests
             loaded = Play.Start(folder);
             RunWhileTravelling(loaded);
             AssertResumed(loaded, cash, "You were away for 720 minutes", perSecond * 12 * 3600);
+        }
+
+        [Fact]
+        public void ResumingAfterAnHourPausedTravelsThatHour()
+        {
+            var game = GameWithExtractor();
+            double perSecond = EarnedPerSecond(game);
+            Engine.Broadcast("OnApplicationPause", true);
+            game.gameData.lastPauseTime = game.gameData.lastPauseTime.AddMinutes(-10);
+            Engine.Broadcast("OnApplicationPause", false);
+            Play.Run(2);
+            Assert.False(game.uiGame.timeTravel.gameObject.activeSelf);
+            Assert.False(game.uiGame.resume.gameObject.activeSelf);
+
+            double cash = game.map.cash;
+            Engine.Broadcast("OnApplicationPause", true);
+            game.gameData.lastPauseTime = game.gameData.lastPauseTime.AddHours(-1);
+            Engine.Broadcast("OnApplicationPause", false);
+            Assert.True(game.uiGame.timeTravel.gameObject.activeSelf);
+            RunWhileTravelling(game);
+            AssertResumed(game, cash, "You were away for 60 minutes", perSecond * 3600);
         }
     }
 }
