@@ -157,6 +157,7 @@ namespace Host
             Length(ui.cards, "CardPacks", 4);
             Length(ui.cards, "CardPacksNums", 4);
             Length(ui.cards, "RevealCards", 3);
+            Child(ui.store.mScrollRect.gameObject, "Viewport").AddComponent<Mask>();
             Length(ui.dailyReward, "rewards", 8);
             Length(ui.buyAmount, "Choices", 5);
             Length(ui.buyAmount, "ChoicesLabels", 5);

@@ -117,5 +117,61 @@ namespace Tests
             RunWhileTravelling(game);
             AssertResumed(game, cash, "You were away for 60 minutes", perSecond * 3600);
         }
+
+        /// <summary>A tap on a button, which reaches it only while it is interactable.</summary>
+        static void Tap(UnityEngine.UI.Button button)
+        {
+            if (button.interactable) button.onClick.Invoke();
+            Play.Run(0.2f);
+        }
+
+        [Fact]
+        public void TheTimeMachineSpendsCrystalsToTravelTheChosenHours()
+        {
+            var game = GameWithExtractor();
+            double perSecond = EarnedPerSecond(game);
+            var machine = game.uiGame.timeMachine;
+            game.gameData.crystals = 3;
+            Tap(game.uiGame.openTimeMachine);
+            Assert.True(machine.gameObject.activeSelf);
+            Assert.Equal("0/3", machine.crystals.text);
+            machine.timeAmount.value = 2;
+            Assert.Equal("2/3", machine.crystals.text);
+            Assert.Equal("2", machine.time.text);
+
+            var prestige = game.map.lastPrestige;
+            double cash = game.map.cash;
+            Tap(machine.confirm);
+            Assert.False(machine.gameObject.activeSelf);
+            Assert.True(game.uiGame.timeTravel.gameObject.activeSelf);
+            Assert.Equal(1, (int)game.gameData.crystals);
+            Assert.Equal(prestige.AddHours(-2), game.map.lastPrestige);
+            RunWhileTravelling(game);
+            AssertResumed(game, cash, "You were away for 120 minutes", perSecond * 2 * 3600);
+        }
+
+        [Fact]
+        public void WithTooFewCrystalsTheConfirmDoesNothingAndBuyOpensTheStore()
+        {
+            var game = GameWithExtractor();
+            var machine = game.uiGame.timeMachine;
+            game.gameData.crystals = 1;
+            Tap(game.uiGame.openTimeMachine);
+            machine.timeAmount.value = 2;
+            Assert.False(machine.confirm.interactable);
+            Assert.False(machine.warning.gameObject.activeSelf);
+            Tap(machine.confirm);
+            Assert.True(machine.gameObject.activeSelf);
+            Assert.False(game.uiGame.timeTravel.gameObject.activeSelf);
+            Assert.Equal(1, (int)game.gameData.crystals);
+
+            game.gameData.crystals = 0;
+            machine.timeAmount.value = 1;
+            Assert.False(machine.confirm.interactable);
+            Assert.True(machine.warning.gameObject.activeSelf);
+            Tap(machine.buy);
+            Assert.False(machine.gameObject.activeSelf);
+            Assert.True(game.uiGame.store.gameObject.activeSelf);
+        }
     }
 }
