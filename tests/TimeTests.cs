@@ -173,5 +173,18 @@ namespace Tests
             Assert.False(machine.gameObject.activeSelf);
             Assert.True(game.uiGame.store.gameObject.activeSelf);
         }
+
+        [Fact]
+        public void AJumpTheFramesAlreadyCoverEndsTheTravel()
+        {
+            var game = GameWithExtractor();
+            double perSecond = EarnedPerSecond(game);
+            double cash = game.map.cash;
+            Engine.Broadcast("OnApplicationPause", true);
+            game.gameData.lastPauseTime = game.gameData.lastPauseTime.AddSeconds(-1560);
+            Engine.Broadcast("OnApplicationPause", false);
+            Play.Run(5, 1 / 60f);
+            AssertResumed(game, cash, "You were away for 26 minutes", perSecond * 1560);
+        }
     }
 }

@@ -179,7 +179,13 @@ namespace meldenex.control
         private void CalculateRemaining()
         {
             var remainingSeconds = seconds - secondsPassed;
-            if (remainingSeconds <= 0) return;
+            if (remainingSeconds <= 0)
+            {
+                CalculateRemainingMoney();
+                Clear();
+                if (warpEvent != null) warpEvent(WarpEventType.Complete);
+                return;
+            }
             int j, i;
             var trainLength = -1;
             var extractorsLength = extractorBuildings.Count - 1;
