@@ -129,6 +129,12 @@ namespace Tests
         public void TheTimeMachineSpendsCrystalsToTravelTheChosenHours()
         {
             var game = GameWithExtractor();
+            game.map.cash = 20000000d;
+            Play.Tap(Play.FreeTile(ResourceType.Coal));
+            game.uiGame.controls.create.Special.onClick.Invoke();
+            Tap(game.uiGame.createBuilding.CreateLauncher.clickArea);
+            var pad = Assert.Single(game.map.launchBuildings);
+            var launch = pad.lastLaunch;
             double perSecond = EarnedPerSecond(game);
             var machine = game.uiGame.timeMachine;
             game.gameData.crystals = 3;
@@ -146,6 +152,7 @@ namespace Tests
             Assert.True(game.uiGame.timeTravel.gameObject.activeSelf);
             Assert.Equal(1, (int)game.gameData.crystals);
             Assert.Equal(prestige.AddHours(-2), game.map.lastPrestige);
+            Assert.Equal(launch.AddHours(-2), pad.lastLaunch);
             RunWhileTravelling(game);
             AssertResumed(game, cash, "You were away for 120 minutes", perSecond * 2 * 3600);
         }
