@@ -1,6 +1,10 @@
 // Jobs the game's server serves: cloud save and load, daily reward, zeppelin, cards, store, ads.
+using System;
 using System.IO;
 using System.Text.Json;
+using System.Text.Json.Nodes;
+using Host;
+using meldenex.control;
 using UnityEngine;
 using Xunit;
 
@@ -11,6 +15,42 @@ namespace Tests
         static string ServerFile => Path.Combine(Application.persistentDataPath, "gamesparks.json");
 
         static JsonElement Cloud() => JsonDocument.Parse(File.ReadAllText(ServerFile)).RootElement.GetProperty("progress");
+
+        /// <summary>Sets a value in the stand-in server's state file of the given data folder.</summary>
+        static void SetServer(string folder, Action<JsonNode> change)
+        {
+            var file = Path.Combine(folder, "gamesparks.json");
+            var state = JsonNode.Parse(File.ReadAllText(file));
+            change(state);
+            File.WriteAllText(file, state.ToJsonString());
+        }
+
+        /// <summary>Builds the scene on a data folder without waiting for a map (the start may wait for the player).</summary>
+        static GameControl Open(string folder)
+        {
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", folder);
+            var game = SceneBuilder.Build();
+            Play.Run(2);
+            return game;
+        }
+
+        static void SkipTutorialStep()
+        {
+            GameControl.game.uiGame.taskOverlays.Tutorial.Skip.onClick.Invoke();
+            Play.Run(1);
+        }
+
+        /// <summary>A new game (saved locally at its start) past its first tutorial step saved to the cloud from its options; returns its data folder.</summary>
+        static string SavedToCloud()
+        {
+            var folder = Play.NewFolder();
+            var game = Play.Start(folder);
+            SkipTutorialStep();
+            game.uiGame.openOptions.onClick.Invoke();
+            game.uiGame.options.SaveGame.onClick.Invoke();
+            Play.Run(1);
+            return folder;
+        }
 
         [Fact]
         public void SaveGameAndEveryTenMinutesSendTheGameToTheCloud()
@@ -29,6 +69,41 @@ namespace Tests
             Play.Run(600, 1);
             Assert.StartsWith("Last Save: ", options.LastSaveLabel.text);
             Assert.True(Cloud().GetProperty("sts").GetInt64() >= sts);
+        }
+    
+        [Fact]
+        public void WithoutALocalSaveTheStartLoadsTheCloudGame()
+        {
+            var cloud = SavedToCloud();
+            var folder = Play.NewFolder();
+            Directory.CreateDirectory(folder);
+            File.Copy(Path.Combine(cloud, "gamesparks.json"), Path.Combine(folder, "gamesparks.json"));
+            SetServer(folder, s => s["progress"]["sts"] = 4000);
+
+            var game = Play.Start(folder);
+            Assert.Equal(2, game.gameData.tutorialStep);
+        }
+
+        [Fact]
+        public void WhenTheCloudIsAheadTheWelcomeScreenOffersBoth()
+        {
+            var folder = SavedToCloud();
+            SetServer(folder, s => s["progress"]["sts"] = 4000);
+
+            var game = Open(folder);
+            var welcome = game.uiGame.welcome;
+            Assert.True(welcome.Conflict.activeSelf);
+            Assert.Equal("1h 06m", welcome.RemoteTime.text);
+            welcome.Remote.onClick.Invoke();
+            Play.Run(2);
+            Assert.False(welcome.Conflict.activeSelf);
+            Assert.Equal(2, game.gameData.tutorialStep);
+
+            game = Open(folder);
+            Assert.True(game.uiGame.welcome.Conflict.activeSelf);
+            game.uiGame.welcome.Local.onClick.Invoke();
+            Play.Run(2);
+            Assert.Equal(1, game.gameData.tutorialStep);
         }
     }
 }
