@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using CodeStage.AntiCheat.ObscuredTypes;
 using Host;
 using meldenex.control;
 using UnityEngine;
@@ -82,6 +83,11 @@ namespace Tests
 
             var game = Play.Start(folder);
             Assert.Equal(2, game.gameData.tutorialStep);
+
+            // the day's first load sends the whole game again, every planet in its own document
+            Play.Run(11);
+            Assert.NotEqual(4000, Cloud().GetProperty("sts").GetInt64());
+            Assert.True(Cloud().GetProperty("0").TryGetProperty("ars", out _));
         }
 
         [Fact]
@@ -104,6 +110,21 @@ namespace Tests
             game.uiGame.welcome.Local.onClick.Invoke();
             Play.Run(2);
             Assert.Equal(1, game.gameData.tutorialStep);
+        }
+
+        [Fact]
+        public void ACloudSaveInTheOldFormatLoadsThroughItsLoader()
+        {
+            var folder = Play.NewFolder();
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "gamesparks.json"), "{\"progress\": {\"lvr\": 0.56, \"sts\": 4000," +
+                " \"sms\": {\"cry\": 7}, \"tsm\": {\"lvl\": 10}, \"earth\": {\"cash\": 12345," +
+                " \"ars\": [{\"art\": 0, \"row\": 0, \"col\": 0, \"id\": 0, \"val\": true}]}}}");
+
+            var game = Play.Start(folder);
+            Assert.Equal(12345d, (double)game.map.cash);
+            Assert.Equal(7, (int)game.gameData.crystals);
+            Assert.True(ObscuredPrefs.HasKey("map0"));
         }
     }
 }
