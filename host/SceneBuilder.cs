@@ -61,6 +61,7 @@ namespace Host
             foreach (var window in scene.GetComponentsInChildren<UIWindow>(true)) window.gameObject.SetActive(false);
             foreach (var window in new MonoBehaviour[] { game.uiGame.agreement, game.uiGame.welcome, game.uiGame.timeTravel, game.uiGame.keyReward, game.uiGame.rateUs, game.uiGame.changeResourceHelp, game.uiGame.controls.fabricator })
                 window.gameObject.SetActive(false);
+            game.uiGame.taskOverlays.Tutorial.gameObject.SetActive(false);
 
             scene.SetActive(true);
             return game;
@@ -159,6 +160,8 @@ namespace Host
             Length(ui.cards, "RevealCards", 3);
             Child(ui.store.mScrollRect.gameObject, "Viewport").AddComponent<Mask>();
             Length(ui.dailyReward, "rewards", 8);
+            var days = Child(ui.dailyReward.gameObject, "Days");
+            for (int i = 0; i < 8; i++) ui.dailyReward.rewards[i] = Child(days, "Day" + (i + 1)).AddComponent<UIDailyRewardSlot>();
             Length(ui.buyAmount, "Choices", 5);
             Length(ui.buyAmount, "ChoicesLabels", 5);
             Length(ui.buyAmount, "ChoicesSelected", 5);

@@ -6,6 +6,7 @@ using System.Text.Json.Nodes;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Host;
 using meldenex.control;
+using meldenex.data;
 using UnityEngine;
 using Xunit;
 
@@ -125,6 +126,45 @@ namespace Tests
             Assert.Equal(12345d, (double)game.map.cash);
             Assert.Equal(7, (int)game.gameData.crystals);
             Assert.True(ObscuredPrefs.HasKey("map0"));
+        }
+
+        /// <summary>Ends the tutorial's steps with the overlay's Skip button, as a player would.</summary>
+        static void SkipTutorial()
+        {
+            for (int i = 0; i < 12 && GameControl.game.taskControl.currentTask?.type == TaskType.Tutorial; i++)
+                SkipTutorialStep();
+        }
+
+        [Fact]
+        public void TheDailyRewardShowsTheDaysInARowAndCollectGrantsItOncePerDay()
+        {
+            var cloud = Play.NewFolder();
+            Play.Start(cloud);
+            SkipTutorial();
+            GameControl.game.uiGame.openOptions.onClick.Invoke();
+            GameControl.game.uiGame.options.SaveGame.onClick.Invoke();
+            Play.Run(1);
+            var folder = Play.NewFolder();
+            Directory.CreateDirectory(folder);
+            File.Copy(Path.Combine(cloud, "gamesparks.json"), Path.Combine(folder, "gamesparks.json"));
+            long yesterday = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 86400;
+            SetServer(folder, s => { s["progress"]["sts"] = 4000; s["lastDaily"] = yesterday; s["daysInARow"] = 2; });
+
+            var game = Play.Start(folder);
+            var daily = game.uiGame.dailyReward;
+            Assert.True(daily.gameObject.activeSelf);
+            Assert.Equal("Collected!", daily.rewards[1].labelAmount.text);
+            Assert.Equal("Day 3", daily.rewards[2].labelDay.text);
+            Assert.Equal("x 1", daily.rewards[2].labelAmount.text);
+            Assert.Equal("10", daily.rewards[7].labelAmount.text);
+            int crystals = game.gameData.crystals;
+            daily.Collect.onClick.Invoke();
+            Play.Run(11);
+            Assert.False(daily.gameObject.activeSelf);
+            Assert.Equal(crystals + 1, (int)game.gameData.crystals);
+
+            game = Play.Start(folder);
+            Assert.False(game.uiGame.dailyReward.gameObject.activeSelf);
         }
     }
 }
