@@ -7,6 +7,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using Host;
 using meldenex.control;
 using meldenex.data;
+using meldenex.utils;
 using UnityEngine;
 using Xunit;
 
@@ -165,6 +166,43 @@ namespace Tests
 
             game = Play.Start(folder);
             Assert.False(game.uiGame.dailyReward.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheZeppelinCrossesEveryMinuteAndItsCratePaysAndSpinsTheWheel()
+        {
+            var game = Play.Start();
+            SkipTutorial();
+            Play.Run(61);
+            Assert.True(game.hexMap.zeppelin.isActive);
+            double cash = game.map.cash, pay = game.map.cashSession * 0.04f;
+
+            game.DropCrate();
+            Assert.False(game.hexMap.zeppelin.gameObject.activeSelf);
+            Assert.True(game.uiGame.taskOverlays.ZeppelinCrate.gameObject.activeSelf);
+            Play.Run(2);
+            var reward = game.uiGame.zeppelinReward;
+            Assert.True(reward.gameObject.activeSelf);
+            Assert.Equal(cash + pay, (double)game.map.cash);
+            Assert.Equal(pay.FormatNumber(true), reward.Reward1.label.text);
+            Assert.Equal("Watch Video\nTo Spin", reward.WatchAdLabel.text);
+
+            reward.WatchAd.onClick.Invoke();
+            Play.Run(7);
+            Assert.True(reward.Reward2.gameObject.activeSelf);
+            Assert.Equal("+10", reward.Reward2.label.text);
+            Assert.Equal(10, game.gameData.cola);
+            reward.Close.onClick.Invoke();
+
+            // the wheel waits for its cool-down (the server's clock is real: the spin was 100 s ago);
+            // the next zeppelin comes three minutes later
+            SetServer(Application.persistentDataPath, s => s["lastZeppelin"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 100);
+            Play.Run(180);
+            Assert.True(game.hexMap.zeppelin.isActive);
+            game.DropCrate();
+            Play.Run(2);
+            Assert.Equal("Next Spin\nin 6m", reward.WatchAdLabel.text);
+            Assert.False(reward.WatchAd.interactable);
         }
     }
 }
