@@ -16,6 +16,7 @@ using meldenex.assets;
 using meldenex.assets.values;
 using meldenex.control;
 using meldenex.control.platforms;
+using meldenex.data;
 using meldenex.map;
 using meldenex.map.moving;
 using meldenex.ui;
@@ -156,6 +157,9 @@ namespace Host
             ui.cards.CardTemplate = cardRow;
             ui.cardsSelect.CardTemplate = cardRow;
             Length(ui.cards, "CardPacks", 4);
+            for (int i = 0; i < 4; i++) (ui.cards.CardPacks[i] = Child(ui.cards.CardPacksPage, "Pack" + i).AddComponent<UICardPack>()).type = (CardPackType)i;
+            ui.cards.DropTarget.gameObject.AddComponent<Image>();
+            ui.gameObject.AddComponent<Canvas>();
             Length(ui.cards, "CardPacksNums", 4);
             Length(ui.cards, "RevealCards", 3);
             Child(ui.store.mScrollRect.gameObject, "Viewport").AddComponent<Mask>();

@@ -9,6 +9,7 @@ using meldenex.control;
 using meldenex.data;
 using meldenex.utils;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Tests
@@ -203,6 +204,41 @@ namespace Tests
             Play.Run(2);
             Assert.Equal("Next Spin\nin 6m", reward.WatchAdLabel.text);
             Assert.False(reward.WatchAd.interactable);
+        }
+
+        [Fact]
+        public void TheFreePackComesOnItsCoolDownAndOpensOnTheDropTarget()
+        {
+            var game = Play.Start();
+            SkipTutorial();
+            var cards = game.uiGame.cards;
+            game.uiGame.openCards.onClick.Invoke();
+            Play.Run(1);
+            Assert.True(cards.gameObject.activeSelf);
+            Assert.Equal("Watch Video\nGet Free Pack", cards.WatchAdLabel.text);
+            cards.WatchAd.onClick.Invoke();
+            Play.Run(1);
+            var pack = cards.CardPacks[0];
+            Assert.True(pack.gameObject.activeSelf);
+            Assert.Equal("1", cards.CardPacksNums[0].text);
+
+            var drag = new PointerEventData(EventSystem.current) { position = cards.DropTarget.transform.position };
+            pack.OnBeginDrag(drag);
+            pack.OnDrag(drag);
+            pack.OnEndDrag(drag);
+            Play.Run(2);
+            Assert.True(cards.RevealedCards.activeSelf);
+            Assert.Equal(3, game.cards.myCards.Count);
+            Assert.All(cards.RevealCards, card => Assert.True(card.gameObject.activeSelf));
+            Assert.Equal("0", cards.CardPacksNums[0].text);
+
+            // the next free pack waits for its cool-down (the server's clock is real: the last was 790 s ago)
+            SetServer(Application.persistentDataPath, s => s["lastFreePack"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 790);
+            cards.Close.onClick.Invoke();
+            game.uiGame.openCards.onClick.Invoke();
+            Play.Run(1);
+            Assert.StartsWith("Next Pack\nin 7h", cards.WatchAdLabel.text);
+            Assert.False(cards.WatchAd.interactable);
         }
     }
 }
