@@ -7,6 +7,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using Host;
 using meldenex.control;
 using meldenex.data;
+using meldenex.ui.components;
 using meldenex.utils;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -239,6 +240,41 @@ namespace Tests
             Play.Run(1);
             Assert.StartsWith("Next Pack\nin 7h", cards.WatchAdLabel.text);
             Assert.False(cards.WatchAd.interactable);
+        }
+
+        [Fact]
+        public void ACardOnABuildingChangesItAndRemovingItCostsTechPoints()
+        {
+            var folder = Play.NewFolder();
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "gamesparks.json"), "{\"cards\": [\"95okl9xa8ris5vqbk7puvczp\"]}");
+            var game = Play.Start(folder);
+            SkipTutorial();
+            var city = game.map.GetArea(0, 0).metropolis;
+            Play.Tap(city.tile);
+            game.uiGame.controls.metropolis.buttonCards.onClick.Invoke();
+            Play.Run(1);
+            var select = game.uiGame.cardsSelect;
+            Assert.True(select.gameObject.activeSelf);
+            Assert.Equal(0d, (double)game.map.techPoints);
+
+            // the owned card, a city's tech earner, placed on the city makes it earn a tech point a second
+            ((UICardRow)select.cardList.itemsList[0]).cards[0].select.onClick.Invoke();
+            Play.Run(20);
+            Assert.True(city.hasCard);
+            Assert.True(select.PlacedCard.gameObject.activeSelf);
+            Assert.Equal("30", select.labelRemoveCost.text.Trim());
+            double points = game.map.techPoints;
+            Assert.InRange(points, 19, 21);
+
+            select.RemoveCard.onClick.Invoke();
+            Assert.True(city.hasCard);
+            Play.Run(15);
+            points = game.map.techPoints;
+            select.RemoveCard.onClick.Invoke();
+            Assert.False(city.hasCard);
+            Assert.Equal(points - 30, (double)game.map.techPoints);
+            Assert.False(select.PlacedCard.gameObject.activeSelf);
         }
     }
 }
