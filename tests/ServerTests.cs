@@ -276,5 +276,57 @@ namespace Tests
             Assert.Equal(points - 30, (double)game.map.techPoints);
             Assert.False(select.PlacedCard.gameObject.activeSelf);
         }
+
+        /// <summary>A saved game loaded again, its player holding the given Rocket Cola on the server.</summary>
+        static GameControl StartWithCola(long cola)
+        {
+            var folder = Play.NewFolder();
+            Play.Start(folder);
+            SetServer(folder, s => s["currencies"]["RC"] = cola);
+            var game = Play.Start(folder);
+            SkipTutorial();
+            return game;
+        }
+
+        [Fact]
+        public void ABoosterBoughtWithColaTakesItAndGivesItsEffect()
+        {
+            var game = StartWithCola(15);
+            Assert.Equal(15, game.gameData.cola);
+            var store = game.uiGame.store;
+            game.uiGame.openShop.onClick.Invoke();
+            Play.Run(1);
+            Assert.Equal("15", store.colaAmount.text);
+            int crystals = game.gameData.crystals;
+            store.BuyCrystals2.onClick.Invoke();
+            Play.Run(1);
+            Assert.Equal(crystals + 2, (int)game.gameData.crystals);
+            Assert.Equal(5, game.gameData.cola);
+            Assert.True(game.uiGame.succesfulPurchase.gameObject.activeSelf);
+
+            // with too little cola the confirm leads to the cola section
+            game.uiGame.openShop.onClick.Invoke();
+            store.BuyCrystals2.onClick.Invoke();
+            Play.Run(1);
+            Assert.Equal(crystals + 2, (int)game.gameData.crystals);
+            var confirm = game.uiGame.notEnoughCola;
+            Assert.True(confirm.gameObject.activeSelf);
+            confirm.confirm.onClick.Invoke();
+            Play.Run(1);
+            Assert.False(confirm.gameObject.activeSelf);
+            Assert.True(store.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ColaBoughtWithRealMoneyIsRefusedAndThePlayerIsTold()
+        {
+            var game = StartWithCola(5);
+            game.uiGame.buyCola.onClick.Invoke();
+            game.uiGame.store.cola1.onClick.Invoke();
+            Play.Run(2);
+            Assert.Equal(5, game.gameData.cola);
+            Assert.True(game.uiGame.alert.gameObject.activeSelf);
+            Assert.Equal("Purchase failed!", game.uiGame.alert.label.text);
+        }
     }
 }
