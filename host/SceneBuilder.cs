@@ -63,6 +63,7 @@ namespace Host
             foreach (var window in new MonoBehaviour[] { game.uiGame.agreement, game.uiGame.welcome, game.uiGame.timeTravel, game.uiGame.keyReward, game.uiGame.rateUs, game.uiGame.changeResourceHelp, game.uiGame.controls.fabricator })
                 window.gameObject.SetActive(false);
             game.uiGame.taskOverlays.Tutorial.gameObject.SetActive(false);
+            game.uiGame.tvBoost.gameObject.SetActive(true);
 
             scene.SetActive(true);
             return game;

@@ -328,5 +328,27 @@ namespace Tests
             Assert.True(game.uiGame.alert.gameObject.activeSelf);
             Assert.Equal("Purchase failed!", game.uiGame.alert.label.text);
         }
+
+        [Fact]
+        public void TheTVBoostDoublesProductionForItsTimeAndCountsDownOnTheHud()
+        {
+            var game = Play.Start();
+            SkipTutorial();
+            var hud = game.uiGame.tvBoost;
+            hud.OpenTV.onClick.Invoke();
+            var tv = game.uiGame.tvPanel;
+            Assert.True(tv.gameObject.activeSelf);
+            tv.WatchAd.onClick.Invoke();
+            Play.Run(120, 1);
+            Assert.Equal(2, game.gameData.boostGoldMultiplier);
+            Assert.True(hud.Time.gameObject.activeSelf);
+            Assert.False(hud.Play.activeSelf);
+            Assert.Equal("58m", hud.Time.text);
+
+            Play.Run(3500, 1);
+            Assert.False(game.gameData.tvBoost);
+            Assert.Equal(1, game.gameData.boostGoldMultiplier);
+            Assert.True(hud.Play.activeSelf);
+        }
     }
 }
