@@ -161,7 +161,6 @@ namespace Host
             for (int i = 0; i < 4; i++) (ui.cards.CardPacks[i] = Child(ui.cards.CardPacksPage, "Pack" + i).AddComponent<UICardPack>()).type = (CardPackType)i;
             ui.cards.DropTarget.gameObject.AddComponent<Image>();
             ui.gameObject.AddComponent<Canvas>();
-            Child(ui.store.mScrollRect.gameObject, "Viewport").AddComponent<Mask>();
             Length(ui.cards, "CardPacksNums", 4);
             Length(ui.cards, "RevealCards", 3);
             Child(ui.store.mScrollRect.gameObject, "Viewport").AddComponent<Mask>();
