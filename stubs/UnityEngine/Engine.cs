@@ -30,6 +30,7 @@ namespace UnityEngine
             foreach (var go in objects.ToList()) DestroyNow(go);
             objects.Clear(); ticking.Clear(); coroutines.Clear(); toDestroy.Clear(); invocations.Clear();
             Time.Reset();
+            Random.InitState(12345);
             frameCount = 0;
             ResetHooks?.Invoke();
         }
