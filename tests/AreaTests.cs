@@ -13,7 +13,7 @@ namespace Tests
         public void AKeyUnlocksALockedAreaAndWithoutOneNothingHappens()
         {
             var game = Play.Start();
-            CityTests.SkipTutorial(game);
+            Play.SkipTutorial();
             var ui = game.uiGame.controls.unlock;
             var marker = Play.FindTile(t => t.building is UnlockBuilding);
             var area = marker.area;
@@ -48,7 +48,7 @@ namespace Tests
         public void PrestigeGivesTechPointsOnAFreshMapKeepingResetsBoostsAndColonists()
         {
             var game = Play.Start();
-            CityTests.SkipTutorial(game);
+            Play.SkipTutorial();
             var city = game.map.GetArea(0, 0).metropolis;
             CityTests.Build(game, CityTests.Around(game, city.tile)[0]);
             var old = game.map;
@@ -83,7 +83,7 @@ namespace Tests
         public void SpecialTechPurchasesSpendPointsAndAreRefusedBelowTheirCost()
         {
             var game = Play.Start();
-            CityTests.SkipTutorial(game);
+            Play.SkipTutorial();
             var map = game.map;
             var ui = game.uiGame.specialTech;
             game.uiGame.openSpecial.onClick.Invoke();

@@ -12,16 +12,6 @@ namespace Tests
 {
     public class CityTests
     {
-        /// <summary>Ends the tutorial's steps with its Skip button, as a player may.</summary>
-        internal static void SkipTutorial(GameControl game)
-        {
-            for (int i = 0; i < 40 && game.taskControl.currentTask?.type == TaskType.Tutorial; i++)
-            {
-                game.uiGame.taskOverlays.Tutorial.Skip.onClick.Invoke();
-                Play.Run(0.5f);
-            }
-        }
-
         /// <summary>Builds on a tile through the create panel: an extractor, or a factory of the given type.</summary>
         internal static void Build(GameControl game, Tile tile, ResourceType factory = ResourceType.NULL)
         {
@@ -43,7 +33,7 @@ namespace Tests
         {
             UnityEngine.Random.InitState(12345);
             var game = Play.Start();
-            SkipTutorial(game);
+            Play.SkipTutorial();
             var city = game.map.GetArea(0, 0).metropolis;
             var ui = game.uiGame.controls.metropolis;
             Assert.Equal(ResourceType.Wood, city.factoryResource.ingredient1.type);
@@ -86,7 +76,7 @@ namespace Tests
         public void CityUpgradeRunsItsTimerAndTechBoostSpendsPoints()
         {
             var game = Play.Start();
-            SkipTutorial(game);
+            Play.SkipTutorial();
             var city = game.map.GetArea(0, 0).metropolis;
             var ui = game.uiGame.controls.metropolis;
             Play.Tap(city.tile);

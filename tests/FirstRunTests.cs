@@ -8,13 +8,6 @@ namespace Tests
 {
     public class FirstRunTests
     {
-        static void Click(Button button)
-        {
-            Assert.True(button.gameObject.activeInHierarchy, button.name + " is not shown");
-            button.onClick.Invoke();
-            Play.Run(0.2f);
-        }
-
         [Fact]
         public void AgreementShowsUntilAcceptedThenNotAgain()
         {
@@ -23,12 +16,12 @@ namespace Tests
             var agreement = game.uiGame.agreement;
             Assert.True(agreement.gameObject.activeSelf);
             Assert.False(agreement.Play.interactable);
-            Click(agreement.Play);
+            Play.Click(agreement.Play);
             Assert.True(agreement.gameObject.activeSelf);
 
             agreement.Agree.isOn = true;
             Assert.True(agreement.Play.interactable);
-            Click(agreement.Play);
+            Play.Click(agreement.Play);
             Assert.False(agreement.gameObject.activeSelf);
 
             Assert.False(Play.Start(folder).uiGame.agreement.gameObject.activeSelf);
@@ -45,7 +38,7 @@ namespace Tests
             PlayerPrefs.SetString("rateTime", DateTime.Now.AddDays(-1).Ticks.ToString()); // the five days have passed
             Play.Run(600);
             Assert.True(rateUs.gameObject.activeSelf);
-            Click(rateUs.ButtonLater);
+            Play.Click(rateUs.ButtonLater);
             Assert.False(rateUs.gameObject.activeSelf);
             Play.Run(600);
             Assert.False(rateUs.gameObject.activeSelf);
@@ -53,7 +46,7 @@ namespace Tests
             PlayerPrefs.SetString("rateTime", DateTime.Now.AddDays(-1).Ticks.ToString());
             Play.Run(600);
             Assert.True(rateUs.gameObject.activeSelf);
-            Click(rateUs.ButtonNo);
+            Play.Click(rateUs.ButtonNo);
             PlayerPrefs.SetString("rateTime", DateTime.Now.AddDays(-1).Ticks.ToString());
             Play.Run(600);
             Assert.False(rateUs.gameObject.activeSelf);
@@ -63,10 +56,10 @@ namespace Tests
         public void BackKeyClosesTheLastOpenWindow()
         {
             var game = Play.Start();
-            Click(game.uiGame.taskOverlays.Tutorial.Skip);
+            Play.Click(game.uiGame.taskOverlays.Tutorial.Skip);
             game.uiGame.tasks.CloseWindow();
-            Click(game.uiGame.openOptions);
-            Click(game.uiGame.openHelp);
+            Play.Click(game.uiGame.openOptions);
+            Play.Click(game.uiGame.openHelp);
             Assert.True(game.uiGame.options.gameObject.activeSelf);
             Assert.True(game.uiGame.help.gameObject.activeSelf);
 

@@ -9,20 +9,13 @@ namespace Tests
 {
     public class HelpTests
     {
-        static void Click(Button button)
-        {
-            Assert.True(button.gameObject.activeInHierarchy, button.name + " is not shown");
-            button.onClick.Invoke();
-            Play.Run(0.2f);
-        }
-
         [Fact]
         public void HelpShowsOnePageAtATimeAndTheInfoWindowsOpen()
         {
             var game = Play.Start();
-            Click(game.uiGame.taskOverlays.Tutorial.Skip);
+            Play.Click(game.uiGame.taskOverlays.Tutorial.Skip);
             var help = game.uiGame.help;
-            Click(game.uiGame.openHelp);
+            Play.Click(game.uiGame.openHelp);
             Assert.True(help.gameObject.activeSelf);
             Assert.True(help.PageHowToPlay.activeSelf);
 
@@ -34,18 +27,18 @@ namespace Tests
                 Assert.Equal(new[] { i }, Enumerable.Range(0, pages.Length).Where(p => pages[p].activeSelf));
                 toggles[i].isOn = false;
             }
-            Click(help.Close);
+            Play.Click(help.Close);
             Assert.False(help.gameObject.activeSelf);
 
-            Click(game.uiGame.Keys);
+            Play.Click(game.uiGame.Keys);
             Assert.True(game.uiGame.keyInfo.gameObject.activeSelf);
             Assert.Equal("From each City you get +1 Key when completing the first " + Metropolis.KeyLevel1 + " City Quests and +1 Key at " + Metropolis.KeyLevel2 + " City Quests!", game.uiGame.keyInfo.title.text);
-            Click(game.uiGame.keyInfo.close);
+            Play.Click(game.uiGame.keyInfo.close);
             Assert.False(game.uiGame.keyInfo.gameObject.activeSelf);
 
-            Click(game.uiGame.NoSpecialCashButton);
+            Play.Click(game.uiGame.NoSpecialCashButton);
             Assert.True(game.uiGame.NoSpecialCashInfo.gameObject.activeSelf);
-            Click(game.uiGame.NoSpecialCashInfo.close);
+            Play.Click(game.uiGame.NoSpecialCashInfo.close);
             Assert.False(game.uiGame.NoSpecialCashInfo.gameObject.activeSelf);
         }
     }

@@ -10,13 +10,6 @@ namespace Tests
 {
     public class OptionsTests
     {
-        static void Click(Button button)
-        {
-            Assert.True(button.gameObject.activeInHierarchy, button.name + " is not shown");
-            button.onClick.Invoke();
-            Play.Run(0.2f);
-        }
-
         /// <summary>What the game logs while the action runs.</summary>
         static string Logged(Action action)
         {
@@ -32,14 +25,14 @@ namespace Tests
         {
             var folder = Play.NewFolder();
             var game = Play.Start(folder);
-            Click(game.uiGame.taskOverlays.Tutorial.Skip);
+            Play.Click(game.uiGame.taskOverlays.Tutorial.Skip);
             var options = game.uiGame.options;
-            Click(game.uiGame.openOptions);
+            Play.Click(game.uiGame.openOptions);
             Assert.True(options.gameObject.activeSelf);
             Assert.Equal("Disconnected", options.GPStatus.text);
 
-            Click(options.toggleSFXOn);
-            Click(options.toggleMusicOn);
+            Play.Click(options.toggleSFXOn);
+            Play.Click(options.toggleMusicOn);
             Assert.True(game.soundControl.mutedSound);
             Assert.True(game.soundControl.music.mute);
             Assert.True(options.toggleMusicOff.gameObject.activeSelf);
@@ -60,21 +53,21 @@ namespace Tests
             Assert.Contains("OpenURL: https://twitter.com/", links);
             Assert.Contains("OpenURL: https://www.facebook.com/", links);
 
-            Click(options.GPConnect);
+            Play.Click(options.GPConnect);
             Assert.False(Social.localUser.authenticated);
             Assert.Equal("Disconnected", options.GPStatus.text);
             Assert.True(options.GPConnect.gameObject.activeSelf);
 
-            Click(options.SaveGame);
+            Play.Click(options.SaveGame);
             Play.Run(2);
             Assert.StartsWith("Last Save: ", options.LastSaveLabel.text);
 
             game.map.cash = 5;
             Play.Run(10); // a new game can start ten seconds after the last one
-            Click(options.NewGame);
+            Play.Click(options.NewGame);
             Assert.True(options.newGameConfirm.gameObject.activeSelf);
             Assert.Equal(5d, (double)game.map.cash);
-            Click(options.newGameConfirm.confirm);
+            Play.Click(options.newGameConfirm.confirm);
             Assert.False(options.gameObject.activeSelf);
             Assert.Equal(2000000d, (double)game.map.cash);
             Assert.Equal(1, game.gameData.tutorialStep);
@@ -83,7 +76,7 @@ namespace Tests
             Assert.True(loaded.soundControl.mutedSound);
             Assert.True(loaded.soundControl.mutedMusic);
             Assert.True(loaded.soundControl.music.mute);
-            Click(loaded.uiGame.openOptions);
+            Play.Click(loaded.uiGame.openOptions);
             Assert.True(loaded.uiGame.options.toggleSFXOff.gameObject.activeSelf);
         }
     }

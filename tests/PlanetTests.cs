@@ -45,7 +45,7 @@ namespace Tests
         {
             var folder = Play.NewFolder();
             var game = Play.Start(folder);
-            CityTests.SkipTutorial(game);
+            Play.SkipTutorial();
             var pad = BuildLaunchPad(game);
             Assert.NotNull(pad);
             Launch(game, pad, 10);
@@ -92,7 +92,7 @@ namespace Tests
         public void EachPlanetShowsItsOwnMapAndKeepsItWhenThePlayerComesBack()
         {
             var game = Play.Start();
-            CityTests.SkipTutorial(game);
+            Play.SkipTutorial();
             Launch(game, BuildLaunchPad(game), 10);
             var earth = game.map;
             int earthTiles = earth.idTiles.Count;
@@ -129,7 +129,7 @@ namespace Tests
         public void MarsUpgradesCostColonistsCitiesAddThemAndAsteroidsNeedSpaceFrames()
         {
             var game = Play.Start();
-            CityTests.SkipTutorial(game);
+            Play.SkipTutorial();
             Launch(game, BuildLaunchPad(game), 10);
             Travel(game, s => s.mars);
             var mars = game.map;

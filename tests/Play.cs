@@ -37,6 +37,14 @@ namespace Tests
             }
         }
 
+        /// <summary>A tap on a button the player can see.</summary>
+        public static void Click(UnityEngine.UI.Button button)
+        {
+            Assert.True(button.gameObject.activeInHierarchy, button.name + " is not shown");
+            button.onClick.Invoke();
+            Run(0.2f);
+        }
+
         public static void Run(float seconds, float frame = 0.1f)
         {
             for (float t = 0; t < seconds; t += frame) Engine.RunFrame(frame);

@@ -9,25 +9,18 @@ namespace Tests
 {
     public class TaskTests
     {
-        static void Click(Button button)
-        {
-            Assert.True(button.gameObject.activeInHierarchy, button.name + " is not shown");
-            button.onClick.Invoke();
-            Play.Run(0.2f);
-        }
-
         [Fact]
         public void TasksToggleShowsTheCurrentTask()
         {
             var game = Play.Start();
             Assert.False(game.uiGame.TasksControl.activeSelf);
-            Click(game.uiGame.taskOverlays.Tutorial.Skip);
+            Play.Click(game.uiGame.taskOverlays.Tutorial.Skip);
 
             var tasks = game.uiGame.tasks;
             Assert.False(game.uiGame.TasksControl.activeSelf); // hidden while the tutorial runs
             Assert.True(tasks.gameObject.activeSelf);
             Assert.Equal(game.taskControl.currentTask.title, tasks.Description.text);
-            Click(tasks.Close);
+            Play.Click(tasks.Close);
             Assert.False(tasks.gameObject.activeSelf);
             tasks.ToggleTasks.onClick.Invoke();
             Assert.True(tasks.gameObject.activeSelf);
@@ -42,7 +35,7 @@ namespace Tests
         public void AFinishedAreaTaskPaysItsReward(int keys, bool unlocked)
         {
             var game = Play.Start();
-            Click(game.uiGame.taskOverlays.Tutorial.Skip);
+            Play.Click(game.uiGame.taskOverlays.Tutorial.Skip);
             var task = new MapTask(MapTaskType.AreaUnlock, game.taskControl);
             task.AddReward(null, "Coins", TaskRewardType.Gold, 5000);
             game.taskControl.currentTask = task;
