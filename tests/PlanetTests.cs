@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using meldenex.control;
 using meldenex.data;
 using meldenex.data.location;
@@ -41,7 +43,7 @@ namespace Tests
         }
 
         [Fact]
-        public void RocketsLaunchedOnceADayBringColonistsToANewMarsKeptAfterARestart()
+        public void RocketsLaunchedOnceADayBringColonistsToANewMarsKeptAfterARestartAndInTheCloud()
         {
             var folder = Play.NewFolder();
             var game = Play.Start(folder);
@@ -72,6 +74,19 @@ namespace Tests
             var loaded = Play.Start(folder);
             Assert.Equal(Planet.Mars, loaded.gameData.maxMap);
             Assert.True(loaded.maps.ContainsKey(Planet.Mars));
+            Assert.Equal(colonists, loaded.maps[Planet.Mars].specialCash);
+
+            // a day later the load sends every planet to the cloud, and a new device loads them all from it
+            UnityEngine.PlayerPrefs.DeleteKey("FullSave");
+            Play.Start(folder);
+            Play.Run(16);
+            var device = Play.NewFolder();
+            Directory.CreateDirectory(device);
+            var server = JsonNode.Parse(File.ReadAllText(Path.Combine(folder, "gamesparks.json")));
+            server["progress"]["sts"] = 4000;
+            File.WriteAllText(Path.Combine(device, "gamesparks.json"), server.ToJsonString());
+            loaded = Play.Start(device);
+            Assert.Equal(Planet.Mars, loaded.gameData.maxMap);
             Assert.Equal(colonists, loaded.maps[Planet.Mars].specialCash);
         }
     

@@ -157,7 +157,7 @@ namespace meldenex.serialize
             {
                 GameControl.game.gameData.Deserialize(ProcessEncodedStringJSON(data as string), SerializeType.Static);
             }
-            for (int i = (int)Planet.Earth; i <= (int)Planet.Earth; i++)
+            for (int i = (int)Planet.Earth; i <= (int)Planet.Asteroids; i++)
             {
                 if (saveData.TryGetValue(i.ToString(), out data))
                 {
