@@ -1,6 +1,7 @@
 // Jobs the game's server serves: cloud save and load, daily reward, zeppelin, cards, store, ads.
 using System;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -39,18 +40,13 @@ namespace Tests
             return game;
         }
 
-        static void SkipTutorialStep()
-        {
-            GameControl.game.uiGame.taskOverlays.Tutorial.Skip.onClick.Invoke();
-            Play.Run(1);
-        }
-
         /// <summary>A new game (saved locally at its start) past its first tutorial step saved to the cloud from its options; returns its data folder.</summary>
         static string SavedToCloud()
         {
             var folder = Play.NewFolder();
             var game = Play.Start(folder);
-            SkipTutorialStep();
+            game.uiGame.taskOverlays.Tutorial.Skip.onClick.Invoke();
+            Play.Run(1);
             game.uiGame.openOptions.onClick.Invoke();
             game.uiGame.options.SaveGame.onClick.Invoke();
             Play.Run(1);
@@ -131,19 +127,12 @@ namespace Tests
             Assert.True(ObscuredPrefs.HasKey("map0"));
         }
 
-        /// <summary>Ends the tutorial's steps with the overlay's Skip button, as a player would.</summary>
-        static void SkipTutorial()
-        {
-            for (int i = 0; i < 12 && GameControl.game.taskControl.currentTask?.type == TaskType.Tutorial; i++)
-                SkipTutorialStep();
-        }
-
         [Fact]
         public void TheDailyRewardShowsTheDaysInARowAndCollectGrantsItOncePerDay()
         {
             var cloud = Play.NewFolder();
             Play.Start(cloud);
-            SkipTutorial();
+            Play.SkipTutorial();
             GameControl.game.uiGame.openOptions.onClick.Invoke();
             GameControl.game.uiGame.options.SaveGame.onClick.Invoke();
             Play.Run(1);
@@ -174,7 +163,7 @@ namespace Tests
         public void TheZeppelinCrossesEveryMinuteAndItsCratePaysAndSpinsTheWheel()
         {
             var game = Play.Start();
-            SkipTutorial();
+            Play.SkipTutorial();
             Play.Run(61);
             Assert.True(game.hexMap.zeppelin.isActive);
             double cash = game.map.cash, pay = game.map.cashSession * 0.04f;
@@ -208,10 +197,10 @@ namespace Tests
         }
 
         [Fact]
-        public void TheFreePackComesOnItsCoolDownAndOpensOnTheDropTarget()
+        public void TheFreePackComesOnItsCoolDownAndOpensOnTheDropTargetIntoTheCardsOwned()
         {
             var game = Play.Start();
-            SkipTutorial();
+            Play.SkipTutorial();
             var cards = game.uiGame.cards;
             game.uiGame.openCards.onClick.Invoke();
             Play.Run(1);
@@ -233,6 +222,17 @@ namespace Tests
             Assert.All(cards.RevealCards, card => Assert.True(card.gameObject.activeSelf));
             Assert.Equal("0", cards.CardPacksNums[0].text);
 
+            // the cards page shows each card with the number owned
+            Play.Run(1);
+            cards.MyCards.onClick.Invoke();
+            Play.Run(1);
+            var shown = cards.cardList.itemsList.Cast<UICardRow>().SelectMany(row => row.cards).Where(card => card.gameObject.activeSelf).ToList();
+            Assert.Equal(game.values.cards.cardsList.Count, shown.Count);
+            var drawn = shown.First(card => card.cardData.cardID == game.cards.myCards[0]);
+            Assert.Equal(game.cards.myCards.Count(id => id == game.cards.myCards[0]).ToString(), drawn.labelNum.text);
+            Assert.False(drawn.NoCard.gameObject.activeSelf);
+            Assert.Contains(shown, card => card.NoCard.gameObject.activeSelf);
+
             // the next free pack waits for its cool-down (the server's clock is real: the last was 790 s ago)
             SetServer(Application.persistentDataPath, s => s["lastFreePack"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 790);
             cards.Close.onClick.Invoke();
@@ -249,7 +249,7 @@ namespace Tests
             Directory.CreateDirectory(folder);
             File.WriteAllText(Path.Combine(folder, "gamesparks.json"), "{\"cards\": [\"95okl9xa8ris5vqbk7puvczp\"]}");
             var game = Play.Start(folder);
-            SkipTutorial();
+            Play.SkipTutorial();
             var city = game.map.GetArea(0, 0).metropolis;
             Play.Tap(city.tile);
             game.uiGame.controls.metropolis.buttonCards.onClick.Invoke();
@@ -284,7 +284,7 @@ namespace Tests
             Play.Start(folder);
             SetServer(folder, s => s["currencies"]["RC"] = cola);
             var game = Play.Start(folder);
-            SkipTutorial();
+            Play.SkipTutorial();
             return game;
         }
 
@@ -318,6 +318,63 @@ namespace Tests
         }
 
         [Fact]
+        public void TheOtherBoostersDoubleProductionPayCoinsAndResetForTechPoints()
+        {
+            var game = StartWithCola(160);
+            var store = game.uiGame.store;
+            var purchase = game.uiGame.succesfulPurchase;
+            void Buy(UnityEngine.UI.Button booster)
+            {
+                game.uiGame.openShop.onClick.Invoke();
+                booster.onClick.Invoke();
+                Play.Run(1);
+            }
+
+            Buy(store.BuyBoost);
+            Assert.Equal(2, game.gameData.boostMultiplier);
+            Assert.True(purchase.PB.activeSelf);
+
+            double cash = game.map.cash, coins = game.map.cashSession * 50;
+            Buy(store.coin1);
+            Assert.Equal(cash + coins, (double)game.map.cash);
+            Assert.Equal(coins.FormatNumber(true) + " Coins!", purchase.Gold1Amount.text);
+
+            double points = game.map.techPoints + Math.Ceiling(game.map.cash / game.map.mapValues.TechGoldCost);
+            int resets = game.map.resets;
+            Buy(store.BuyReset);
+            Assert.Equal(points, (double)game.map.techPoints);
+            Assert.Equal(resets + 1, game.map.resets);
+            Assert.True(purchase.RK.activeSelf);
+            Assert.Equal(0, game.gameData.cola);
+        }
+
+        [Fact]
+        public void ChangeTileTurnsTheTappedTileIntoTheChosenResource()
+        {
+            var game = StartWithCola(5);
+            game.uiGame.openShop.onClick.Invoke();
+            game.uiGame.store.BuyChangeTile.onClick.Invoke();
+            Play.Run(1);
+            var help = game.uiGame.changeResourceHelp;
+            Assert.True(help.gameObject.activeSelf);
+
+            var tile = Play.FreeTile(ResourceType.RawWood);
+            game.touchCamera.tileSelected(tile);
+            Play.Run(0.2f);
+            Assert.False(help.gameObject.activeSelf);
+            var change = game.uiGame.changeResource;
+            Assert.True(change.gameObject.activeSelf);
+            var items = change.RList.itemsList.Cast<UIResourceType>().ToList();
+            Assert.Equal("Refill", items.Single(i => i.type == ResourceType.RawWood).refill.text);
+            var coal = items.Single(i => i.type == ResourceType.Coal);
+            coal.select.onClick.Invoke();
+            Play.Run(1);
+            Assert.Equal(ResourceType.Coal, tile.resourceType);
+            Assert.True(game.uiGame.succesfulPurchase.CR.activeSelf);
+            Assert.Equal(0, game.gameData.cola);
+        }
+
+        [Fact]
         public void ColaBoughtWithRealMoneyIsRefusedAndThePlayerIsTold()
         {
             var game = StartWithCola(5);
@@ -333,7 +390,7 @@ namespace Tests
         public void TheTVBoostDoublesProductionForItsTimeAndCountsDownOnTheHud()
         {
             var game = Play.Start();
-            SkipTutorial();
+            Play.SkipTutorial();
             var hud = game.uiGame.tvBoost;
             hud.OpenTV.onClick.Invoke();
             var tv = game.uiGame.tvPanel;
