@@ -80,6 +80,26 @@ namespace Tests
         }
 
         [Fact]
+        public void TheSpecialTechVideoPaysItsPartOfThePrestigeThenWaits()
+        {
+            var game = Play.Start();
+            Play.SkipTutorial();
+            var map = game.map;
+            var ui = game.uiGame.specialTech;
+            game.uiGame.openSpecial.onClick.Invoke();
+            Play.Run(1.1f);
+            Assert.True(ui.watchVideo.interactable);
+            Assert.Equal("Get 5%\nTech Points", ui.prestigeLabel.text);
+            double points = map.techPoints + System.Math.Ceiling(map.cashSession / map.mapValues.TechGoldCost * 0.05);
+            ui.watchVideo.onClick.Invoke();
+            Assert.Equal(points, (double)map.techPoints);
+            Assert.True(game.uiGame.techReward.gameObject.activeSelf);
+            Play.Run(1.1f);
+            Assert.False(ui.watchVideo.interactable);
+            Assert.StartsWith("Available in\n", ui.prestigeLabel.text);
+        }
+
+        [Fact]
         public void SpecialTechPurchasesSpendPointsAndAreRefusedBelowTheirCost()
         {
             var game = Play.Start();

@@ -29,7 +29,7 @@ namespace Tests
             Enumerable.Range(0, 6).Select(d => game.map.Neighboor(tile, (Direction)d)).Where(t => t != null && t.area.explored).ToArray();
 
         [Fact]
-        public void GoodsFromANeighbourFinishTheCityQuestAndKeyLevelsGiveKeys()
+        public void GoodsFromANeighbourFinishTheCityQuestWhoseRewardAVideoDoublesAndKeyLevelsGiveKeys()
         {
             UnityEngine.Random.InitState(12345);
             var game = Play.Start();
@@ -58,6 +58,10 @@ namespace Tests
             Assert.NotEqual(ResourceType.Wood, city.factoryResource.ingredient1.type);
             Assert.True(game.uiGame.cityReward.gameObject.activeSelf);
             Assert.Equal(city.name, game.uiGame.cityReward.cityName.text);
+            cash = game.map.cash;
+            game.uiGame.cityReward.Double.onClick.Invoke();
+            Assert.Equal(cash + game.uiGame.cityReward.earned, (double)game.map.cash);
+            Assert.Equal((game.uiGame.cityReward.earned * 2).FormatNumber(false), game.uiGame.cityReward.cash.text);
 
             int keys = game.map.keys;
             city.level = Metropolis.KeyLevel1 - 1;
@@ -73,7 +77,7 @@ namespace Tests
         }
     
         [Fact]
-        public void CityUpgradeRunsItsTimerAndTechBoostSpendsPoints()
+        public void CityUpgradeRunsItsTimerOrEndsWithAVideoAndTechBoostSpendsPoints()
         {
             var game = Play.Start();
             Play.SkipTutorial();
@@ -95,6 +99,17 @@ namespace Tests
             Assert.False(city.upgrading);
             Assert.Equal(2, city.baseLevel);
             Assert.Equal("2", ui.levelLabel.text);
+
+            // a video ends the next upgrade at once
+            city.AddXP(city.requieredXp);
+            Play.Run(1);
+            ui.upgrade.onClick.Invoke();
+            Play.Run(1.5f);
+            Assert.True(city.upgrading);
+            ui.upgradeAds.onClick.Invoke();
+            Play.Run(1.5f);
+            Assert.False(city.upgrading);
+            Assert.Equal(3, city.baseLevel);
 
             var area = city.tile.area;
             double cost = game.values.GetTechCost(game.GetBuyAmount(city.techBoost), city.techBoost);

@@ -61,7 +61,7 @@ namespace Tests
         }
 
         [Fact]
-        public void LoadingAfterHoursAwayTravelsThatTimeAndShowsTheEarnings()
+        public void LoadingAfterHoursAwayTravelsThatTimeAndShowsTheEarningsThatAVideoDoubles()
         {
             var folder = Play.NewFolder();
             var game = GameWithExtractor(folder);
@@ -76,6 +76,14 @@ namespace Tests
             Assert.EndsWith("%", loaded.uiGame.timeTravel.progress.text);
             RunWhileTravelling(loaded);
             AssertResumed(loaded, cash, "You were away for 120 minutes", perSecond * 2 * 3600);
+
+            // the video pays the earnings a second time
+            var resume = loaded.uiGame.resume;
+            cash = loaded.map.cash;
+            resume.watchAd.onClick.Invoke();
+            Assert.Equal(cash + resume.amount, (double)loaded.map.cash);
+            Assert.Equal((resume.amount * 2).FormatNumber(false), resume.EarningLabel.text);
+            Assert.False(resume.watchAd.interactable);
         }
 
         [Fact]
