@@ -107,7 +107,6 @@ namespace GameSparks.Core
         public GSTypedResponse(GSData response) { this.response = response; }
 
         public bool HasErrors => response.ContainsKey("error");
-        public GSData Errors => response.GetGSData("error");
         public GSData ScriptData => response.GetGSData("scriptData");
         public string JSONString => response.JSON;
     }

@@ -40,9 +40,7 @@ namespace UnityEngine
         public static Camera main { get; set; }
         public float orthographicSize = 5f;
         public bool orthographic = true;
-        public float aspect => (float)Screen.width / Screen.height;
         public Vector3 ScreenToWorldPoint(Vector3 p) => p;
-        public Vector3 WorldToScreenPoint(Vector3 p) => p;
     }
 
     public class Renderer : Component
@@ -51,7 +49,6 @@ namespace UnityEngine
         public Material material = new Material();
         public Material sharedMaterial { get => material; set => material = value; }
         public int sortingOrder;
-        public string sortingLayerName = "Default";
         public Bounds bounds => new Bounds(transform.position, Vector3.one);
     }
 
@@ -59,16 +56,12 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
     }
 
     public class Animator : Behaviour
     {
         public float speed = 1f;
-        public string lastTrigger;
-        public void SetTrigger(string name) => lastTrigger = name;
-        public void ResetTrigger(string name) { if (lastTrigger == name) lastTrigger = null; }
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0f) => lastTrigger = stateName;
+        public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { }
         public void SetBool(string name, bool value) { }
         public void SetInteger(string name, int value) { }
         public void SetFloat(string name, float value) { }

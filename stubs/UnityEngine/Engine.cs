@@ -22,7 +22,7 @@ namespace UnityEngine
         static readonly Dictionary<Type, FieldInfo[]> serialized = new Dictionary<Type, FieldInfo[]>();
         public static int frameCount { get; private set; }
 
-        class Invocation { public MonoBehaviour target; public string method; public float at, repeat; }
+        class Invocation { public MonoBehaviour target; public string method; public float at; }
 
         /// <summary>Ends the current scene: every object goes, time starts again.</summary>
         public static void Reset()
@@ -442,8 +442,8 @@ namespace UnityEngine
             co.done = true;
         }
 
-        internal static void Invoke(MonoBehaviour target, string method, float delay, float repeat) =>
-            invocations.Add(new Invocation { target = target, method = method, at = Time.time + delay, repeat = repeat });
+        internal static void Invoke(MonoBehaviour target, string method, float delay) =>
+            invocations.Add(new Invocation { target = target, method = method, at = Time.time + delay });
 
         internal static void CancelInvoke(MonoBehaviour target, string method) =>
             invocations.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
@@ -457,7 +457,7 @@ namespace UnityEngine
             {
                 if (inv.target.destroyed) { invocations.Remove(inv); continue; }
                 if (Time.time < inv.at || !inv.target.isActiveAndEnabled) continue;
-                if (inv.repeat > 0) inv.at += inv.repeat; else invocations.Remove(inv);
+                invocations.Remove(inv);
                 Call(inv.target, inv.method);
             }
         }

@@ -15,7 +15,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale = 1f;
         public static float realtimeSinceStartup { get; private set; }
-        public static float unscaledTime => realtimeSinceStartup;
         public static int frameCount => Engine.frameCount;
         internal static void Advance(float dt) { unscaledDeltaTime = dt; deltaTime = dt * timeScale; time += deltaTime; realtimeSinceStartup += dt; }
         internal static void Reset() { time = 0; deltaTime = 0; realtimeSinceStartup = 0; timeScale = 1f; }
@@ -49,7 +48,6 @@ namespace UnityEngine
         public static bool runInBackground;
         public static string version => "1.0";
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
-        public static void Quit() => Debug.Log("Application.Quit");
     }
 
     public static class Screen
@@ -57,15 +55,12 @@ namespace UnityEngine
         public static int width => 1080;
         public static int height => 1920;
         public static bool fullScreen { get; set; } = true;
-        public static float dpi => 420;
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public struct Touch
     {
         public int fingerId;
-        public Vector2 position, deltaPosition;
-        public TouchPhase phase;
+        public Vector2 position;
     }
     public enum KeyCode { None, Escape, Space, Return, Backspace }
 
@@ -76,13 +71,7 @@ namespace UnityEngine
         public static Touch[] touches => new Touch[0];
         public static Touch GetTouch(int index) => throw new ArgumentOutOfRangeException(nameof(index));
         public static bool multiTouchEnabled { get; set; }
-        public static Vector3 mousePosition => Vector3.zero;
         public static bool GetKeyUp(KeyCode key) => false;
-        public static bool GetKeyDown(KeyCode key) => false;
-        public static bool GetKey(KeyCode key) => false;
-        public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
     }
 
     public static class Random
@@ -125,7 +114,6 @@ namespace UnityEngine
         public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void SetInt(string key, int value) => Set(key, value);
         public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
