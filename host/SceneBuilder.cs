@@ -21,6 +21,7 @@ using meldenex.map;
 using meldenex.map.moving;
 using meldenex.ui;
 using meldenex.ui.components;
+using meldenex.ui.overlays;
 using meldenex.ui.panels;
 
 namespace Host
@@ -63,6 +64,16 @@ namespace Host
             foreach (var window in new MonoBehaviour[] { game.uiGame.agreement, game.uiGame.welcome, game.uiGame.timeTravel, game.uiGame.keyReward, game.uiGame.rateUs, game.uiGame.changeResourceHelp, game.uiGame.controls.fabricator })
                 window.gameObject.SetActive(false);
             game.uiGame.taskOverlays.Tutorial.gameObject.SetActive(false);
+            SetPointers(game.uiGame.taskOverlays.Tutorial);
+            var controls = game.uiGame.controls;
+            foreach (var panel in new Component[] { controls.extractor, controls.factory, controls.station, controls.warehouse, controls.launchPad })
+                Child(panel.gameObject, "Delete").AddComponent<Button>().onClick.AddListener(game.ConfirmDeleteBuilding);
+            controls.launchPad.resetPanel.transform.SetParent(controls.transform);
+            controls.launchPad.resetPanel.gameObject.SetActive(false);
+            var help = game.uiGame.help;
+            var tabs = help.gameObject.AddComponent<ToggleGroup>();
+            foreach (var tab in new[] { help.HowToPlay, help.Hints, help.MainScreen, help.Create, help.Extractor, help.Factory, help.Transportation, help.Cities, help.Warehouse, help.Progress }) tab.group = tabs;
+            foreach (var page in new[] { help.PageHowToPlay, help.PageHints, help.PageMainScreen, help.PageCreate, help.PageExtractor, help.PageFactory, help.PageTransportation, help.PageCities, help.PageWarehouse, help.PageProgress }) page.SetActive(false);
             game.uiGame.tvBoost.gameObject.SetActive(true);
 
             scene.SetActive(true);
@@ -187,6 +198,15 @@ namespace Host
             list.StationTemplate.GetComponent<UIBuildingListStation>().TrainCell = Prefab<UIBuildingListStationItem>("StationTrainCell");
             list.TrainTemplate = Prefab<UIBuildingListTrainItem>("TrainItem");
             Length(list.TrainTemplate.GetComponent<UIBuildingListTrainItem>(), "TrainStationItems", 5);
+        }
+
+        /// <summary>The tutorial's pointers start hidden; those a step shows while the overlay is hidden sit beside it.</summary>
+        static void SetPointers(UITutorial tutorial)
+        {
+            foreach (var f in typeof(UITutorial).GetFields().Where(f => f.FieldType == typeof(GameObject)))
+                ((GameObject)f.GetValue(tutorial)).SetActive(false);
+            foreach (var pointer in new[] { tutorial.TrainTutorial_Start, tutorial.CityTutorial_Select, tutorial.Tutorial_ExtractorStart, tutorial.Tutorial_FactoryStart, tutorial.Tech_Start, tutorial.SmarteX_Start, tutorial.Tutorial_CarbonStart, tutorial.CopperTutorial_Start })
+                pointer.transform.SetParent(tutorial.transform.parent);
         }
 
         /// <summary>A planet's tabs in the tech tree, one a tier, and a page of its items for each.</summary>

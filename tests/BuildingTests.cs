@@ -298,13 +298,24 @@ namespace Tests
         {
             var game = NewGame();
             var ui = game.uiGame;
-            var first = Build(Play.FreeTile(ResourceType.Coal), ui.controls.create.Extractor).tile;
-            ui.OpenDeleteConfirm();
-            Assert.True(ui.deleteConfirm.gameObject.activeSelf);
-            ui.deleteConfirm.confirm.onClick.Invoke();
-            Assert.False(first.hasBuilding);
-            Assert.Empty(game.map.extractorsBuildings);
-            Assert.True(ui.controls.create.gameObject.activeSelf);
+            var (at, water, coal) = FreeBeside(ResourceType.Water, ResourceType.Coal);
+            Build(water, ui.controls.create.Extractor);
+            Build(coal, ui.controls.create.Extractor);
+            Play.Tap(at);
+            Play.Click(ui.controls.create.Factory);
+            Play.Click(ui.createBuilding.RList.itemsList.Cast<UICreateBuildingType>().First(c => c.type == ResourceType.Carbon).clickArea);
+            Assert.Equal(BuildingType.Factory, at.building.type);
+            Play.Click(ui.controls.factory.transform.Find("Delete").GetComponent<UnityEngine.UI.Button>());
+            Assert.True(ui.deleteConfirm.gameObject.activeInHierarchy);
+            Play.Click(ui.deleteConfirm.confirm);
+            Assert.False(at.hasBuilding);
+            Assert.True(ui.controls.create.gameObject.activeInHierarchy);
+
+            Play.Tap(coal);
+            Play.Click(ui.controls.extractor.transform.Find("Delete").GetComponent<UnityEngine.UI.Button>());
+            Play.Click(ui.deleteConfirm.confirm);
+            Assert.False(coal.hasBuilding);
+            Assert.Equal(new[] { water.building }, game.map.extractorsBuildings);
 
             var second = Build(Play.FreeTile(ResourceType.Coal), ui.controls.create.Extractor).tile;
             var third = Build(Play.FreeTile(ResourceType.Water), ui.controls.create.Extractor).tile;

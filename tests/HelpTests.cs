@@ -16,16 +16,16 @@ namespace Tests
             Play.Click(game.uiGame.taskOverlays.Tutorial.Skip);
             var help = game.uiGame.help;
             Play.Click(game.uiGame.openHelp);
-            Assert.True(help.gameObject.activeSelf);
-            Assert.True(help.PageHowToPlay.activeSelf);
-
+            Assert.True(help.gameObject.activeInHierarchy);
             var toggles = new[] { help.HowToPlay, help.Hints, help.MainScreen, help.Create, help.Extractor, help.Factory, help.Transportation, help.Cities, help.Warehouse, help.Progress };
             var pages = new[] { help.PageHowToPlay, help.PageHints, help.PageMainScreen, help.PageCreate, help.PageExtractor, help.PageFactory, help.PageTransportation, help.PageCities, help.PageWarehouse, help.PageProgress };
-            for (int i = toggles.Length - 1; i >= 0; i--)
+            Assert.Equal(new[] { 0 }, Enumerable.Range(0, pages.Length).Where(p => pages[p].activeInHierarchy));
+
+            foreach (int i in new[] { 9, 3, 0, 9 }.Concat(Enumerable.Range(0, toggles.Length)))
             {
-                toggles[i].isOn = true;
-                Assert.Equal(new[] { i }, Enumerable.Range(0, pages.Length).Where(p => pages[p].activeSelf));
-                toggles[i].isOn = false;
+                Assert.True(toggles[i].gameObject.activeInHierarchy);
+                toggles[i].isOn = !toggles[i].isOn; // a tap
+                Assert.Equal(new[] { i }, Enumerable.Range(0, pages.Length).Where(p => pages[p].activeInHierarchy));
             }
             Play.Click(help.Close);
             Assert.False(help.gameObject.activeSelf);

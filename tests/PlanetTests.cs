@@ -53,7 +53,7 @@ namespace Tests
             Launch(game, pad, 10);
             double colonists = 10 * game.map.mapValues.SpecialCashPerRocket;
             var panel = game.uiGame.controls.launchPad.resetPanel;
-            Assert.True(panel.gameObject.activeSelf);
+            Assert.True(panel.gameObject.activeInHierarchy);
             Assert.Equal("Colonists: " + colonists.FormatNumber(true), panel.techpointsAmount.text);
             Assert.Equal(10L.FormatNumber(true), panel.rocketsAmount.text);
             Assert.Equal(0, pad.rockets);

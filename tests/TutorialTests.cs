@@ -5,6 +5,7 @@ using meldenex.industry;
 using meldenex.tasks.quests;
 using meldenex.ui.components;
 using meldenex.ui.overlays;
+using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
@@ -34,7 +35,14 @@ namespace Tests
             Assert.Equal(step, Game.gameData.tutorialStep);
             Assert.True(Overlay.gameObject.activeInHierarchy);
             Assert.StartsWith(text, Overlay.TutorialText.text);
+            Assert.All(Pointers().Where(p => p.activeSelf), p => Assert.True(p.activeInHierarchy, p.name + " is set but not seen"));
         }
+
+        static GameObject[] Pointers() =>
+            typeof(UITutorial).GetFields().Where(f => f.FieldType == typeof(GameObject)).Select(f => (GameObject)f.GetValue(Overlay)).ToArray();
+
+        static void AssertPointer(GameObject pointer) =>
+            Assert.Equal(new[] { pointer }, Pointers().Where(p => p.activeInHierarchy));
 
         [Fact]
         public void SkipEndsOneStepOnly()
@@ -60,7 +68,9 @@ namespace Tests
             var folder = Play.NewFolder();
             var game = Play.Start(folder);
             AssertStep(1, "Hello, boss!");
+            Assert.DoesNotContain(Pointers(), p => p.activeInHierarchy);
             Click(Overlay.TapClick);
+            AssertPointer(Overlay.Tutorial_SelectTileExtractor);
             TapMap(3, -2);
             AssertStep(1, "First thing on our list is to build an Extractor!");
             Click(game.uiGame.controls.create.Extractor);
@@ -140,6 +150,8 @@ namespace Tests
             Play.Run(2);
             Click(Overlay.TapClick);
 
+            Assert.False(Overlay.gameObject.activeInHierarchy);
+            AssertPointer(Overlay.Tech_Start);
             Click(loaded.uiGame.openTech);
             Assert.True(loaded.uiGame.techTree.gameObject.activeSelf);
             AssertStep(6, "Study the Tech Tree carefully");
