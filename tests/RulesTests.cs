@@ -13,6 +13,7 @@ namespace Tests
             Assert.Equal("999999 ", 999999.9.FormatNumber());
             Assert.Equal("1.5 Million", 1500000d.FormatNumber());
             Assert.Equal("25 Million", 25000000d.FormatNumber());
+            Assert.Equal("10.15 Million", 10150000d.FormatNumber()); // 1.015 times 10, shown to 15 digits
             Assert.Equal("250 Billion", 250e9.FormatNumber());
         }
 

@@ -128,7 +128,7 @@ namespace meldenex.utils
 
                 int remainder = realexponent % 3;
                 double displayNumber = realnumber * Math.Pow(10, remainder);
-                number = displayNumber.ToString();
+                number = displayNumber.ToString("G15");
             }
             else
             {
