@@ -375,11 +375,14 @@ namespace Tests
         }
 
         [Fact]
-        public void ColaBoughtWithRealMoneyIsRefusedAndThePlayerIsTold()
+        public void ColaIsPricedByTheStoreAndBoughtWithRealMoneyIsRefusedAndThePlayerIsTold()
         {
             var game = StartWithCola(5);
             game.uiGame.buyCola.onClick.Invoke();
-            game.uiGame.store.cola1.onClick.Invoke();
+            var store = game.uiGame.store;
+            var prices = meldenex.control.platforms.AndroidControl.android.products.Select(p => p.metadata.localizedPriceString);
+            Assert.Equal(prices.Take(5), new[] { store.cola1Cost, store.cola2Cost, store.cola3Cost, store.cola4Cost, store.cola5Cost }.Select(cost => cost.text));
+            store.cola1.onClick.Invoke();
             Play.Run(2);
             Assert.Equal(5, game.gameData.cola);
             Assert.True(game.uiGame.alert.gameObject.activeSelf);

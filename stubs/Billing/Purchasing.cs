@@ -1,6 +1,6 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): there is no store to pay at. Initializing
-// lists the products the builder was given, priced "$0.01" as Unity's fake store prices them, and
-// every purchase answers unpaid (declined).
+// lists the products the builder was given, each at one plain price, and every purchase answers
+// unpaid (declined).
 using System;
 using System.Collections.Generic;
 
@@ -83,7 +83,7 @@ namespace UnityEngine.Purchasing
         {
             var store = new Store(listener);
             store.products.all = builder.products
-                .ConvertAll(d => new Product { definition = d, metadata = new ProductMetadata { localizedPriceString = "$0.01" } })
+                .ConvertAll(d => new Product { definition = d, metadata = new ProductMetadata { localizedPriceString = "$0.99" } })
                 .ToArray();
             listener.OnInitialized(store, new Extensions());
         }

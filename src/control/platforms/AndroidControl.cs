@@ -8,7 +8,9 @@ namespace meldenex.control.platforms
 {
     public class AndroidControl : MonoBehaviour, IPlatform, IStoreListener
     {
-        // The store's products, by the names UIStore buys them with.
+        // The store's products, by the names UIStore buys them with; the store knows each by its
+        // full id, the prefix and the name, as UIStore's prices and UISuccesfulPurchase match them.
+        private const string Prefix = "com.dorronix.rvtih.";
         private static readonly string[] Consumables = {
             "cola30", "cola60", "cola130", "cola350", "cola850",
             "specialpack1", "specialpack2", "normalpack", "epicpack", "legendarypack",
@@ -45,9 +47,9 @@ namespace meldenex.control.platforms
 
             foreach (string name in Consumables)
             {
-                builder.AddProduct(name, ProductType.Consumable);
+                builder.AddProduct(Prefix + name, ProductType.Consumable);
             }
-            builder.AddProduct(RemoveAds, ProductType.NonConsumable);
+            builder.AddProduct(Prefix + RemoveAds, ProductType.NonConsumable);
 
             UnityPurchasing.Initialize(this, builder);
         }
@@ -87,7 +89,7 @@ namespace meldenex.control.platforms
                 return;
             }
 
-            _store.InitiatePurchase(_store.products.WithID(name));
+            _store.InitiatePurchase(_store.products.WithID(Prefix + name));
         }
 
         #region IStoreListener
