@@ -7,6 +7,7 @@ using System.Text.Json.Nodes;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Host;
 using meldenex.control;
+using meldenex.control.platforms;
 using meldenex.data;
 using meldenex.ui.components;
 using meldenex.utils;
@@ -380,7 +381,7 @@ namespace Tests
             var game = StartWithCola(5);
             game.uiGame.buyCola.onClick.Invoke();
             var store = game.uiGame.store;
-            var prices = meldenex.control.platforms.AndroidControl.android.products.Select(p => p.metadata.localizedPriceString);
+            var prices = AndroidControl.android.products.Select(p => p.metadata.localizedPriceString);
             Assert.Equal(prices.Take(5), new[] { store.cola1Cost, store.cola2Cost, store.cola3Cost, store.cola4Cost, store.cola5Cost }.Select(cost => cost.text));
             store.cola1.onClick.Invoke();
             Play.Run(2);
