@@ -1,7 +1,10 @@
+using System.Globalization;
+using meldenex.assets.values;
 using meldenex.data;
 using meldenex.tasks.task;
 using meldenex.utils;
 using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -28,6 +31,34 @@ namespace Tests
             Assert.NotSame(game, loaded);
             Assert.Equal(cash, (double)loaded.map.cash);
             Assert.Equal(tiles, loaded.map.idTiles.Count);
+        }
+
+        /// <summary>Loads a copy of a values table, as the scene does at its start.</summary>
+        static T Load<T>(System.Action<T> set) where T : MonoBehaviour
+        {
+            var holder = new GameObject(typeof(T).Name);
+            holder.SetActive(false);
+            var values = holder.AddComponent<T>();
+            set(values);
+            holder.SetActive(true);
+            return values;
+        }
+
+        [Fact]
+        public void TheTablesLoadPastACardOfAnUnknownKindAndOnADeviceWritingDecimalsWithAComma()
+        {
+            var game = Play.Start();
+            var cards = Load<CardValues>(v => v.cardData = new TextAsset("x1,Spaceport,Production,More,25,Normal\n" + game.values.cards.cardData.text));
+            Assert.Equal(game.values.cards.cardsList.Count, cards.cardsList.Count);
+
+            var earth = game.values.earthValues.techValues;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            var tech = Load<TechTreeValues>(v => v.resourceData = earth.resourceData);
+            foreach (var resource in earth.resources.Values)
+            {
+                Assert.Equal(resource.baseValue, tech.resources[resource.type].baseValue);
+                Assert.Equal(resource.baseCostMultiplier, tech.resources[resource.type].baseCostMultiplier);
+            }
         }
     }
 }

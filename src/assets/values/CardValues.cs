@@ -111,7 +111,7 @@ namespace meldenex.assets.values
         public Sprite SmarteXTrainUpdateCost;
 
         /// <summary>
-        /// Cached Type objects are passed to Enum.Parse in ParseResource so each CSV row doesn't
+        /// Cached Type objects are passed to Enum.TryParse in ParseResource so each CSV row doesn't
         /// call typeof again.
         /// </summary>
         private Type buildingType = typeof(BuildingType);
@@ -496,11 +496,11 @@ namespace meldenex.assets.values
         /// </summary>
         private void ParseResource(int line_index, List<string> line)
         {
-            // Enum.Parse matches the enum member name given in the column text, using the cached
-            // Type fields.
-            BuildingType? buildingSprite = (BuildingType?)Enum.Parse(buildingType, line[1]);
-            CardBoostType? boost = (CardBoostType?)Enum.Parse(boostType, line[2]);
-            CardRarityType? rarity = (CardRarityType?)Enum.Parse(rarityType, line[5]);
+            // Enum.TryParse matches the enum member name given in the column text, using the cached
+            // Type fields; a name it does not know leaves the column null and the row is skipped.
+            BuildingType? buildingSprite = Enum.TryParse(buildingType, line[1], out object parsedBuilding) ? (BuildingType?)parsedBuilding : null;
+            CardBoostType? boost = Enum.TryParse(boostType, line[2], out object parsedBoost) ? (CardBoostType?)parsedBoost : null;
+            CardRarityType? rarity = Enum.TryParse(rarityType, line[5], out object parsedRarity) ? (CardRarityType?)parsedRarity : null;
             if(buildingSprite != null && boost != null && rarity != null){
                 // The try covers amount conversion, resource parsing and construction. A
                 // non-numeric column 4, or an UpdateTech column 4 without a comma, throws here,

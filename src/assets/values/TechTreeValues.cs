@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using meldenex.data;
 using meldenex.resources;
@@ -26,17 +27,17 @@ namespace meldenex.assets.values {
                 if (line[5] == string.Empty) {
                     resources[resType] = new Resource(
                         resType,
-                        Double.Parse(line[1]),
+                        Double.Parse(line[1], CultureInfo.InvariantCulture),
                         Int32.Parse(line[2]),
-                        float.Parse(line[3]),
-                        Double.Parse(line[4]));
+                        float.Parse(line[3], CultureInfo.InvariantCulture),
+                        Double.Parse(line[4], CultureInfo.InvariantCulture));
                 } else if (line[5] != string.Empty) {
                     FactoryResource fr = new FactoryResource(
                         resType,
-                        Double.Parse(line[1]),
+                        Double.Parse(line[1], CultureInfo.InvariantCulture),
                         Int32.Parse(line[2]),
-                        float.Parse(line[3]),
-                        Double.Parse(line[4]));
+                        float.Parse(line[3], CultureInfo.InvariantCulture),
+                        Double.Parse(line[4], CultureInfo.InvariantCulture));
                     
                     if (line[7] != string.Empty) {
                         fr.SetIngredients(
