@@ -33,6 +33,22 @@ namespace Tests
             Assert.Equal(tiles, loaded.map.idTiles.Count);
         }
 
+        [Fact]
+        public void TheBuyAmountIsKeptWhenTheGameWasSavedBeforeTheCardsCameFromTheServer()
+        {
+            var folder = Play.NewFolder();
+            var game = Play.Start(folder);
+            Play.SkipTutorial();
+            game.cards.loadedOnLine = false; // the server's card list has not come, as when playing offline
+            game.uiGame.buyAmount.Choices[2].isOn = true;
+            game.map.lastTimeStamp = System.DateTime.Now.AddSeconds(-31); // the autosave's half minute passes on the clock too
+            Play.Run(31);
+
+            var loaded = Play.Start(folder);
+            Assert.Equal(100, loaded.gameData.buyAmount);
+            Assert.True(loaded.uiGame.buyAmount.Choices[2].isOn);
+        }
+
         /// <summary>Loads a copy of a values table, as the scene does at its start.</summary>
         static T Load<T>(System.Action<T> set) where T : MonoBehaviour
         {

@@ -160,7 +160,8 @@ namespace meldenex.control
 			bool result;
 			if (flag)
 			{
-				PlayerPrefs.SetString("FullSave", DateTime.Now.Ticks.ToString());
+				this.fullSaveTimeStamp = DateTime.Now;
+				PlayerPrefs.SetString("FullSave", this.fullSaveTimeStamp.Ticks.ToString());
 				result = true;
 			}
 			else
@@ -263,6 +264,10 @@ namespace meldenex.control
 						{
 							this.stringData.Append(" " + '|');
 						}
+					}
+					else
+					{
+						this.stringData.Append(" " + '|');
 					}
 					this.stringData.Append(string.Concat(new object[]
 					{
