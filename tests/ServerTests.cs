@@ -1,5 +1,6 @@
 // Jobs the game's server serves: cloud save and load, daily reward, zeppelin, cards, store, ads.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
@@ -116,16 +117,29 @@ namespace Tests
         [Fact]
         public void ACloudSaveInTheOldFormatLoadsThroughItsLoader()
         {
+            const string save = "{\"progress\": {\"lvr\": 0.56, \"sts\": 4000," +
+                " \"sms\": {\"cry\": 7}, \"tsm\": {\"lvl\": 10}, \"earth\": {\"cash\": 12345," +
+                " \"ars\": [{\"art\": 0, \"row\": 0, \"col\": 0, \"id\": 0, \"val\": true}]}}}";
             var folder = Play.NewFolder();
             Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, "gamesparks.json"), "{\"progress\": {\"lvr\": 0.56, \"sts\": 4000," +
-                " \"sms\": {\"cry\": 7}, \"tsm\": {\"lvl\": 10}, \"earth\": {\"cash\": 12345," +
-                " \"ars\": [{\"art\": 0, \"row\": 0, \"col\": 0, \"id\": 0, \"val\": true}]}}}");
+            File.WriteAllText(Path.Combine(folder, "gamesparks.json"), save);
 
             var game = Play.Start(folder);
             Assert.Equal(12345d, (double)game.map.cash);
             Assert.Equal(7, (int)game.gameData.crystals);
             Assert.True(ObscuredPrefs.HasKey("map0"));
+
+            // on a device whose locale writes decimals with a comma too
+            folder = Play.NewFolder();
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "gamesparks.json"), save);
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", folder);
+            game = SceneBuilder.Build();
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Play.Run(2);
+            Assert.NotNull(game.map);
+            Assert.Equal(12345d, (double)game.map.cash);
+            Assert.Equal(7, (int)game.gameData.crystals);
         }
 
         [Fact]

@@ -196,6 +196,7 @@ namespace meldenex.serialize
                             StartLoadingFromString(System.Convert.ToSingle(loaderversion.ToString()), saveData);
                             return;
                         }
+                        throw new System.Exception("Probably old save!");
                     }
                     else throw new System.Exception("Probably old save!");
                 }
@@ -230,7 +231,7 @@ namespace meldenex.serialize
                 {
                     GameControl.game.StartCoroutine(LoadGameRemoteFull(data));
                 }
-                else if (loaderVer != 0) switch (loaderVer.ToString())
+                else if (loaderVer != 0) switch (loaderVer.ToString(System.Globalization.CultureInfo.InvariantCulture))
                     {
                         case "0.56":
                             LoadManager56 loader56 = new LoadManager56();
