@@ -333,6 +333,30 @@ namespace Tests
         }
 
         [Fact]
+        public void TheColaShownIsRefreshedAfterTheLoginDroppedWhileTheAccountWasAsked()
+        {
+            var game = StartWithCola(30);
+            var store = game.uiGame.store;
+            int crystals = game.gameData.crystals;
+            game.uiGame.openShop.onClick.Invoke();
+            store.BuyCrystals2.onClick.Invoke();
+            // the login drops while the account details asked for after the purchase are on their way, then comes back
+            for (int i = 0; i < 20 && game.gameData.crystals == crystals; i++) Engine.RunFrame(0.1f);
+            game.gameSparks.FinishLoginFail();
+            Play.Run(2);
+            game.gameSparks.FinishLoginSuccess();
+            Play.Run(2);
+
+            game.uiGame.openShop.onClick.Invoke();
+            store.BuyCrystals2.onClick.Invoke();
+            Play.Run(2);
+            Assert.Equal(crystals + 4, (int)game.gameData.crystals);
+            game.uiGame.openShop.onClick.Invoke();
+            Play.Run(1);
+            Assert.Equal("10", store.colaAmount.text);
+        }
+
+        [Fact]
         public void TheOtherBoostersDoubleProductionPayCoinsAndResetForTechPoints()
         {
             var game = StartWithCola(160);

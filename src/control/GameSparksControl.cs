@@ -771,12 +771,12 @@ namespace meldenex.control
 
         private void OnAcountDetails(AccountDetailsResponse obj)
         {
+            requestingDetails = false;
             if (!isClientLoggedIn || !isOnline)
             {
                 return;
             }
 
-            requestingDetails = false;
             try
             {
                 bool needToConsume = false;
@@ -844,8 +844,9 @@ namespace meldenex.control
                     GameControl.game.gameData.removeAds = false;
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                LogError(e.Message, e.StackTrace);
             }
         }
         
