@@ -56,7 +56,7 @@ namespace meldenex.control
             }
             else
             {
-                if (warpEvent != null) warpEvent(WarpEventType.Complete);
+                GameControl.game.StartCoroutine(WarpFastTime());
             }
         }
         
@@ -553,7 +553,7 @@ namespace meldenex.control
                 if (GameControl.game.map.transfer.transfers.TryGetValue(id, out trans) &&
                     transferAmounts.TryGetValue(id, out totalLoaded))
                 {
-                    AddCalculatedAmount(trans, totalLoaded/this.loops*loops);
+                    AddCalculatedAmount(trans, totalLoaded/Math.Max(this.loops, 1)*loops);
                 }
                 i--;
             }

@@ -173,6 +173,7 @@ namespace meldenex.assets.values {
 
 					new List<ResourceType>()
 					{
+							ResourceType.Water,
 							ResourceType.Cyanobacteria,
 							ResourceType.ChlorineGas,
 							ResourceType.Chloride,
