@@ -49,6 +49,7 @@ namespace meldenex.serialize.save
             catch (Exception e)
             {
                 GameControl.game.gameSparks.LogError(e.Message, e.StackTrace);
+                throw;
             }
             return data;
         }
@@ -157,6 +158,7 @@ namespace meldenex.serialize.save
             catch (Exception e)
             {
                 GameControl.game.gameSparks.LogError(e.Message, e.StackTrace);
+                throw;
             }
         }
 
@@ -193,6 +195,7 @@ namespace meldenex.serialize.save
             catch (Exception e)
             {
                 GameControl.game.gameSparks.LogError(e.Message, e.StackTrace);
+                throw;
             }
         }
 
