@@ -741,7 +741,7 @@ namespace meldenex.control
 
 		public void DropCrate()
 		{
-			_zeppelin = UnityEngine.Random.Range(2, 3);
+			_zeppelin = UnityEngine.Random.Range(2, 4);
 			hexMap.zeppelin.Hide();
 			uiGame.taskOverlays.ZeppelinCrate.Show();
 		}
