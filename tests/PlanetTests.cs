@@ -141,7 +141,7 @@ namespace Tests
         }
     
         [Fact]
-        public void MarsUpgradesCostColonistsCitiesAddThemAndAsteroidsNeedSpaceFrames()
+        public void MarsUpgradesCostColonistsCitiesAddThemAndAsteroidsNeedSpaceFramesAndRaiseCitiesOnTheirCentralVoid()
         {
             var game = Play.Start();
             Play.SkipTutorial();
@@ -184,6 +184,23 @@ namespace Tests
             Assert.True(frame.hasScafolding);
             Assert.Equal(bots - cost, asteroids.specialCash, 0);
             Assert.True(create.Factory.gameObject.activeSelf);
+
+            // keys open the fields around, and each city rises on the void nearest its field's centre
+            foreach (var marker in game.map.idTiles.Values.Where(t => t.building is UnlockBuilding).ToList())
+            {
+                game.AddKey();
+                game.SelectNone();
+                Play.Tap(marker);
+                Play.Click(game.uiGame.controls.unlock.unlock);
+                var area = marker.area;
+                var city = area.metropolis.tile;
+                System.Func<Tile, int> ring = t => System.Math.Max(System.Math.Abs(t.coords.row - area.coords.row * 29), System.Math.Abs(t.coords.col - area.coords.col * 29));
+                Assert.True(area.explored);
+                Assert.Same(area, city.area);
+                Assert.Equal(TileType.AsteroidVoid, city.type);
+                Assert.True(((AsteroidTile)city).hasScafolding);
+                Assert.DoesNotContain(area.tiles, t => t.type == TileType.AsteroidVoid && ring(t) < ring(city));
+            }
         }
     }
 }

@@ -81,21 +81,24 @@ namespace meldenex.data.location{
             int x = 1; int y = 1;
 			int t = 0;
 			int l = AREA_WIDTH * AREA_HEIGHT;
+            int r = 0; int c = 0;
 
             while(t < l){
-                while(2 * row * x < y){
-                    Tile tile = GetTile(row , col);
+                while(t < l && 2 * r * x < y){
+                    Tile tile = GetTile(row + r, col + c);
                     if(tile.type == TileType.AsteroidVoid){
+                        row += r; col += c;
                         return;
                     }
-                    row += x;
+                    r += x; t++;
                 }
-                while( 2 * col * x < y){
-                    Tile tile = GetTile(row , col);
+                while(t < l && 2 * c * x < y){
+                    Tile tile = GetTile(row + r, col + c);
                     if(tile.type == TileType.AsteroidVoid){
+                        row += r; col += c;
                         return;
                     }
-                    col += x;
+                    c += x; t++;
                 }
                
                 x *= -1;
