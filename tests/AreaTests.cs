@@ -45,6 +45,29 @@ namespace Tests
         }
     
         [Fact]
+        public void AnOpenedAreasCityTechBoostLeavesTheLocksOfTheAreasBeyondItShown()
+        {
+            var game = Play.Start();
+            Play.SkipTutorial();
+            var marker = Play.FindTile(t => t.building is UnlockBuilding);
+            game.AddKey();
+            Play.Tap(marker);
+            Play.Click(game.uiGame.controls.unlock.unlock);
+            var hexArea = game.hexMap.hexArea.transform;
+            System.Func<int> locks = () => Enumerable.Range(0, hexArea.childCount).Select(hexArea.GetChild)
+                .Count(c => c.gameObject.activeSelf && c.name == "Locked(Clone)");
+            int shown = locks();
+            Assert.Equal(121 * game.map.idAreas.Values.Count(a => !a.explored), shown);
+
+            var city = marker.area.metropolis;
+            game.map.techPoints = game.values.GetTechCost(game.GetBuyAmount(city.techBoost), city.techBoost);
+            Play.Tap(city.tile);
+            Play.Click(game.uiGame.controls.metropolis.Boost);
+            Assert.True(city.techBoost > 0);
+            Assert.Equal(shown, locks());
+        }
+    
+        [Fact]
         public void PrestigeGivesTechPointsOnAFreshMapKeepingResetsBoostsAndColonists()
         {
             var game = Play.Start();

@@ -110,6 +110,7 @@ namespace meldenex.map
             if (map != null && map.idAreas != null)
                 foreach (Area area in map.idAreas.Values)
                 {
+                    area.areaUpdate -= OnAreaUpdate;
                     var borders = _areas[area.id];
                     var count = borders.Count - 1;
                     for (int i = count; i >= 0; i--)
@@ -276,6 +277,7 @@ namespace meldenex.map
                 if (!b.borderLine)
                 {
                     StoreBorder(b);
+                    borders.RemoveAt(i);
                 }
                 else
                 {
@@ -288,6 +290,7 @@ namespace meldenex.map
             {
                 StoreLocked(lockeds[i]);
             }
+            lockeds.Clear();
         }
     }
 }
