@@ -1,6 +1,8 @@
 using System.Globalization;
 using meldenex.assets.values;
 using meldenex.data;
+using meldenex.data.location;
+using meldenex.serialize;
 using meldenex.tasks.task;
 using meldenex.utils;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -75,6 +77,22 @@ namespace Tests
                 Assert.Equal(resource.baseValue, tech.resources[resource.type].baseValue);
                 Assert.Equal(resource.baseCostMultiplier, tech.resources[resource.type].baseCostMultiplier);
             }
+        }
+
+        [Fact]
+        public void ALoadedTileHoldingTheNextFreeIdIsNotGivenThatIdAgain()
+        {
+            var map = Play.Start().map;
+            // as the loader reads a saved tile: a blank tile, then its saved fields
+            var loaded = map.CreateTile(TileType.RedCrater, new Coords(), ResourceType.NULL);
+            int id = Tile.IDCOUNT;
+            loaded.Deserialize(id + "|" + (int)TileType.ForestPlain + "|100|100|1|1|" + (int)ResourceType.RawWood, SerializeType.Static);
+            map.SetTile(loaded);
+            Assert.Equal(id, loaded.id);
+            var created = map.CreateTile(TileType.ForestPlain, new Coords(101, 100));
+            Assert.NotEqual(id, created.id);
+            map.SetTile(created);
+            Assert.Same(created, map.GetTile(101, 100));
         }
     }
 }

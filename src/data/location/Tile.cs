@@ -129,7 +129,7 @@ namespace meldenex.data.location{
 					this.SetBaseResourceType(area.map.mapValues.GetRandomPlainResource());
 				}
 
-				if (id > IDCOUNT) {
+				if (id >= IDCOUNT) {
 					IDCOUNT = id + 10;
 				}
 			} 
