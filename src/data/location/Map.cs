@@ -386,6 +386,12 @@ namespace meldenex.data.location{
 						UpdateNeighboorTracks (tile);
 						tile.area.RemoveTracks (building as TrainTracks);
 					break;
+					case BuildingType.Metropolis:
+						metropolisBuildings.Remove (building as Metropolis);
+						mL = metropolisBuildings.Count;
+						isTransferObject = true;
+						tile.area.RemoveBuilding (building);
+					break;
 					case BuildingType.LaunchPad:
 						launchBuildings.Remove (building as LaunchPad);
 						isTransferObject = true;
