@@ -31,10 +31,10 @@ namespace meldenex.utils
 
             if (evenRow)
             {
-                // On the same row, a negative column offset gives E and any other offset gives W.
+                // On the same row, a negative column offset gives W and any other offset gives E.
                 if (row == 0)
                 {
-                    return col < 0 ? Direction.E : Direction.W;
+                    return col < 0 ? Direction.W : Direction.E;
                 }
                 else if (row > 0)
                 {
@@ -53,7 +53,7 @@ namespace meldenex.utils
             {
                 if (row == 0)
                 {
-                    return col < 0 ? Direction.E : Direction.W;
+                    return col < 0 ? Direction.W : Direction.E;
                 }
                 else if (row > 0)
                 {
