@@ -97,7 +97,6 @@ namespace meldenex.utils
         private static float weight2 = 0.5f;
         public static int Random3(int mapSeed, int row, int col, int mag)
         {
-            mapSeed = 1234;
             float fCol = mapSeed + col;
             float fRow = mapSeed + row;
 
