@@ -160,7 +160,7 @@ namespace meldenex.map
         {
             _animatingUpgrade = false;
 
-            if (_tileData.hasBuilding)
+            if (_tileData != null && _tileData.hasBuilding)
             {
                 upgradeAnimator.SetInteger(Animation, 0);
 

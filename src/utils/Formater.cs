@@ -81,12 +81,12 @@ namespace meldenex.utils
             "SpV",
             "OcV",
             "NoV",
-            "TV",
+            "Tr",
             "UT",
             "DT",
             "TT",
-            "QT",
-            "QT",
+            "QuT",
+            "QiT",
             "SxT",
         };
         #endregion

@@ -50,9 +50,9 @@ namespace meldenex.data.location{
             int sc = ccol - EXPAND_RANGE;
             int ec = ccol + EXPAND_RANGE;
 
-            for (int i = sr; i < er; i++)
+            for (int i = sr; i <= er; i++)
             {
-                for (int j = sc; j < ec; j++)
+                for (int j = sc; j <= ec; j++)
                 {
 
                     if(!GetRow(i).ContainsKey(j)){
