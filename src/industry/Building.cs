@@ -203,7 +203,7 @@ namespace meldenex.industry{
 					SetWarning (WarningType.Off);
 				}
 
-				if (id > IDCOUNT) {
+				if (id >= IDCOUNT) {
 					IDCOUNT = id + 1;
 				}
 			} else if (type == SerializeType.Dynamic) {

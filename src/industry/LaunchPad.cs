@@ -161,7 +161,7 @@ namespace meldenex.industry {
                     GameControl.game.cards.ActivateCard(this, cardID);
                 }
 
-                if (id > IDCOUNT) {
+                if (id >= IDCOUNT) {
                     IDCOUNT = id + 1;
                 }
             }

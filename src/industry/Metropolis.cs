@@ -472,7 +472,7 @@ namespace meldenex.industry {
                 if (xp < 0)
                     xp = 1000 * 1000;
 
-                if (id > IDCOUNT) {
+                if (id >= IDCOUNT) {
                     IDCOUNT = id + 1;
                 }
             }

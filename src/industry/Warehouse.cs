@@ -277,7 +277,7 @@ namespace meldenex.industry
                     name = data[2];
                     main = System.Convert.ToBoolean(data[3]);
                     loadedcardID = data[4];
-                    if (id > IDCOUNT)
+                    if (id >= IDCOUNT)
                     {
                         IDCOUNT = id + 1;
                     }
