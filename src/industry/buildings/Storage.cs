@@ -46,7 +46,7 @@ namespace meldenex.industry.buildings
         {
             limitBoost = boost;
             if(boost > 1)
-                SetLimit(limit);
+                SetLimit(baselimit);
             else
                 SetLevel(level);
         }
