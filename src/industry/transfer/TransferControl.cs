@@ -324,9 +324,10 @@ namespace meldenex.industry.transfer
                     }
                     reverseDirect = true;
                 }
-            } catch (Exception)
+            } catch (Exception e)
             {
                 directs = directTransfer.Count;
+                GameControl.game.gameSparks.LogError(e.Message, e.StackTrace);
             }
         }
 
