@@ -393,5 +393,32 @@ namespace Tests
             Assert.True(ui.techTree.tectItemInfo.gameObject.activeSelf);
             Assert.Equal(TypeUtil.GetTypeString(item.TechType.ToString()), ui.techTree.tectItemInfo.title.text);
         }
+
+        [Fact]
+        public void AMaterialsCardMakesAFactoryUseLessOfItsIngredient()
+        {
+            var game = CityTests.StartWithCards("q22sasv7i2saj9lx0p00qdlp"); // factory needs 20% less materials
+            var panel = game.uiGame.controls.factory;
+            var raw = Play.FreeTile(ResourceType.RawWood);
+            var at = CityTests.Around(game, raw).First(t => t.hasAccess && !t.hasBuilding);
+            CityTests.Build(game, raw);
+            CityTests.Build(game, at, ResourceType.Wood);
+            var factory = Assert.IsType<FactoryBuilding>(at.building);
+            var stock = factory.factoryStorages[ResourceType.RawWood];
+            long needs = factory.craftingAmount1;
+            panel.buildingModeSlider.value = (float)BuildingMode.Off; // the extractor stocks up, then feeds it more than it uses
+            Play.Run(10);
+            panel.buildingModeSlider.value = (float)BuildingMode.Sell;
+            Play.Run(4);
+
+            CityTests.PlaceCard(panel.buttonCards);
+            Assert.True(factory.hasCard);
+            Assert.Equal(needs * 8 / 10, factory.craftingAmount1);
+            Assert.Equal(factory.craftingAmount1.FormatNumber(true), panel.MaterialAmount1.text);
+            long before = stock.stored;
+            Assert.True(before >= needs);
+            panel.buttonProduce.onClick.Invoke();
+            Assert.Equal(before - factory.craftingAmount1, stock.stored);
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using meldenex.control;
 using meldenex.data;
@@ -21,6 +22,25 @@ namespace Tests
             Play.Run(0.2f);
             var cell = game.uiGame.createBuilding.RList.GetComponentsInChildren<UICreateBuildingType>().First(c => c.type == factory);
             cell.clickArea.onClick.Invoke();
+            Play.Run(0.2f);
+        }
+
+        /// <summary>A game past its tutorial whose player owns the given cards on the server.</summary>
+        internal static GameControl StartWithCards(params string[] cards)
+        {
+            var folder = Play.NewFolder();
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "gamesparks.json"), "{\"cards\": [\"" + string.Join("\", \"", cards) + "\"]}");
+            var game = Play.Start(folder);
+            Play.SkipTutorial();
+            return game;
+        }
+
+        /// <summary>A panel's cards button, then the first card it offers.</summary>
+        internal static void PlaceCard(UnityEngine.UI.Button cards)
+        {
+            Play.Click(cards);
+            ((UICardRow)GameControl.game.uiGame.cardsSelect.cardList.itemsList[0]).cards[0].select.onClick.Invoke();
             Play.Run(0.2f);
         }
 
@@ -124,6 +144,26 @@ namespace Tests
             Assert.True(city.techBoost > 0);
             Assert.True(area.boost > boost);
             Assert.Equal((area.techBoost * 100f).FormatNumber(true) + "%", ui.TechBoostAmount.text);
+        }
+
+        [Fact]
+        public void AQuestCardMakesTheCitysNextQuestAskLess()
+        {
+            var game = StartWithCards("6epyt4vlfyfx5fxy6le4u5dd"); // city quests ask for 20% less
+            var city = game.map.GetArea(0, 0).metropolis;
+            var ui = game.uiGame.controls.metropolis;
+            Play.Tap(city.tile);
+            PlaceCard(ui.buttonCards);
+            Assert.True(city.hasCard);
+            city.AddResource(city.factoryResource.ingredient1.type, city.factoryResource.ingredient1.quantity);
+            Play.Run(1);
+
+            // a quest asks for 2 to 99 tens of a good: 20% less is 16 to 792, in steps of 8
+            long total = city.factoryResource.ingredient1.quantityTotal;
+            Assert.InRange(total, 16, 792);
+            Assert.Equal(0, total % 8);
+            Assert.Equal(city.factoryResource.ingredient1.quantity, total);
+            Assert.Equal(0L.FormatNumber(true) + "/ " + total.FormatNumber(true), ui.amount1.text);
         }
     }
 }

@@ -43,6 +43,21 @@ namespace Tests
         }
 
         [Fact]
+        public void ATimeCardOnALaunchPadMakesTheNextLaunchComeSooner()
+        {
+            var game = CityTests.StartWithCards("578y0ezc6mdbqr9dwnlps3zv"); // launch again 6 hours sooner
+            var pad = BuildLaunchPad(game);
+            CityTests.PlaceCard(game.uiGame.controls.launchPad.buttonCards);
+            Assert.True(pad.hasCard);
+            game.uiGame.cardsSelect.Close.onClick.Invoke();
+            Launch(game, pad, 10);
+            game.SelectNone();
+            Play.Tap(pad.tile);
+            Play.Run(1.1f);
+            Assert.StartsWith("Next Launch in: 17h", game.uiGame.controls.launchPad.display.text);
+        }
+
+        [Fact]
         public void RocketsLaunchedOnceADayBringColonistsToANewMarsKeptAfterARestartAndInTheCloud()
         {
             var folder = Play.NewFolder();

@@ -16,9 +16,9 @@ namespace Tests
     public class TrainTests
     {
         /// <summary>A game past its tutorial with two stations joined by tracks: (3,0) - (2,1) - (1,1) - (0,1), the last next to the city.</summary>
-        static GameControl StartWithLine()
+        static GameControl StartWithLine(string card = null)
         {
-            var game = Play.Start();
+            var game = card == null ? Play.Start() : CityTests.StartWithCards(card);
             while (game.taskControl.currentTask != null)
             {
                 game.uiGame.taskOverlays.Tutorial.Skip.onClick.Invoke();
@@ -280,6 +280,28 @@ namespace Tests
             Assert.Null(OnMap(game, train));
             Assert.Empty(StationAt(game, 3, 0).trains);
             Assert.Equal(0, StationAt(game, 3, 0).numTrains);
+        }
+
+        [Fact]
+        public void ATeleportCardTakenOffATrainPutsItBackOnItsTracks()
+        {
+            var game = StartWithLine("580gb92xvf4f4zd1budev7oc"); // the train jumps straight to its stops
+            var train = BuyTrain(game);
+            var ui = game.uiGame.controls.train;
+            ui.GetTrainStopHex(StationAt(game, 0, 1)).Add.onClick.Invoke();
+            Play.Run(1);
+            int tracks = train.pathL;
+
+            CityTests.PlaceCard(ui.buttonCards);
+            Assert.True(train.hasCard);
+            Assert.Equal(train.route.Count, train.pathL);
+            Assert.True(train.pathL < tracks);
+
+            game.map.techPoints = 1e6;
+            game.uiGame.cardsSelect.RemoveCard.onClick.Invoke();
+            Play.Run(1);
+            Assert.False(train.hasCard);
+            Assert.Equal(tracks, train.pathL);
         }
     }
 }

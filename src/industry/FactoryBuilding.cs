@@ -115,8 +115,8 @@ namespace meldenex.industry
                 ResourceQuantity ingredient2 = factoryResource.ingredient2;
                 Storage storage2 = factoryStorages[ingredient2.type];
 
-                storage1.RemoveAmount(possibleProduction * ingredient1.quantity);
-                storage2.RemoveAmount(possibleProduction * ingredient2.quantity);
+                storage1.RemoveAmount((long)(possibleProduction * ingredient1.quantity * materialBoost));
+                storage2.RemoveAmount((long)(possibleProduction * ingredient2.quantity * materialBoost));
                 if (possibleProduction >= level)
                     SetWarning(WarningType.None);
                 else
@@ -124,7 +124,7 @@ namespace meldenex.industry
             }
             else
             {
-                storage1.RemoveAmount(possibleProduction * ingredient1.quantity);
+                storage1.RemoveAmount((long)(possibleProduction * ingredient1.quantity * materialBoost));
                 if (possibleProduction >= level)
                     SetWarning(WarningType.None);
                 else

@@ -92,7 +92,7 @@ namespace meldenex.industry {
                         //One Day minus to make it 100%
                         lastLaunch = DateTime.Now - TimeSpan.FromDays(1);
                     } else {
-                        lastLaunch = DateTime.Now - TimeSpan.FromDays(1) + TimeSpan.FromMinutes(card.cardData.amount);
+                        lastLaunch = DateTime.Now - TimeSpan.FromMinutes(card.cardData.amount);
                     }
                 } else {
                     lastLaunch = DateTime.Now;

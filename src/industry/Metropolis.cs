@@ -241,7 +241,7 @@ namespace meldenex.industry {
             int numLosses = Mathf.FloorToInt(level / 5); //One loss per 5 levels
             float multiplier = (float) Values.CalculateMultiplier(1.05f, 1, numLosses * tile.area.level);
             if (hasCard && card.cardData.boostType == CardBoostType.QuestRequirements) {
-                multiplier += card.percent;
+                multiplier *= card.percent;
             }
 
             MapValues map = tile.area.map.mapValues;

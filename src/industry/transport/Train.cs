@@ -298,6 +298,8 @@ namespace meldenex.industry.transport
 
 		public virtual void DeactivateCard(Card card)
 	    {
+	        this.card = null;
+	        hasCard = false;
 
 			if(card.cardData.boostType == CardBoostType.Storage)
 
@@ -342,8 +344,6 @@ namespace meldenex.industry.transport
 			}
 
 
-	        this.card = null;
-	        hasCard = false;
 			DataChanged(SerializeType.Static);
 
 	    }
