@@ -165,5 +165,27 @@ namespace Tests
             Assert.Equal(city.factoryResource.ingredient1.quantity, total);
             Assert.Equal(0L.FormatNumber(true) + "/ " + total.FormatNumber(true), ui.amount1.text);
         }
+
+        [Fact]
+        public void AQuestOfMoreThanTwoBillionGoodsIsKeptThroughARestart()
+        {
+            var folder = Play.NewFolder();
+            var game = Play.Start(folder);
+            Play.SkipTutorial();
+            var city = game.map.GetArea(0, 0).metropolis;
+            city.level = 2000; // a city far along its quests asks for billions
+            city.AddResource(city.factoryResource.ingredient1.type, city.factoryResource.ingredient1.quantity);
+            var order = city.factoryResource.ingredient1;
+            city.AddResource(order.type, 1000);
+            var (type, left, total) = (order.type, order.quantity, order.quantityTotal);
+            Assert.True(left > int.MaxValue);
+            game.Save(true); // the autosave, without waiting its five seconds of real time
+
+            var loaded = Play.Start(folder);
+            var again = loaded.map.GetArea(0, 0).metropolis.factoryResource.ingredient1;
+            Assert.Equal(type, again.type);
+            Assert.Equal(left, again.quantity);
+            Assert.Equal(total, again.quantityTotal);
+        }
     }
 }

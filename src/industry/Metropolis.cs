@@ -480,10 +480,10 @@ namespace meldenex.industry {
                 try {
                     string[] first = data as string[];
                     upgradeTime = Convert.ToInt32(first[1]);
-                    level = Mathf.Max(1, Convert.ToInt32(first[2]));
+                    level = Mathf.Max(0, Convert.ToInt32(first[2]));
                     factoryResource.ingredient1.type = (ResourceType)Convert.ToInt32(first[3]);
-                    factoryResource.ingredient1.quantity = Convert.ToInt32(first[4]);
-                    factoryResource.ingredient1.quantityTotal = Convert.ToInt32(first[5]);
+                    factoryResource.ingredient1.quantity = Convert.ToInt64(first[4]);
+                    factoryResource.ingredient1.quantityTotal = Convert.ToInt64(first[5]);
 
                     if (upgradeTime > 0) {
                         upgrading = true;
