@@ -303,5 +303,63 @@ namespace Tests
             Assert.False(train.hasCard);
             Assert.Equal(tracks, train.pathL);
         }
+
+        [Fact]
+        public void GoodsOnATrainGoBackToTheirWarehouseWhenTheCityNoLongerWantsThem()
+        {
+            var game = StartWithLine();
+            var city = game.map.GetArea(0, 0).metropolis;
+            var type = city.factoryResource.ingredient1.type;
+            Play.Tap(game.map.GetTile(3, -1));
+            game.uiGame.controls.create.Special.onClick.Invoke();
+            game.uiGame.createBuilding.CreateWarehouse.clickArea.onClick.Invoke();
+            Play.Run(0.2f);
+            var warehouse = Assert.IsType<Warehouse>(game.map.GetTile(3, -1).building);
+            game.uiGame.controls.warehouse.Create.onClick.Invoke();
+            game.uiGame.changeResource.RList.itemsList.Cast<UIResourceType>().Single(i => i.type == type).select.onClick.Invoke();
+            warehouse.AddAmount(type, 1000);
+            var storage = warehouse.storages[type];
+
+            var train = BuyTrain(game);
+            game.uiGame.controls.train.GetTrainStopHex(StationAt(game, 0, 1)).Add.onClick.Invoke();
+            for (int i = 0; i < 40 && train.weight == 0; i++) Play.Run(0.5f);
+            Assert.True(train.weight > 0);
+            Assert.Equal(1000 - train.weight, storage.stored);
+
+            city.AddResource(type, city.factoryResource.ingredient1.quantity); // met by other means
+            Assert.Equal(1000, storage.stored);
+        }
+
+        [Fact]
+        public void GoodsAFullWarehouseTurnsAwayGoBackToTheirExtractorOnce()
+        {
+            var game = StartWithLine();
+            Play.Tap(game.map.GetTile(2, 2));
+            game.uiGame.controls.create.Extractor.onClick.Invoke();
+            Play.Run(0.2f);
+            var extractor = (ExtractorBuilding)game.map.GetTile(2, 2).building;
+            var mode = game.uiGame.controls.extractor.buildingModeSlider;
+            mode.value = (float)BuildingMode.Store;
+            Play.Tap(game.map.GetTile(3, -1));
+            game.uiGame.controls.create.Special.onClick.Invoke();
+            game.uiGame.createBuilding.CreateWarehouse.clickArea.onClick.Invoke();
+            Play.Run(0.2f);
+            var warehouse = (Warehouse)game.map.GetTile(3, -1).building;
+            game.uiGame.controls.warehouse.Create.onClick.Invoke();
+            game.uiGame.changeResource.RList.itemsList.Cast<UIResourceType>().Single(i => i.type == extractor.resource.type).select.onClick.Invoke();
+            var train = BuyTrain(game, 0, 1);
+            game.uiGame.controls.train.GetTrainStopHex(StationAt(game, 3, 0)).Add.onClick.Invoke();
+            for (int i = 0; i < 40 && train.weight == 0; i++) Play.Run(0.2f);
+            long carried = train.weight;
+            Assert.True(carried > 0);
+
+            Play.Tap(extractor.tile);
+            mode.value = (float)BuildingMode.Off;
+            long left = extractor.storage.stored;
+            var slot = warehouse.storages[extractor.resource.type];
+            warehouse.AddAmount(slot.type, slot.limit); // filled meanwhile from elsewhere
+            Play.Run(30);
+            Assert.Equal(left + carried, extractor.storage.stored);
+        }
     }
 }

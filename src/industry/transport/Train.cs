@@ -716,6 +716,7 @@ namespace meldenex.industry.transport
 		                        if (transfer.target.CraftingRequiredAmount(transfer.type) == 0)
 		                        {
                                     ReturnCargo(cargo);
+                                    cargo.amount = 0;
 		                            continue;
                                 }
 
@@ -730,7 +731,6 @@ namespace meldenex.industry.transport
 	                                case ResourceType.Passenger:
 	                                    {
 	                                        (transfer.target as Metropolis).DeliverPassenger();
-	                                        RemoveStop(cargo);
 	                                    }
 	                                    break;
 	                                default:
@@ -748,11 +748,19 @@ namespace meldenex.industry.transport
 	                            count++;
 
 	                            cargo.amount = 0;
+	                            if(transfer.type == ResourceType.Passenger)
+	                            {
+	                                RemoveStop(cargo);
+	                                if(!cargoList.Contains(cargo))
+	                                    i--;
+	                            }
 	                        }
 					    }
 	                    else
 	                    {
 							RemoveStop(cargo);
+							if(!cargoList.Contains(cargo))
+								i--;
 					    }
 					}
 	            }
@@ -859,7 +867,11 @@ namespace meldenex.industry.transport
                                 {
                                     case BuildingType.Metropolis:
 
-		                                if(transfer.source is ExtractorBuilding)
+		                                if(transfer.source.type == BuildingType.Warehouse)
+		                                {
+			                                (transfer.source as Warehouse).RemoveAmount(transfer.type, inc);
+		                                }
+		                                else if(transfer.source is ExtractorBuilding)
 		                                {
 			                                (transfer.source as ExtractorBuilding).storage.RemoveAmount(inc);
 		                                }
@@ -872,6 +884,10 @@ namespace meldenex.industry.transport
 		                                {
 											(transfer.source as Metropolis).RemoveEngineers((int)inc);
 				                        }
+		                                else if(transfer.source.type == BuildingType.Warehouse)
+		                                {
+			                                (transfer.source as Warehouse).RemoveAmount(transfer.type, inc);
+		                                }
 		                                else if(transfer.source is ExtractorBuilding)
 		                                {
 			                                (transfer.source as ExtractorBuilding).storage.RemoveAmount(inc);
@@ -925,6 +941,11 @@ namespace meldenex.industry.transport
 						{
 
 							RemoveStop(cargo);
+							if(!cargoList.Contains(cargo))
+							{
+								i--;
+								count--;
+							}
 
 						}
 
@@ -1126,7 +1147,12 @@ namespace meldenex.industry.transport
 
 				if (GameControl.game.map.transfer.transfers.TryGetValue(cargo.transferID, out transfer))
 				{
-					(transfer.source as ExtractorBuilding).storage.StoreAmount(cargo.amount);
+					if(transfer.source.type == BuildingType.Warehouse)
+						(transfer.source as Warehouse).AddAmount(transfer.type, cargo.amount);
+					else if(transfer.target.type == BuildingType.Fabricator && transfer.source is Metropolis)
+						(transfer.source as Metropolis).RemoveEngineers(-(int)cargo.amount);
+					else if(transfer.source is ExtractorBuilding)
+						(transfer.source as ExtractorBuilding).storage.StoreAmount(cargo.amount);
 				}
 				else
 				{
