@@ -44,6 +44,55 @@ namespace Tests
         static void AssertPointer(GameObject pointer) =>
             Assert.Equal(new[] { pointer }, Pointers().Where(p => p.activeInHierarchy));
 
+        /// <summary>Stations by the factory and the city, joined by two tracks, built as a player builds them.</summary>
+        static void BuildTrainNetwork()
+        {
+            foreach (var (row, col, button) in new[] { (3, 0, Game.uiGame.controls.create.Station), (0, 1, Game.uiGame.controls.create.Station),
+                (2, 1, Game.uiGame.controls.create.Track), (1, 1, Game.uiGame.controls.create.Track) })
+            {
+                TapMap(row, col);
+                Click(button);
+            }
+        }
+
+        /// <summary>Skips the tutorial's steps up to the given one.</summary>
+        static void SkipTo(int step)
+        {
+            while (Game.gameData.tutorialStep < step)
+            {
+                Overlay.Skip.onClick.Invoke();
+                Play.Run(0.5f);
+            }
+        }
+
+        [Fact]
+        public void CarbonTutorialResumesAtTheCoalExtractorAndItsSkipEndsItsBuildSteps()
+        {
+            var folder = Play.NewFolder();
+            var game = Play.Start(folder);
+            Click(Overlay.Skip);
+            BuildTrainNetwork();
+            SkipTo(8);
+            TapMap(0, 0);
+            TapMap(2, 2);
+            Click(game.uiGame.controls.create.Extractor);
+            AssertStep(8, "We also need to create a Coal Extractor.");
+            game.Save(true); // as the game saves on its own every half minute; then it starts again
+
+            var loaded = Play.Start(folder);
+            Assert.IsType<CarbonTutorial>(loaded.taskControl.currentTask);
+            AssertStep(8, "We also need to create a Coal Extractor.");
+            AssertPointer(Overlay.Tutorial_SelectTileCoalExtractor);
+            TapMap(1, 2);
+            Click(Overlay.Skip);
+            Assert.Equal(9, loaded.gameData.tutorialStep);
+            Click(loaded.uiGame.controls.create.Factory);
+            Click(loaded.uiGame.createBuilding.CreateWarehouse.clickArea);
+            Assert.Equal(BuildingType.Warehouse, loaded.map.GetTile(1, 2).building.type);
+            Assert.Equal(9, loaded.gameData.tutorialStep);
+            Assert.IsType<CopperTrainTutorial>(loaded.taskControl.currentTask);
+        }
+
         [Fact]
         public void SkipEndsOneStepOnly()
         {

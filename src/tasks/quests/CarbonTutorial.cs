@@ -90,11 +90,11 @@ namespace meldenex.tasks.quests
                 return;
             }
 
-            if (!GameControl.game.map.GetTile(2, 1).hasBuilding)
+            if (!GameControl.game.map.GetTile(1, 2).hasBuilding)
             {
                 overlays.Show(ui.TaskOverlayType.Tutorial);
                 OnStep2();
-                GameControl.game.touchCamera.MoveCameraTo(new Vector3(2.22f, 3.84f), false);
+                GameControl.game.touchCamera.MoveCameraTo(new Vector3(4.44f, 1.92f), false);
                 return;
             }
             if (!GameControl.game.map.GetTile(1, 0).hasBuilding)
@@ -130,6 +130,9 @@ namespace meldenex.tasks.quests
                 GameControl.game.touchCamera.tileSelected -= OnStep1;
                 GameControl.game.touchCamera.tileSelected -= OnStep3;
                 GameControl.game.touchCamera.tileSelected -= OnStep5;
+                GameControl.game.map.GetTile(2, 2).tileUpdated -= OnStep2;
+                GameControl.game.map.GetTile(1, 2).tileUpdated -= OnStep4;
+                GameControl.game.map.GetTile(1, 0).tileUpdated -= OnStep6;
 
             }
             catch (Exception)
