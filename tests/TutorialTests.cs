@@ -66,6 +66,27 @@ namespace Tests
         }
 
         [Fact]
+        public void TrainTutorialThatFindsItsNetworkBuiltLeavesSkipToTheNextStep()
+        {
+            var game = Play.Start();
+            Click(Overlay.Skip);
+            TapMap(3, -2);
+            Click(game.uiGame.controls.create.Extractor);
+            TapMap(3, -1);
+            Click(game.uiGame.controls.create.Factory);
+            Click(game.uiGame.createBuilding.RList.itemsList.Cast<UICreateBuildingType>().First(c => c.type == ResourceType.Wood).clickArea);
+            BuildTrainNetwork();
+            TapMap(0, 0);
+            Click(Overlay.Skip);
+            Assert.IsType<ExtractorTutorial>(game.taskControl.currentTask); // the train step passes on by itself
+            TapMap(3, -2);
+            AssertStep(4, "Extractors level affects how many resources");
+            Click(Overlay.Skip);
+            Assert.Equal(5, game.gameData.tutorialStep);
+            Assert.IsType<FactoryTutorial>(game.taskControl.currentTask);
+        }
+
+        [Fact]
         public void CarbonTutorialResumesAtTheCoalExtractorAndItsSkipEndsItsBuildSteps()
         {
             var folder = Play.NewFolder();

@@ -87,6 +87,7 @@ namespace meldenex.tasks.quests
 			else
 			{
 				Complete();
+				return;
 			}
 
 			overlays.Tutorial.Skip.gameObject.SetActive(true);
