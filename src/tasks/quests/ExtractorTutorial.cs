@@ -63,6 +63,7 @@ namespace meldenex.tasks.quests
             control.uiControl.controls.extractor.buttonUpdate.onClick.RemoveListener(OnStep3);
             control.uiControl.controls.extractor.buttonProduce.onClick.RemoveListener(OnStep4);
             overlays.Tutorial.Skip.onClick.RemoveAllListeners();
+            DOTween.Kill(this);
         }
 
         void OnSkip()
@@ -143,7 +144,7 @@ namespace meldenex.tasks.quests
                 DOVirtual.DelayedCall(2, () => { 
                     overlays.Tutorial.TapClick.gameObject.SetActive(true);
                     overlays.Tutorial.TapClick.onClick.AddListener(OnStep5);
-                }); 
+                }).SetId(this); 
 
             }
         }

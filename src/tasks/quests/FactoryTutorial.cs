@@ -54,6 +54,7 @@ namespace meldenex.tasks.quests
       GameControl.game.touchCamera.tileSelected -= OnStep0;
       control.uiControl.controls.factory.buttonUpdate.onClick.RemoveListener(OnStep3);
       overlays.Tutorial.Skip.onClick.RemoveAllListeners();
+      DOTween.Kill(this);
     }
 
     private void OnSkip()
@@ -121,7 +122,7 @@ namespace meldenex.tasks.quests
         {
           overlays.Tutorial.TapClick.gameObject.SetActive(true);
           overlays.Tutorial.TapClick.onClick.AddListener(OnStep4);
-        });
+        }).SetId(this);
 
       }
     }
