@@ -60,7 +60,7 @@ namespace meldenex.tasks
             }
             else if (level > 350)
             {
-                level = 100;
+                level = 350;
             }
             return Values.CalculateMultiplier(1.11f, 60, level);
         }
