@@ -97,6 +97,12 @@ namespace meldenex.tasks.task {
 			if (_pool.Count > 0) {
 				entry = _pool[0];
 				_pool.RemoveAt(0);
+				entry.type = type;
+				entry.description = null;
+				entry.icon = null;
+				entry.done = false;
+				entry.rewardType = default(TaskRewardType);
+				entry.amount = 0;
 			} else {
 				entry = new TaskEntry(type);
 			}
