@@ -307,6 +307,7 @@ namespace meldenex.ui
             {
                 if (!_currentTile.area.explored)
                 {
+                    _currentBuilding = null;
                     if (_currentTile.hasBuilding && _currentTile.building is UnlockBuilding)
                     {
                         selected.UpdateTile(tile);
@@ -523,7 +524,7 @@ namespace meldenex.ui
         {
             if (_currentBuilding != null && _currentBuilding is UIWarehouse)
                 (_currentBuilding as UIWarehouse).DeleteSlot();
-            deleteConfirm.gameObject.SetActive(false);
+            deleteSlotConfirm.gameObject.SetActive(false);
         }
 
         private void OnResourceSelected(ResourceType type)
