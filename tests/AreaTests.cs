@@ -80,6 +80,7 @@ namespace Tests
             old.AddCash(old.lastSpecialLimit);
             double points = System.Math.Ceiling(old.cashSession / old.mapValues.TechGoldCost);
             var ui = game.uiGame.specialTech;
+            game.uiGame.buyAmount.Choices[1].isOn = true;
             game.uiGame.openSpecial.onClick.Invoke();
             Play.Run(0.5f);
             Assert.True(ui.gameObject.activeSelf);
@@ -100,6 +101,8 @@ namespace Tests
             Assert.Equal(3, map.boostLevels);
             Assert.Equal(1234d, map.specialCash);
             Assert.False(ui.gameObject.activeSelf);
+            Assert.True(game.uiGame.buyAmount.Choices[0].isOn);
+            Assert.Equal(1, game.gameData.buyAmount);
         }
 
         [Fact]

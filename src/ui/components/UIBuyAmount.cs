@@ -33,7 +33,7 @@ namespace meldenex.ui.components
             {
                 altMode = false;
                 Mode1();
-                for (int i = Choices.Length - 1; i >= 1; i--)
+                for (int i = Choices.Length - 1; i >= 0; i--)
                 {
                     Choices[i].isOn = Amounts[i] == amount;
                 }                
@@ -42,7 +42,7 @@ namespace meldenex.ui.components
             {
                 altMode = true;
                 Mode2();
-                for (int i = Choices.Length - 1; i >= 1; i--)
+                for (int i = Choices.Length - 1; i >= 0; i--)
                 {
                     Choices[i].isOn = AmountsAlt[i] == amount;
                 }
