@@ -84,6 +84,11 @@ namespace Tests
             game.LaunchRockets(pad);
             Assert.Equal(5, pad.rockets);
             Assert.Equal(colonists, game.maps[Planet.Mars].specialCash);
+            // a day on, the same rockets wait on the pad and its launch is offered again
+            pad.lastLaunch -= System.TimeSpan.FromDays(1);
+            Play.Run(1.1f);
+            Assert.True(game.uiGame.controls.launchPad.Reset.gameObject.activeSelf);
+            Assert.Equal("Press to Launch Rockets!", game.uiGame.controls.launchPad.display.text);
 
             Play.Run(31);
             var loaded = Play.Start(folder);

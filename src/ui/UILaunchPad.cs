@@ -165,6 +165,8 @@ namespace meldenex.ui
 
         public void TickUpdate()
         {
+            if (launchPad == null)
+                return;
             try
             {
                 if (launchPad != null && launchPad.rockets != rockets)
@@ -202,6 +204,7 @@ namespace meldenex.ui
                     dif = launchPad.lastLaunch + System.TimeSpan.FromDays(1) - System.DateTime.Now;
                     display.text = "Next Launch in: " + dif.Hours + "h " + dif.Minutes + "m";
                     ResetButtons();
+                    rockets = -1;
                 }
                 else
                 {
