@@ -56,14 +56,14 @@ namespace meldenex.ui.components {
 			baseCost = value.baseCost;
 			title.text = TypeUtil.GetTypeString(value.type.ToString());
 			cost.text = Formater.FormatNumber(baseCost, true);
-			canAfford = GameControl.game.map.cash >= value.baseValue;
+			canAfford = GameControl.game.map.cash >= baseCost;
 			clickArea.interactable = canAfford;
-			if (!canAfford) {
-				cost.color = Color.red;
-			}
+			cost.color = canAfford ? Color.white : Color.red;
 
 			if (value.crafted) {
 				FactoryResource factoryResource = (value as FactoryResource);
+				Material1.gameObject.SetActive(true);
+				MaterialAmount1.gameObject.SetActive(true);
 				Material1.sprite = GameControl.game.values.resourceIcons.ResolveType(factoryResource.ingredient1.type);
 				MaterialAmount1.text = factoryResource.ingredient1.quantity.ToString();
 
