@@ -156,7 +156,7 @@ namespace meldenex.ui.panels
                 techPointsOld           = currentTechPoints;
                 techPoints.text          = currentTechPoints.FormatNumber(true);
 
-                boost.interactable = techPointsOld >= GameControl.game.values.TechBoostCost * buyAmount;
+                boost.interactable = techPointsOld >= boostCostTemp;
                 gold.interactable        = techPointsOld >= goldCostTemp;
                 key.interactable        = techPointsOld >= keyCostTemp;
 
