@@ -105,6 +105,12 @@ namespace Tests
             Assert.True(train.hasPath);
             Assert.Equal("Stations 2 / 5", ui.Stations.text);
             Assert.Equal(train.pathL, ui.trainLine.GetComponentsInChildren<Image>().Length);
+            Assert.True(hexB.Delete.gameObject.activeSelf);
+            hexB.Delete.onClick.Invoke();
+            Play.Run(0.2f);
+            Assert.Equal(new[] { a }, train.route);
+            hexB.Add.onClick.Invoke();
+            Play.Run(0.2f);
 
             foreach (var s in new[] { c, b, c }) ui.GetTrainStopHex(s).Add.onClick.Invoke();
             Play.Run(0.2f);

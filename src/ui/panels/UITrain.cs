@@ -216,7 +216,7 @@ namespace meldenex.ui.panels
             for (i = 0; i < len; i++)
             {
                 this.TrainStationItems[i].Setup(this.route[i]);
-                this._hexStations[this.route[i]].UpdateButtons((i + 1) + string.Empty, (i > 0) ? TrainEventType.Change : TrainEventType.Delete);
+                this._hexStations[this.route[i]].UpdateButtons((i + 1) + string.Empty, (i > 0 && i < len - 1) ? TrainEventType.Change : TrainEventType.Delete);
                 this.TrainStationItems[i].transform.SetParent(this.StationsList.ContentLayout.transform, false);
                 this.TrainStationItems[i].transform.SetSiblingIndex(i);
             }
@@ -399,6 +399,7 @@ namespace meldenex.ui.panels
                             }
                         }
                     }
+                    from = to;
                 }
 
             }
