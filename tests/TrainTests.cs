@@ -132,6 +132,23 @@ namespace Tests
             Assert.Empty(ui.trainLine.GetComponentsInChildren<Image>());
         }
     
+        [Fact]
+        public void TheStationListShowsTheTrainsOfAStationInEachNewGame()
+        {
+            for (int run = 0; run < 2; run++)
+            {
+                var game = StartWithLine();
+                var train = BuyTrain(game);
+                game.uiGame.openControl.onClick.Invoke();
+                Play.Run(0.2f);
+                var list = game.uiGame.buildingList;
+                list.TList.itemsList.Cast<UIBuildingListType>().Single(t => t.buildingType == BuildingType.Station).select.onClick.Invoke();
+                var cell = list.RList.itemsList.Cast<UIBuildingListStation>().Single(s => s.title.text == StationAt(game, 3, 0).name);
+                Assert.Equal(new[] { train.name }, cell.HList.GetComponentsInChildren<UIBuildingListStationItem>().Select(i => i.title.text));
+                list.Close.onClick.Invoke();
+            }
+        }
+
         /// <summary>The most a value reaches over the given seconds of play.</summary>
         static long MaxOver(float seconds, System.Func<long> value)
         {

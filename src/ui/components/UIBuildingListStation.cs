@@ -17,7 +17,7 @@ namespace meldenex.ui.components
         public GameObject TrainCell;
         public TextMeshProUGUI title;
         public HorizontalLayoutGroup HList;
-        static List<UIBuildingListStationItem> _pool = new List<UIBuildingListStationItem>();
+        List<UIBuildingListStationItem> _pool = new List<UIBuildingListStationItem>();
         private TrainStation trainStation;
         private List<UIBuildingListStationItem> _trains;
 
