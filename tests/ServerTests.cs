@@ -228,6 +228,16 @@ namespace Tests
             Assert.Equal("1", cards.CardPacksNums[0].text);
 
             var drag = new PointerEventData(EventSystem.current) { position = cards.DropTarget.transform.position };
+            // dragged over the drop target and away again, the pack is not opened
+            var away = new PointerEventData(EventSystem.current) { position = new Vector2(-10000, -10000) };
+            pack.OnBeginDrag(drag);
+            pack.OnDrag(drag);
+            pack.OnDrag(away);
+            pack.OnEndDrag(away);
+            Play.Run(2);
+            Assert.Equal("1", cards.CardPacksNums[0].text);
+            Assert.Equal(1, game.gameData.CardPackNum(pack.type));
+
             pack.OnBeginDrag(drag);
             pack.OnDrag(drag);
             pack.OnEndDrag(drag);

@@ -68,6 +68,7 @@ namespace meldenex.ui.components {
             _draggingObject.position = globalMousePos;
 			
 			// Do first detection
+            _dropTarget = null;
             EventSystem.current.RaycastAll(eventData, _raycastResults);
             for (int index = 0; index < _raycastResults.Count; index++) {
                _dropTarget = _raycastResults[index].gameObject.GetComponent<UICardDrop>();
