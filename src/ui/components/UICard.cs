@@ -115,6 +115,7 @@ namespace meldenex.ui.components
                     labelAmount.text = TypeUtil.GetTypeString(cardData.type2.ToString());
                     break;
                 case CardBoostType.ResourcesReplenish:
+                    labelAmount.text = string.Empty;
                     break;
                 case CardBoostType.ResourcesUnlimited:
                     labelAmount.text = "Unlimited";

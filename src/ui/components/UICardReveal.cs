@@ -23,12 +23,15 @@ namespace meldenex.ui.components {
 			Card.gameObject.SetActive(false);
 			Back.transform.rotation = Quaternion.identity;
 			Back.gameObject.SetActive(true);
+			Back.interactable = true;
 			transform.localScale = new Vector3();
 
 			transform.DOScale(new Vector3(1.0f, 1.0f, 1.0f), 0.5f);
 		}
 
 		public void OnReveal() {
+			if (!Back.interactable) return;
+			Back.interactable = false;
 			Back.transform.DOLocalRotate(new Vector3(0.0f, 90.0f), 0.4f, RotateMode.Fast).OnComplete(RevealCard);
 			GameControl.game.soundControl.Play(Sounds.OpenSmartex);
 		}
