@@ -59,8 +59,8 @@ namespace meldenex.ui.components {
 		}
 
 		public void TickUpdate() {
-			checkMark.SetActive(transfer.enabled);
-			off.SetActive(!transfer.enabled);
+			checkMark.SetActive(transfer != null && transfer.enabled);
+			off.SetActive(transfer == null || !transfer.enabled);
 			warningIcon.gameObject.SetActive(trainStop.warning != TrainWarningType.None);
 
             switch (trainStop.warning) {

@@ -91,7 +91,7 @@ namespace meldenex.ui.panels
         public void Clear()
         {
             tile = null;
-            _types.Clear();
+            _types?.Clear();
             RList.Clear();
         }
 

@@ -33,6 +33,9 @@ namespace meldenex.ui.panels
             {
                 confirmed();
                 GameControl.game.soundControl.Play(Sounds.GenericYes);
+                GameControl.game.CloseWindow(this);
+                gameObject.SetActive(false);
+                return;
             }
             CloseWindow();
         }
