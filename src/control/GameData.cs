@@ -71,8 +71,7 @@ namespace meldenex.control
 			this.mapBounds = default(Rect);
 			this.startTimeStamp = DateTime.Now;
 			this.offerTimeStamp = DateTime.Now;
-			bool flag = PlayerPrefs.HasKey("FullSave");
-			if (flag)
+			if (PlayerPrefs.HasKey("FullSave"))
 			{
 				this.fullSaveTimeStamp = new DateTime(Convert.ToInt64(PlayerPrefs.GetString("FullSave")));
 			}
@@ -144,8 +143,7 @@ namespace meldenex.control
 		public void DecreaseTVBoost(double seconds)
 		{
 			this.boostTVTime -= seconds;
-			bool flag = this.boostTVTime <= 0.0;
-			if (flag)
+			if (this.boostTVTime <= 0.0)
 			{
 				this.tvBoost = false;
 				this.boostTVTime = 0.0;
@@ -156,30 +154,23 @@ namespace meldenex.control
 
 		public bool FullSave()
 		{
-			bool flag = DateTime.Now.Subtract(this.fullSaveTimeStamp).TotalSeconds > 86400.0;
-			bool result;
-			if (flag)
+			if (DateTime.Now.Subtract(this.fullSaveTimeStamp).TotalSeconds > 86400.0)
 			{
 				this.fullSaveTimeStamp = DateTime.Now;
 				PlayerPrefs.SetString("FullSave", this.fullSaveTimeStamp.Ticks.ToString());
-				result = true;
+				return true;
 			}
-			else
-			{
-				result = false;
-			}
-			return result;
+			return false;
 		}
 
 		public long PlaySeconds()
 		{
-			long num = 0L;
-			bool flag = this.startTimeStamp > DateTime.MinValue && this.startTimeStamp < DateTime.MaxValue;
-			if (flag)
+			long seconds = 0L;
+			if (this.startTimeStamp > DateTime.MinValue && this.startTimeStamp < DateTime.MaxValue)
 			{
-				num = (long)DateTime.Now.Subtract(this.startTimeStamp).TotalSeconds;
+				seconds = (long)DateTime.Now.Subtract(this.startTimeStamp).TotalSeconds;
 			}
-			return num;
+			return seconds;
 		}
 
 		public int CardPackNum(CardPackType type)
@@ -207,11 +198,9 @@ namespace meldenex.control
 		public void Serialize(SerializeType stype, out object data)
 		{
 			data = null;
-			bool flag = stype == SerializeType.Static;
-			if (flag)
+			if (stype == SerializeType.Static)
 			{
-				bool flag2 = this.changedData || this.stringData.Length == 0;
-				if (flag2)
+				if (this.changedData || this.stringData.Length == 0)
 				{
                     // ** at phases - adjust text at the Deserialize()
 					this.stringData.Length = 0;
@@ -240,11 +229,9 @@ namespace meldenex.control
                         '|',
                         offerTimeStamp.Ticks
 					}));
-					bool loadedOnLine = GameControl.game.cards.loadedOnLine;
-					if (loadedOnLine)
+					if (GameControl.game.cards.loadedOnLine)
 					{
-						bool flag3 = GameControl.game.cards.myCards != null && GameControl.game.cards.myCards.Count > 0;
-						if (flag3)
+						if (GameControl.game.cards.myCards != null && GameControl.game.cards.myCards.Count > 0)
 						{
 							this.cardsData.Length = 0;
 							this.cardsData.Append(string.Empty + GameControl.game.cards.myCards[0] + ',');
