@@ -151,9 +151,9 @@ namespace meldenex.control
 				{
 					int timeAway = 0;
 					timeAway = (int)System.DateTime.Now.Subtract(gameData.lastPauseTime).TotalSeconds;
-					if(timeAway > 43200) 
+					if(timeAway > GameData.Max_Seconds) 
 					{
-						timeAway = 43200;
+						timeAway = GameData.Max_Seconds;
 					}
 					if(timeAway > 25 * 60) 
 					{
@@ -313,8 +313,8 @@ namespace meldenex.control
 			RefreshMap();
 
 			int seconds = map.LastSaveSeconds();
-			if(seconds > 43200) {
-				seconds = 43200;
+			if(seconds > GameData.Max_Seconds) {
+				seconds = GameData.Max_Seconds;
 			}
 
 			if(gameData.tvBoost) {
