@@ -1074,7 +1074,7 @@ namespace meldenex.control
 			switch (buildingType) 
 			{
 				case BuildingType.Extractor:
-					double extractorCost;
+					double buildingCost;
 					int extractors = 0;
 					for(int i = map.extractorsBuildings.Count - 1; i >= 0; i--) 
 					{
@@ -1082,70 +1082,70 @@ namespace meldenex.control
 							extractors ++;
 						}
 					}
-					extractorCost = values.GetExtractorBaseCost(map.mapValues.techValues.resources[currentTile.resourceType].baseCost, extractors + 1);
-					if(extractorCost > map.cash) 
+					buildingCost = values.GetExtractorBaseCost(map.mapValues.techValues.resources[currentTile.resourceType].baseCost, extractors + 1);
+					if(buildingCost > map.cash) 
 					{
 						return;
 					}
 					
-					map.cash -= extractorCost;
+					map.cash -= buildingCost;
 					type = _currentTile.resourceType;
 					newBuilding = new ExtractorBuilding(_currentTile, map.mapValues.techValues.resources[type]);
 					soundControl.Play(Sounds.CreateBuilding);
 					break;
 				case BuildingType.Factory:
 					Resource factoryResource = map.mapValues.techValues.resources[type];
-					extractorCost = factoryResource.baseCost;
-					if(extractorCost > map.cash) 
+					buildingCost = factoryResource.baseCost;
+					if(buildingCost > map.cash) 
 					{
 						return;
 					}
 					
-					map.cash -= extractorCost;
+					map.cash -= buildingCost;
 					newBuilding = new FactoryBuilding(_currentTile, factoryResource);
 					soundControl.Play(Sounds.CreateBuilding);
 					break;
 				case BuildingType.Station:
-					extractorCost = values.GetStationBaseCost(map.trainStations.Count);
-					if(extractorCost > map.cash) 
+					buildingCost = values.GetStationBaseCost(map.trainStations.Count);
+					if(buildingCost > map.cash) 
 					{
 						return;
 					}
 					
-					map.cash -= extractorCost;
+					map.cash -= buildingCost;
 					newBuilding = new TrainStation(_currentTile);
 					soundControl.Play(Sounds.CreateTracks);
 					break;
 				case BuildingType.Tracks:
-					extractorCost = values.GetTracksBaseCost(map.trainTracks.Count);
-					if(extractorCost > map.cash) 
+					buildingCost = values.GetTracksBaseCost(map.trainTracks.Count);
+					if(buildingCost > map.cash) 
 					{
 						return;
 					}
 					
-					map.cash -= extractorCost;
+					map.cash -= buildingCost;
 					newBuilding = new TrainTracks(_currentTile);
 					soundControl.Play(Sounds.CreateTracks);
 					break;
 				case BuildingType.LaunchPad:
-					extractorCost = values.GetLaunchPadBaseCost(map.launchBuildings.Count);
-					if(extractorCost > map.cash) 
+					buildingCost = values.GetLaunchPadBaseCost(map.launchBuildings.Count);
+					if(buildingCost > map.cash) 
 					{
 						return;
 					}
 					
-					map.cash -= extractorCost;
+					map.cash -= buildingCost;
 					newBuilding = new LaunchPad(_currentTile);
 					soundControl.Play(Sounds.CreateBuilding);
 					break;
 				case BuildingType.Warehouse:
-					extractorCost = values.GetWarehouseBaseCost(map.warehouseBuildings.Count);
-					if(extractorCost > map.cash) 
+					buildingCost = values.GetWarehouseBaseCost(map.warehouseBuildings.Count);
+					if(buildingCost > map.cash) 
 					{
 						return;
 					}
 					
-					map.cash -= extractorCost;
+					map.cash -= buildingCost;
 					newBuilding = new Warehouse(_currentTile);
 					soundControl.Play(Sounds.CreateBuilding);
 					break;
