@@ -299,8 +299,8 @@ namespace meldenex.control
             {
                 if (!response.HasErrors)
                 {
-                    bool available = Convert.ToBoolean((object)response.ScriptData.GetBoolean("available"));
-                    int daysInARow = Convert.ToInt32((object)response.ScriptData.GetInt("daysInARow"));
+                    bool available = Convert.ToBoolean(response.ScriptData.GetBoolean("available"));
+                    int daysInARow = Convert.ToInt32(response.ScriptData.GetInt("daysInARow"));
                     if (available)
                     {
                         if (collect)
