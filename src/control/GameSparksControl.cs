@@ -562,7 +562,7 @@ namespace meldenex.control
             errorLogged = true;
 
             LogEvent("Error", new Dictionary<string, object>()
-                { { "Message", message }, { "Version", "A 1.0f" }, { "StackTrace", Regex.Replace(stackTrace, @"\t|\n|\r", string.Empty) } }
+                { { "Message", message }, { "Version", VERSION.VER }, { "StackTrace", Regex.Replace(stackTrace, @"\t|\n|\r", string.Empty) } }
             );
 
             DOVirtual.DelayedCall(5, delegate

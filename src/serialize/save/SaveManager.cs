@@ -122,7 +122,7 @@ namespace meldenex.serialize.save
 	                    SerializeAreaChanged(_pathStart, data, map, area.Value);
 	                }
                 }
-                AddField(data, "ver", "A 1.0f");
+                AddField(data, "ver", VERSION.VER);
                 AddField(data, "lvr", VER);
                 ClearChanged(map);
             }
@@ -171,7 +171,7 @@ namespace meldenex.serialize.save
                 return;
             try
             {
-                AddField(data, "ver", "A 1.0f");
+                AddField(data, "ver", VERSION.VER);
                 AddField(data, "lvr", VER);
                 object objs;
                 map.Serialize(SerializeType.Static, out objs);
