@@ -99,10 +99,10 @@ namespace meldenex.control
             FinishLoginFail();
         }
 
-        private void AvailableChange(bool obj)
+        private void AvailableChange(bool available)
         {
-            Debug.Log("AvailableChange " + obj.ToString());
-            _isOnline = obj;
+            Debug.Log("AvailableChange " + available.ToString());
+            _isOnline = available;
             if(_isOnline && !isClientLoggedIn)
             {
                 LoginAndroid();
