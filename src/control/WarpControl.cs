@@ -339,12 +339,12 @@ namespace meldenex.control
         private void CreateWarpClasses()
         {
             Train train;
-            var list = GameControl.game.map.trains;
+            var mapTrains = GameControl.game.map.trains;
             trains = new List<WarpTrain>();
-            var i = list.Count - 1;
+            var i = mapTrains.Count - 1;
             while (i >= 0)
             {
-                train = list[i];
+                train = mapTrains[i];
                 if (train.hasPath)
                 {
                     trains.Add(new WarpTrain(train));
@@ -352,11 +352,11 @@ namespace meldenex.control
                 i--;
             }
 
-            var list2 = GameControl.game.map.extractorsBuildings;
+            var mapExtractors = GameControl.game.map.extractorsBuildings;
             extractorBuildings = new List<WarpExtractor>();
-            for (i = list2.Count - 1; i >= 0; i--)
+            for (i = mapExtractors.Count - 1; i >= 0; i--)
             {
-                var wExtractor = new WarpExtractor(list2[i]);
+                var wExtractor = new WarpExtractor(mapExtractors[i]);
                 wExtractor.Calculate(seconds);
                 extractorBuildings.Add(wExtractor);
             }
@@ -367,11 +367,11 @@ namespace meldenex.control
             {
                 craftedLevels.Add(new List<WarpFactory>());
             }
-            var list3 = GameControl.game.map.factoryBuildings;
+            var mapFactories = GameControl.game.map.factoryBuildings;
             craftingBuildings = new List<WarpFactory>();
-            for (i = list3.Count - 1; i >= 0; i--)
+            for (i = mapFactories.Count - 1; i >= 0; i--)
             {
-                AddFactoryCraftedLevel(new WarpFactory(list3[i]));
+                AddFactoryCraftedLevel(new WarpFactory(mapFactories[i]));
             }
         }
 
