@@ -601,14 +601,14 @@ namespace meldenex.control
         {
             if (factory.mode == BuildingMode.Off) return;
 
-            var factorialT = factory.CalculateBaseProduction(remainingSeconds, 1);
-            factory.storage.stored += factory.CalculateFinalProduction(factorialT);
-            factory.factoryStorages[factory.factoryResource.ingredient1.type].RemoveAmount(factorialT*
+            var possibleProduction = factory.CalculateBaseProduction(remainingSeconds, 1);
+            factory.storage.stored += factory.CalculateFinalProduction(possibleProduction);
+            factory.factoryStorages[factory.factoryResource.ingredient1.type].RemoveAmount(possibleProduction*
                                                                                             factory.craftingAmount1);
             if (factory.factoryResource.doubleIngredients)
             {
                 factory.factoryStorages[factory.factoryResource.ingredient2.type].
-                    RemoveAmount(factorialT*factory.craftingAmount2);
+                    RemoveAmount(possibleProduction*factory.craftingAmount2);
             }
         }
 
