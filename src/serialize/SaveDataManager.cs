@@ -190,8 +190,8 @@ namespace meldenex.serialize
                     }
                     else if (saveData.TryGetValue("0", out loaderversion))
                     {
-                        Dictionary<string, object> marsMap = loaderversion as Dictionary<string, object>;
-                        if (marsMap.TryGetValue("lvr", out loaderversion))
+                        Dictionary<string, object> earthMap = loaderversion as Dictionary<string, object>;
+                        if (earthMap.TryGetValue("lvr", out loaderversion))
                         {
                             StartLoadingFromString(System.Convert.ToSingle(loaderversion.ToString()), saveData);
                             return;
