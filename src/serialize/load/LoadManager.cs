@@ -48,36 +48,36 @@ namespace meldenex.serialize.load
 					area = new Area(AreaType.MetropolisArea, 0, new Coords());
 					area.map = map;
 
-					object obj2Data;
+					object areaField;
 
-					if (areaData.TryGetValue("ara", out obj2Data))
+					if (areaData.TryGetValue("ara", out areaField))
 					{
-						area.Deserialize(obj2Data, SerializeType.Static);
+						area.Deserialize(areaField, SerializeType.Static);
 					}
 
-					if (areaData.TryGetValue("tls", out obj2Data))
+					if (areaData.TryGetValue("tls", out areaField))
 					{
-						DeserializeTiles(area, obj2Data as List<object>);
+						DeserializeTiles(area, areaField as List<object>);
 					}
 
-					if (areaData.TryGetValue("dep", out obj2Data))
+					if (areaData.TryGetValue("dep", out areaField))
 					{
-						DeserializeTilesDynamic(map, obj2Data as List<object>);
+						DeserializeTilesDynamic(map, areaField as List<object>);
 					}
 
-					if (areaData.TryGetValue("trs", out obj2Data))
+					if (areaData.TryGetValue("trs", out areaField))
 					{
-						DeserializeTracks(map, obj2Data as List<object>);
+						DeserializeTracks(map, areaField as List<object>);
 					}
 						
-					if (areaData.TryGetValue("bst", out obj2Data))
+					if (areaData.TryGetValue("bst", out areaField))
 					{
-						DeserializeBuildings(map, obj2Data as Dictionary<string, object>);
+						DeserializeBuildings(map, areaField as Dictionary<string, object>);
 					}
 						
-					if (areaData.TryGetValue("bdy", out obj2Data))
+					if (areaData.TryGetValue("bdy", out areaField))
 					{
-						DeserializeBuildingsDynamic(map, obj2Data as List<object>, SerializeType.Dynamic);
+						DeserializeBuildingsDynamic(map, areaField as List<object>, SerializeType.Dynamic);
 					}
 						
 						
@@ -222,36 +222,36 @@ namespace meldenex.serialize.load
 					area = new Area(AreaType.MetropolisArea, 0, new Coords());
 					area.map = map;
 
-					object obj2Data;
+					object areaField;
 
-					if (areaData.TryGetValue("ara", out obj2Data))
+					if (areaData.TryGetValue("ara", out areaField))
 					{
-						area.Deserialize(obj2Data, SerializeType.Static);
+						area.Deserialize(areaField, SerializeType.Static);
 					}
 
-					if (areaData.TryGetValue("tls", out obj2Data))
+					if (areaData.TryGetValue("tls", out areaField))
 					{
-						DeserializeTiles(area, SaveDataManager.ProcessEncodedStringJSON(obj2Data as String) as List<object>);
+						DeserializeTiles(area, SaveDataManager.ProcessEncodedStringJSON(areaField as String) as List<object>);
 					}
 
-					if (areaData.TryGetValue("dep", out obj2Data))
+					if (areaData.TryGetValue("dep", out areaField))
 					{
-						DeserializeTilesDynamic(map, SaveDataManager.ProcessEncodedStringJSON(obj2Data as String) as List<object>);
+						DeserializeTilesDynamic(map, SaveDataManager.ProcessEncodedStringJSON(areaField as String) as List<object>);
 					}
 
-					if (areaData.TryGetValue("trs", out obj2Data))
+					if (areaData.TryGetValue("trs", out areaField))
 					{
-						DeserializeTracks(map, SaveDataManager.ProcessEncodedStringJSON(obj2Data as String) as List<object>);
+						DeserializeTracks(map, SaveDataManager.ProcessEncodedStringJSON(areaField as String) as List<object>);
 					}
 
-					if (areaData.TryGetValue("bst", out obj2Data))
+					if (areaData.TryGetValue("bst", out areaField))
 					{
-						DeserializeBuildings(map, SaveDataManager.ProcessEncodedStringJSON(obj2Data as String) as Dictionary<string, object>);
+						DeserializeBuildings(map, SaveDataManager.ProcessEncodedStringJSON(areaField as String) as Dictionary<string, object>);
 					}
 					
-					if (areaData.TryGetValue("bdy", out obj2Data))
+					if (areaData.TryGetValue("bdy", out areaField))
 					{
-						DeserializeBuildingsDynamic(map, SaveDataManager.ProcessEncodedStringJSON(obj2Data as String) as List<object>, SerializeType.Dynamic);
+						DeserializeBuildingsDynamic(map, SaveDataManager.ProcessEncodedStringJSON(areaField as String) as List<object>, SerializeType.Dynamic);
 					}
 
 					try
