@@ -87,8 +87,8 @@ namespace meldenex.serialize.load
 
 					try
 					{
-						float sR = Mathf.Sign((float)area.metropolis.tile.coords.row);
-						float sC = Mathf.Sign((float)area.metropolis.tile.coords.col);
+						float sR = Mathf.Sign(area.metropolis.tile.coords.row);
+						float sC = Mathf.Sign(area.metropolis.tile.coords.col);
 
 						float absR = Mathf.Abs(area.metropolis.tile.coords.row);
 						float absC = Mathf.Abs(area.metropolis.tile.coords.col);
