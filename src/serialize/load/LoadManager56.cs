@@ -330,8 +330,8 @@ namespace meldenex.serialize.load {
 
 				try {
 
-					resource = data["typ"] as Dictionary<string, object>;
-					resourceType = (ResourceType) Convert.ToInt32(resource["typ"]);
+					resource = data[Fields56.Type] as Dictionary<string, object>;
+					resourceType = (ResourceType) Convert.ToInt32(resource[Fields56.Type]);
 					TileType type = (TileType) Convert.ToInt32(data[Fields56.TileType]);
 
 					tile = map.CreateTile(type, new Coords(r, c), resourceType);
