@@ -136,7 +136,7 @@ namespace meldenex.assets.values
             switch (dir)
             {
 
-                case 0:
+                case Direction.E:
                 case Direction.W:
                     return spriteTrainEW;
 

@@ -130,7 +130,7 @@ namespace meldenex.assets.values {
 		}
 
 		public Sprite GetTrain(Direction dir) {
-			if (dir == 0 || dir == Direction.W) {
+			if (dir == Direction.E || dir == Direction.W) {
 				return spriteTrainEW;
 			}
 
