@@ -498,10 +498,10 @@ namespace meldenex.assets.values
         {
             // Enum.TryParse matches the enum member name given in the column text, using the cached
             // Type fields; a name it does not know leaves the column null and the row is skipped.
-            BuildingType? buildingSprite = Enum.TryParse(buildingType, line[1], out object parsedBuilding) ? (BuildingType?)parsedBuilding : null;
+            BuildingType? building = Enum.TryParse(buildingType, line[1], out object parsedBuilding) ? (BuildingType?)parsedBuilding : null;
             CardBoostType? boost = Enum.TryParse(boostType, line[2], out object parsedBoost) ? (CardBoostType?)parsedBoost : null;
             CardRarityType? rarity = Enum.TryParse(rarityType, line[5], out object parsedRarity) ? (CardRarityType?)parsedRarity : null;
-            if(buildingSprite != null && boost != null && rarity != null){
+            if(building != null && boost != null && rarity != null){
                 // The try covers amount conversion, resource parsing and construction. A
                 // non-numeric column 4, or an UpdateTech column 4 without a comma, throws here,
                 // gets logged, and the row is skipped without touching either collection.
@@ -510,7 +510,7 @@ namespace meldenex.assets.values
                     CardEntry newCard;
                     if(boost != CardBoostType.UpdateTech)
                     {
-                        newCard = new CardEntry(line[0], buildingSprite.Value, boost.Value, line[3], Convert.ToInt32(line[4]), rarity.Value, ResourceType.NULL, ResourceType.NULL);
+                        newCard = new CardEntry(line[0], building.Value, boost.Value, line[3], Convert.ToInt32(line[4]), rarity.Value, ResourceType.NULL, ResourceType.NULL);
                         // The dictionary indexer rather than Add is used, so a duplicate ID
                         // replaces the earlier entry instead of throwing.
                         cards[newCard.cardID] = newCard;
@@ -524,7 +524,7 @@ namespace meldenex.assets.values
                         string[] resources = line[4].Split(',');
                         ResourceType first = (ResourceType)Enum.Parse(enumType, resources[0]);
                         ResourceType second = (ResourceType)Enum.Parse(enumType, resources[1]);
-                        newCard = new CardEntry(line[0], buildingSprite.Value, boost.Value, line[3], 0, rarity.Value, first, second);
+                        newCard = new CardEntry(line[0], building.Value, boost.Value, line[3], 0, rarity.Value, first, second);
                         cards[newCard.cardID] = newCard;
                         cardsList.Add(newCard);
                     }
