@@ -47,8 +47,8 @@ namespace meldenex.map
         {
             if (_tileData != null)
             {
-                _tileData.tileUpdated -= new Tile.TileUpdated(OnTileUpdated);
-                _tileData.buildingUpgraded -= new Tile.BuildingUpgraded(OnBuildingUpdated);
+                _tileData.tileUpdated -= OnTileUpdated;
+                _tileData.buildingUpgraded -= OnBuildingUpdated;
 
                 _tileData = null;
             }
@@ -66,8 +66,8 @@ namespace meldenex.map
         {
             _tileData = tile;
 
-            tile.tileUpdated += new Tile.TileUpdated(OnTileUpdated);
-            tile.buildingUpgraded += new Tile.BuildingUpgraded(OnBuildingUpdated);
+            tile.tileUpdated += OnTileUpdated;
+            tile.buildingUpgraded += OnBuildingUpdated;
 
             UpdateResourseIcon();
 
