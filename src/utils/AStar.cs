@@ -211,7 +211,7 @@ namespace meldenex.utils
         {
             for (int d = 0; d < 6; d++)
             {
-                Tile tileB = map.Neighboor(node.tile, (Direction)((byte)d));
+                Tile tileB = map.Neighboor(node.tile, (Direction)d);
                 if (tileB != null && tileB != node.tile && tileB.hasBuilding && tileB.building is TrainTracks)
                 {
                     Node nodeN = PrepareNewNodeFrom(node, tileB);
