@@ -187,8 +187,8 @@ public class TouchCamera : MonoBehaviour
         y += 0.64f;
         row = (int)(y / 1.92f) - (y < 0 ? 1 : 0);
 
-        bool rowIsOdd = (row % 2 == 0);
-        x += rowIsOdd ? 1.11f : 0;
+        bool rowIsEven = (row % 2 == 0);
+        x += rowIsEven ? 1.11f : 0;
         column = (int)(x / 2.22f) - (x < 0 ? 1 : 0);
 
         double dY = y - (row * 1.92f);
@@ -200,12 +200,12 @@ public class TouchCamera : MonoBehaviour
         if (dY > (0.5765766f * dX) + 1.28f)
         {
             row += 1;
-            if (rowIsOdd) column -= 1;
+            if (rowIsEven) column -= 1;
         }
         else if (dY > -0.5765766f * (dX - 2.22f) + 1.28f)
         {
             row += 1;
-            if (!rowIsOdd) column += 1;
+            if (!rowIsEven) column += 1;
         }
     }
 
