@@ -14,6 +14,7 @@ using meldenex.assets;
 using meldenex.control;
 using meldenex.data;
 using meldenex.data.location;
+using meldenex.map;
 
 public class TouchCamera : MonoBehaviour
 {
@@ -184,25 +185,25 @@ public class TouchCamera : MonoBehaviour
     {
         // Rows are 1.92 units apart and columns 2.22 apart, and even rows are shifted by 1.11.
         // Subtracting 1 for negative values makes the integer cast round down.
-        y += 0.64f;
-        row = (int)(y / 1.92f) - (y < 0 ? 1 : 0);
+        y += HexMap.TileC;
+        row = (int)(y / HexMap.TileH75) - (y < 0 ? 1 : 0);
 
         bool rowIsEven = (row % 2 == 0);
-        x += rowIsEven ? 1.11f : 0;
-        column = (int)(x / 2.22f) - (x < 0 ? 1 : 0);
+        x += rowIsEven ? HexMap.TileWH : 0;
+        column = (int)(x / HexMap.TileWidth) - (x < 0 ? 1 : 0);
 
-        double dY = y - (row * 1.92f);
-        double dX = x - (column * 2.22f);
+        double dY = y - (row * HexMap.TileH75);
+        double dX = x - (column * HexMap.TileWidth);
 
         // The sloped lines (slope 0.64/1.11) are the top edges of the hexagon; a point above one
         // of them belongs to the next row's neighbouring tile. For example, world (0,0) gives dY
         // 0.64 and dX 1.11, which lies below both lines, so the result is row 0, column 0.
-        if (dY > (0.5765766f * dX) + 1.28f)
+        if (dY > (HexMap.TileM * dX) + HexMap.TileHH)
         {
             row += 1;
             if (rowIsEven) column -= 1;
         }
-        else if (dY > -0.5765766f * (dX - 2.22f) + 1.28f)
+        else if (dY > -HexMap.TileM * (dX - HexMap.TileWidth) + HexMap.TileHH)
         {
             row += 1;
             if (!rowIsEven) column += 1;
