@@ -9,7 +9,7 @@ namespace meldenex.utils
         #region NumberSuffixes
         static string Space = " ";
         static string FormatE2 = "E2";
-        static string FormatE4 = "E3";
+        static string FormatE3 = "E3";
         static string[] Separator = new string[] { "e+" };//Separator to split our formatted number
 
         //Word suffixes from the first until the supossed last suffix hit by a value sent in FormatNumber
@@ -114,7 +114,7 @@ namespace meldenex.utils
             {
                 //If the value to format is less than the minimum e notation string ("1E111")
                 //We use the E notation to get the components information
-                string notation = value.ToString(FormatE4);
+                string notation = value.ToString(FormatE3);
                 //To obtain the exponent number we then split our E notation string by the Separator "e+"
                 string[] components = notation.ToLower().Split(Separator, StringSplitOptions.None);
                 //Parse the split strings to the needed types
