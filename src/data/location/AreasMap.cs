@@ -71,13 +71,13 @@ namespace meldenex.data.location{
                 }
             }
 
-            int ccol = area.coords.row * AREA_WIDTH;
-            int crow = area.coords.col * AREA_HEIGHT;
+            int crow = area.coords.row * AREA_WIDTH;
+            int ccol = area.coords.col * AREA_HEIGHT;
             
-            int sr = ccol - AREA_HWIDTH;
-            int er = ccol + AREA_HWIDTH + 1;
-            int sc = crow - AREA_HHEIGHT;
-            int ec = crow + AREA_HHEIGHT + 1;
+            int sr = crow - AREA_HWIDTH;
+            int er = crow + AREA_HWIDTH + 1;
+            int sc = ccol - AREA_HHEIGHT;
+            int ec = ccol + AREA_HHEIGHT + 1;
 
             int j;
 
@@ -174,12 +174,12 @@ namespace meldenex.data.location{
                 area.unlockBuildings = new UnlockBuilding[4];
             }
 
-            int ccol = area.coords.row * AREA_WIDTH;
-            int crow = area.coords.col * AREA_HEIGHT;
-            int uc = ccol - AREA_HWIDTH;
-            int dc = ccol + AREA_HWIDTH;
-            int lr = crow - AREA_HHEIGHT;
-            int rr = crow + AREA_HHEIGHT;
+            int crow = area.coords.row * AREA_WIDTH;
+            int ccol = area.coords.col * AREA_HEIGHT;
+            int uc = crow - AREA_HWIDTH;
+            int dc = crow + AREA_HWIDTH;
+            int lr = ccol - AREA_HHEIGHT;
+            int rr = ccol + AREA_HHEIGHT;
 
             Area a;
             Tile tile;
@@ -188,10 +188,10 @@ namespace meldenex.data.location{
             // Left
             a = GetArea(area.coords.row, area.coords.col -1);
             if(a != null && a.explored){
-                tile = GetTile(ccol,lr);
+                tile = GetTile(crow,lr);
                 if(tile == null){
-                    type = GetTileType(ccol, lr);
-                    tile = CreateTile(type, new Coords(ccol, lr));
+                    type = GetTileType(crow, lr);
+                    tile = CreateTile(type, new Coords(crow, lr));
                     SetTile(tile);
                     area.AddTile(tile);
                 }
@@ -206,10 +206,10 @@ namespace meldenex.data.location{
             // Right
             a = GetArea(area.coords.row, area.coords.col +1);
             if(a != null && a.explored){
-                tile = GetTile(ccol,rr);
+                tile = GetTile(crow,rr);
                 if(tile == null){
-                    type = GetTileType(ccol, rr);
-                    tile = CreateTile(type, new Coords(ccol, rr));
+                    type = GetTileType(crow, rr);
+                    tile = CreateTile(type, new Coords(crow, rr));
                     SetTile(tile);
                     area.AddTile(tile);
                 }
@@ -225,10 +225,10 @@ namespace meldenex.data.location{
             // UP
             a = GetArea(area.coords.row -1, area.coords.col);
             if(a != null && a.explored){
-                tile = GetTile(uc,crow);
+                tile = GetTile(uc,ccol);
                 if(tile == null){
-                    type = GetTileType(uc, crow);
-                    tile = CreateTile(type, new Coords(uc, crow));
+                    type = GetTileType(uc, ccol);
+                    tile = CreateTile(type, new Coords(uc, ccol));
                     SetTile(tile);
                     area.AddTile(tile);
                 }
@@ -245,10 +245,10 @@ namespace meldenex.data.location{
             // Down
             a = GetArea(area.coords.row+1, area.coords.col);
             if(a != null && a.explored){
-                tile = GetTile(dc,crow);
+                tile = GetTile(dc,ccol);
                 if(tile == null){
-                    type = GetTileType(dc, crow);
-                    tile = CreateTile(type, new Coords(dc, crow));
+                    type = GetTileType(dc, ccol);
+                    tile = CreateTile(type, new Coords(dc, ccol));
                     SetTile(tile);
                     area.AddTile(tile);
                 }
