@@ -136,20 +136,20 @@ namespace meldenex.map
                 int centerRow = area.coords.row * map.AREA_WIDTH;
                 int centerCol = area.coords.col * map.AREA_HEIGHT;
 
-                int left = centerRow - map.AREA_HWIDTH;
-                int right = centerRow + map.AREA_HWIDTH + 1;
+                int bottom = centerRow - map.AREA_HWIDTH;
+                int top = centerRow + map.AREA_HWIDTH + 1;
 
-                int bottom = centerCol - map.AREA_HHEIGHT;
-                int top = centerCol + map.AREA_HHEIGHT + 1;
+                int left = centerCol - map.AREA_HHEIGHT;
+                int right = centerCol + map.AREA_HHEIGHT + 1;
                 GameObject locked;
                 List<GameObject> lockeds = new List<GameObject>();
                 HexBorder border;
 
                 if (!area.explored)
                 {
-                    for (int r = left + 1; r < right - 1; r++)
+                    for (int r = bottom + 1; r < top - 1; r++)
                     {
-                        for (int c = bottom + 1; c < top - 1; c++)
+                        for (int c = left + 1; c < right - 1; c++)
                         {
                             locked = GetLocked(r, c);
                             lockeds.Add(locked);
@@ -172,13 +172,13 @@ namespace meldenex.map
                 }
 
                 List<HexBorder> borders = new List<HexBorder>();
-                for (int c = bottom; c < top; c++)
+                for (int c = left; c < right; c++)
                 {
-                    border = GetBorder(left, c);
-                    border.Setup(map.GetTile(left, c));
-                    if (c == bottom)
+                    border = GetBorder(bottom, c);
+                    border.Setup(map.GetTile(bottom, c));
+                    if (c == left)
                     {
-                        if (left % 2 == 0)
+                        if (bottom % 2 == 0)
                         {
                             border.SetSidesActive(color, Direction.W, Direction.SW, Direction.SE, Direction.NW);
                         }
@@ -187,9 +187,9 @@ namespace meldenex.map
                             border.SetSidesActive(color, Direction.W, Direction.SW, Direction.SE);
                         }
                     }
-                    else if (c == top - 1)
+                    else if (c == right - 1)
                     {
-                        if (left % 2 == 0)
+                        if (bottom % 2 == 0)
                         {
                             border.SetSidesActive(color, Direction.E, Direction.SW, Direction.SE);
                         }
@@ -204,11 +204,11 @@ namespace meldenex.map
                     }
                     borders.Add(border);
 
-                    border = GetBorder(right - 1, c);
-                    border.Setup(map.GetTile(right - 1, c));
-                    if (c == bottom)
+                    border = GetBorder(top - 1, c);
+                    border.Setup(map.GetTile(top - 1, c));
+                    if (c == left)
                     {
-                        if (right % 2 == 0)
+                        if (top % 2 == 0)
                         {
                             border.SetSidesActive(color, Direction.W, Direction.NW, Direction.NE);
                         }
@@ -217,9 +217,9 @@ namespace meldenex.map
                             border.SetSidesActive(color, Direction.W, Direction.SW, Direction.NW, Direction.NE);
                         }
                     }
-                    else if (c == top - 1)
+                    else if (c == right - 1)
                     {
-                        if (right % 2 == 0)
+                        if (top % 2 == 0)
                         {
                             border.SetSidesActive(color, Direction.E, Direction.NW, Direction.NE, Direction.SE);
                         }
@@ -235,10 +235,10 @@ namespace meldenex.map
                     borders.Add(border);
                 }
 
-                for (int r = left + 1; r < right - 1; r++)
+                for (int r = bottom + 1; r < top - 1; r++)
                 {
-                    border = GetBorder(r, bottom);
-                    border.Setup(map.GetTile(r, bottom));
+                    border = GetBorder(r, left);
+                    border.Setup(map.GetTile(r, left));
                     if (r % 2 == 0)
                     {
                         border.SetSidesActive(color, Direction.W, Direction.NW, Direction.SW);
@@ -249,8 +249,8 @@ namespace meldenex.map
                     }
                     borders.Add(border);
 
-                    border = GetBorder(r, top - 1);
-                    border.Setup(map.GetTile(r, top - 1));
+                    border = GetBorder(r, right - 1);
+                    border.Setup(map.GetTile(r, right - 1));
                     if (r % 2 == 0)
                     {
                         border.SetSidesActive(color, Direction.E);
