@@ -63,7 +63,7 @@ namespace meldenex.map
             {
                 ResetTracks();
 
-                bool nS = false;
+                bool connected = false;
                 bool ew = false;
                 bool ns = false;
 
@@ -78,15 +78,15 @@ namespace meldenex.map
                     {
                         switch (dir)
                         {
-                            case Direction.E:  E.gameObject.SetActive(true);  nS = true; ew = true; break;
+                            case Direction.E:  E.gameObject.SetActive(true);  connected = true; ew = true; break;
 
-                            case Direction.NE: NE.gameObject.SetActive(true); N.gameObject.SetActive(true); nS = true; ns = true; break;
-                            case Direction.SE: SE.gameObject.SetActive(true); S.gameObject.SetActive(true); nS = true; ns = true; break;
+                            case Direction.NE: NE.gameObject.SetActive(true); N.gameObject.SetActive(true); connected = true; ns = true; break;
+                            case Direction.SE: SE.gameObject.SetActive(true); S.gameObject.SetActive(true); connected = true; ns = true; break;
 
-                            case Direction.W:  W.gameObject.SetActive(true);  nS = true; ew = true; break;
+                            case Direction.W:  W.gameObject.SetActive(true);  connected = true; ew = true; break;
 
-                            case Direction.SW: SW.gameObject.SetActive(true); S.gameObject.SetActive(true); nS = true; ns = true; break;
-                            case Direction.NW: NW.gameObject.SetActive(true); N.gameObject.SetActive(true); nS = true; ns = true; break;
+                            case Direction.SW: SW.gameObject.SetActive(true); S.gameObject.SetActive(true); connected = true; ns = true; break;
+                            case Direction.NW: NW.gameObject.SetActive(true); N.gameObject.SetActive(true); connected = true; ns = true; break;
                         }
                     }
                 }
@@ -96,7 +96,7 @@ namespace meldenex.map
                     C.gameObject.SetActive(true);
                 }
 
-                if (!nS)
+                if (!connected)
                 {
                     E.gameObject.SetActive(true);
                 }
