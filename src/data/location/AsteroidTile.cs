@@ -39,8 +39,8 @@ namespace meldenex.data.location{
         {
             base.Deserialize(data, stype);
             if(stype == SerializeType.Static){
-                string[] texstr = System.Convert.ToString(data).Split('|');
-                if(System.Convert.ToInt32(texstr[7]) == 1){
+                string[] parts = System.Convert.ToString(data).Split('|');
+                if(System.Convert.ToInt32(parts[7]) == 1){
                     hasScafolding = true;
                 }
             }

@@ -533,15 +533,15 @@ namespace meldenex.data.location{
 		public virtual void Deserialize (object data, SerializeType stype){
 			try{
 				if (stype == SerializeType.Static) {
-					string[] ssullstring = Convert.ToString (data).Split ('|');
-					planet = (Planet)Convert.ToInt32 (ssullstring [0]);
-					resets = Convert.ToInt32 (ssullstring [1]);
-					seed = Convert.ToInt32 (ssullstring [2]);
-					lastTimeStamp = new DateTime (Convert.ToInt64 (ssullstring [3]));
-					lastPrestige = new DateTime (Convert.ToInt64 (ssullstring [4]));
-					techLevel = Convert.ToInt32 (ssullstring [5]);
+					string[] parts = Convert.ToString (data).Split ('|');
+					planet = (Planet)Convert.ToInt32 (parts [0]);
+					resets = Convert.ToInt32 (parts [1]);
+					seed = Convert.ToInt32 (parts [2]);
+					lastTimeStamp = new DateTime (Convert.ToInt64 (parts [3]));
+					lastPrestige = new DateTime (Convert.ToInt64 (parts [4]));
+					techLevel = Convert.ToInt32 (parts [5]);
 					try{
-						boostLevels = Convert.ToInt32 (ssullstring [6]);
+						boostLevels = Convert.ToInt32 (parts [6]);
 					}catch(Exception){
 						boostLevels = 20;
 					}
@@ -551,14 +551,14 @@ namespace meldenex.data.location{
 					mapValues.UpdateUnlocked (techLevel);
 				} else if (stype == SerializeType.Dynamic) {
 
-					string[] ssullstring = Convert.ToString (data).Split ('|');
-					lifeTimeCash = Convert.ToDouble (ssullstring [0]);
-					cashSession = Convert.ToDouble (ssullstring [1]);
-					cash = Convert.ToDouble (ssullstring [2]);
-					keys = Convert.ToInt32 (ssullstring [3]);
-					techPoints += Convert.ToDouble (ssullstring [4]);
-					lastSpecialLimit = Convert.ToDouble(ssullstring[5]);
-					specialCash = Convert.ToDouble (ssullstring [6]);
+					string[] parts = Convert.ToString (data).Split ('|');
+					lifeTimeCash = Convert.ToDouble (parts [0]);
+					cashSession = Convert.ToDouble (parts [1]);
+					cash = Convert.ToDouble (parts [2]);
+					keys = Convert.ToInt32 (parts [3]);
+					techPoints += Convert.ToDouble (parts [4]);
+					lastSpecialLimit = Convert.ToDouble(parts[5]);
+					specialCash = Convert.ToDouble (parts [6]);
 
 					UpdateBoost ();
 				}

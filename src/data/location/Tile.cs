@@ -115,16 +115,16 @@ namespace meldenex.data.location{
 		}
 		public virtual void Deserialize (object data, SerializeType stype){
 			if (stype == SerializeType.Static) {
-				string[] ssullstring = Convert.ToString (data).Split ('|');
-				id = Convert.ToInt32(ssullstring[0]);
-				type = (TileType)Convert.ToInt32(ssullstring[1]);
-				coords.row = Convert.ToInt32(ssullstring[2]);
-				coords.col = Convert.ToInt32(ssullstring[3]);
-				graphicVariation = Convert.ToInt32 (ssullstring [4]);
-				friendlinessLevel = Convert.ToInt32 (ssullstring [5]);
+				string[] parts = Convert.ToString (data).Split ('|');
+				id = Convert.ToInt32(parts[0]);
+				type = (TileType)Convert.ToInt32(parts[1]);
+				coords.row = Convert.ToInt32(parts[2]);
+				coords.col = Convert.ToInt32(parts[3]);
+				graphicVariation = Convert.ToInt32 (parts [4]);
+				friendlinessLevel = Convert.ToInt32 (parts [5]);
 
 				try{
-					this.SetBaseResourceType((ResourceType)Convert.ToInt32(ssullstring[6]));
+					this.SetBaseResourceType((ResourceType)Convert.ToInt32(parts[6]));
 				}catch(Exception){
 					this.SetBaseResourceType(area.map.mapValues.GetRandomPlainResource());
 				}
