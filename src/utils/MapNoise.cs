@@ -74,9 +74,9 @@ namespace meldenex.utils
             // Perlin output can stray slightly outside 0..1, which is why the result is clamped.
             // For example, noise 0.62 with mag 4 gives 2, and noise 1.01 gives 4, which is clamped
             // to 3.
-            int num = (int)(noise * mag);
+            int index = (int)(noise * mag);
 
-            return Mathf.Clamp(num, 0, mag - 1);
+            return Mathf.Clamp(index, 0, mag - 1);
         }
 
         public static int Random2(int mapSeed, int row, int col, int mag)
@@ -86,9 +86,9 @@ namespace meldenex.utils
 
             // A single unwarped sample at a much higher frequency than Random's, so values change
             // over fewer cells.
-            int num = (int)(Mathf.PerlinNoise(fCol * 0.079f, fRow * 0.079f) * mag);
+            int index = (int)(Mathf.PerlinNoise(fCol * 0.079f, fRow * 0.079f) * mag);
 
-            return Mathf.Clamp(num, 0, mag - 1);
+            return Mathf.Clamp(index, 0, mag - 1);
         }
 
 
@@ -115,9 +115,9 @@ namespace meldenex.utils
 
             noise += Mathf.PerlinNoise(fCol * pScale2, fRow * pScale2) * (1f - weight2);
 
-            int num = (int)(noise * mag);
+            int index = (int)(noise * mag);
 
-            return Mathf.Clamp(num, 0, mag - 1);
+            return Mathf.Clamp(index, 0, mag - 1);
         }   
     }
 }
