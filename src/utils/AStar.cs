@@ -67,26 +67,26 @@ namespace meldenex.utils
                     AddNeighboors(node);
 
                     Node neighbor;
-                    Node nodeGO;
+                    Node existing;
                     for (int i = neighboors - 1; i >= 0; i--)
                     {
                         neighbor = neighboursList[i];
 
-                        nodeGO = FindInCloseList(neighbor);
-                        if (nodeGO != null) continue;
+                        existing = FindInCloseList(neighbor);
+                        if (existing != null) continue;
 
-                        nodeGO = FindInOpenList(neighbor);
-                        if (nodeGO == null)
+                        existing = FindInOpenList(neighbor);
+                        if (existing == null)
                         {
                             AddOpen(neighbor);
                             neighboursList.Remove(neighbor);
                             neighboors--;
                         }
-                        else if (neighbor.G < nodeGO.G)
+                        else if (neighbor.G < existing.G)
                         {
-                            nodeGO.G = neighbor.G;
-                            nodeGO.F = nodeGO.G + nodeGO.H;
-                            nodeGO.parent = node;
+                            existing.G = neighbor.G;
+                            existing.F = existing.G + existing.H;
+                            existing.parent = node;
                         }
                     }
                 }
