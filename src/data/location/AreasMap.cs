@@ -288,17 +288,17 @@ namespace meldenex.data.location{
 
         public void AddArea(AreaType type, int level, int row, int col)
         {
-            Area i =  GetArea(row, col);
-            if(i != null){
-                if(!i.explored){
-                    SetUnlockBuildings(i);
+            Area area =  GetArea(row, col);
+            if(area != null){
+                if(!area.explored){
+                    SetUnlockBuildings(area);
                 }
                 return;
             }
             
-            i = new Area(type, level, new Coords(row, col));
-            SetArea(i);
-            SetUnlockBuildings(i);
+            area = new Area(type, level, new Coords(row, col));
+            SetArea(area);
+            SetUnlockBuildings(area);
         
         }
 
