@@ -12,7 +12,7 @@ namespace meldenex.data.location{
         public bool hasMetropolis;
         public Metropolis metropolis;
         Area infiniteArea;
-        public InfiniteMap(int seed, Planet mapArea): base(seed, mapArea)
+        public InfiniteMap(int seed, Planet planet): base(seed, planet)
         {
             infiniteArea = new Area(AreaType.InfiniteArea,1, new Coords(0,0));
             infiniteArea.map = this;
