@@ -475,8 +475,8 @@ namespace meldenex.data.location{
 		}
 
 		public Tile GetTile(int row, int col){
-			Dictionary<int, Tile> tr = GetRow (row);
-			if (!tr.ContainsKey (col)) {
+			Dictionary<int, Tile> tileRow = GetRow (row);
+			if (!tileRow.ContainsKey (col)) {
 				return null;
 			}
 			return GetRow (row) [col];
