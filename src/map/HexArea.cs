@@ -27,8 +27,7 @@ namespace meldenex.map
                 border = obj.GetComponent<HexBorder>();
             }
             obj.transform.SetParent(this.transform, false);
-            Vector3 p = HexMap.GetPosition(row, col);
-            obj.transform.localPosition = p;
+            obj.transform.localPosition = HexMap.GetPosition(row, col);
             return border;
         }
         private void StoreBorder(HexBorder border)
@@ -54,8 +53,7 @@ namespace meldenex.map
                 obj = Instantiate(LockedSource);
             }
             obj.transform.SetParent(this.transform, false);
-            Vector3 p = HexMap.GetPosition(row, col);
-            obj.transform.localPosition = p;
+            obj.transform.localPosition = HexMap.GetPosition(row, col);
             return obj;
         }
         private void StoreLocked(GameObject border)
