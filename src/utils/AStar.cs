@@ -144,11 +144,11 @@ namespace meldenex.utils
             int i;
             for (i = 0; i < open; i++)
             {
-                Node.Set(openList[i]);
+                Node.Store(openList[i]);
             }
             for (i = 0; i < closed; i++)
             {
-                Node.Set(closedList[i]);
+                Node.Store(closedList[i]);
             }
 
             open = 0;
@@ -316,7 +316,7 @@ namespace meldenex.utils
             return node;
         }
 
-        public static void Set(Node node)
+        public static void Store(Node node)
         {
             node.parent = null;
             node.tile = null;
