@@ -56,12 +56,12 @@ namespace meldenex.map
             obj.transform.localPosition = HexMap.GetPosition(row, col);
             return obj;
         }
-        private void StoreLocked(GameObject border)
+        private void StoreLocked(GameObject locked)
         {
-            border.gameObject.SetActive(false);
-            if (!_lockedPool.Contains(border))
+            locked.gameObject.SetActive(false);
+            if (!_lockedPool.Contains(locked))
             {
-                _lockedPool.Add(border);
+                _lockedPool.Add(locked);
             }
         }
 
