@@ -34,10 +34,10 @@ namespace meldenex.industry
             storage = new Storage(resource.type);
             management = new Management(this, resource);
 
-            string cityname = resource.type.ToString();
-            if (cityname.Length > 7)
-                cityname = cityname.Substring(0, 7);
-            name = cityname + id;
+            string typeName = resource.type.ToString();
+            if (typeName.Length > 7)
+                typeName = typeName.Substring(0, 7);
+            name = typeName + id;
             type = BuildingType.Extractor;
 
             DataChanged(SerializeType.Static);

@@ -32,10 +32,10 @@ namespace meldenex.industry
                 factoryStorages = new Dictionary<ResourceType, Storage>();
                 InitializeCrafting();
 
-                string cityname = resource.type.ToString();
-                if (cityname.Length > 7)
-                    cityname = cityname.Substring(0, 7);
-                name = cityname + id;
+                string typeName = resource.type.ToString();
+                if (typeName.Length > 7)
+                    typeName = typeName.Substring(0, 7);
+                name = typeName + id;
             }
             materialBoost = 1;
             type = BuildingType.Factory;
