@@ -62,8 +62,8 @@ namespace meldenex.industry.buildings
         {
             production[type] = 0;
             requests[type] = 0;
-            bool isNatural = map.mapValues.craftedMaterials.Contains(type);
-            if (!isNatural)
+            bool isCrafted = map.mapValues.craftedMaterials.Contains(type);
+            if (!isCrafted)
             {
                 List<ExtractorBuilding> extractors = map.extractorsBuildings;
                 for (int i = 0, c = extractors.Count; i < c; i++)
@@ -78,7 +78,7 @@ namespace meldenex.industry.buildings
             for (int i = 0, c = factories.Count; i < c; i++)
             {
                 FactoryBuilding building = factories[i];
-                if (isNatural)
+                if (isCrafted)
                 {
                     if (building.GetProductionType() == type)
                         production[type] += building.lastTickProduced;
