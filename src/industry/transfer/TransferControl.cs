@@ -77,7 +77,7 @@ namespace meldenex.industry.transfer
             {
                 for (int i = 0; i < 6; i++)
                 {
-                    tile = map.Neighboor(building.tile, (Direction)(byte)i);
+                    tile = map.Neighboor(building.tile, (Direction)i);
 
                     if (tile != null && tile.hasBuilding)
                     {
@@ -169,7 +169,7 @@ namespace meldenex.industry.transfer
 
             for (int i = 0; i < 6; i++)
             {
-                tile = map.Neighboor(building.tile, (Direction)(byte)i);
+                tile = map.Neighboor(building.tile, (Direction)i);
 
                 if (tile != null && tile.hasBuilding)
                 {
@@ -189,7 +189,7 @@ namespace meldenex.industry.transfer
             Building nextBuilding;
             for (int i = 0; i < 6; i++)
             {
-                tile = map.Neighboor(building.tile, (Direction)(byte)i);
+                tile = map.Neighboor(building.tile, (Direction)i);
 
                 if (tile != null && tile.hasBuilding)
                 {
@@ -256,7 +256,7 @@ namespace meldenex.industry.transfer
             Building nextBuilding;
             for (int i = 0; i < 6; i++)
             {
-                tile = map.Neighboor(building.tile, (Direction)(byte)i);
+                tile = map.Neighboor(building.tile, (Direction)i);
 
                 if (tile != null && tile.hasBuilding)
                 {
@@ -565,7 +565,7 @@ namespace meldenex.industry.transfer
             {
                 for (int i = 0; i < 6; i++)
                 {
-                    tile = map.Neighboor(building.tile, (Direction)(byte)i);
+                    tile = map.Neighboor(building.tile, (Direction)i);
 
                     if (tile != null && tile.hasBuilding)
                     {
@@ -662,7 +662,7 @@ namespace meldenex.industry.transfer
             Tile tile;
             for (int i = 0; i < 6; i++)
             {
-                tile = this.map.Neighboor(tracks.tile, (Direction)(byte)i);
+                tile = this.map.Neighboor(tracks.tile, (Direction)i);
 
                 if (tile != null && tile.hasBuilding)
                     tracks.AddNeighboor(tile.building);
@@ -675,7 +675,7 @@ namespace meldenex.industry.transfer
             Tile tile;
             for (int i = 0; i < 6; i++)
             {
-                tile = this.map.Neighboor(tracks.tile, (Direction)(byte)i);
+                tile = this.map.Neighboor(tracks.tile, (Direction)i);
 
                 if (tile != null && tile.hasBuilding)
                     tracks.RemoveNeighboor(tile.building);
