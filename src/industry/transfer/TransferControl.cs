@@ -70,7 +70,7 @@ namespace meldenex.industry.transfer
         public void UpdateTypeTransfers(Building building, ResourceType type)
         {
             Tile tile;
-            Building nextBuildings;
+            Building nextBuilding;
             List<Train> buildingTrains;
             List<Train> trains = new List<Train>();
             try
@@ -81,11 +81,11 @@ namespace meldenex.industry.transfer
 
                     if (tile != null && tile.hasBuilding)
                     {
-                        nextBuildings = tile.building;
+                        nextBuilding = tile.building;
 
-                        if (nextBuildings is TrainTracks)
+                        if (nextBuilding is TrainTracks)
                         {
-                            buildingTrains = (nextBuildings as TrainTracks).trackTrains;
+                            buildingTrains = (nextBuilding as TrainTracks).trackTrains;
 
                             for (int j = buildingTrains.Count - 1; j >= 0; j--)
                             {
@@ -93,7 +93,7 @@ namespace meldenex.industry.transfer
                                 {
                                     try
                                     {
-                                        TrainRouteControl.FindTypeBuildingStops(buildingTrains[j], type, building, nextBuildings as TrainTracks);
+                                        TrainRouteControl.FindTypeBuildingStops(buildingTrains[j], type, building, nextBuilding as TrainTracks);
                                     }
                                     catch(Exception e)
                                     {
@@ -106,11 +106,11 @@ namespace meldenex.industry.transfer
                         }
                         else
                         {
-                            if (building.HasProductionType(type) && nextBuildings.HasCraftingRequirement(type))
-                                AddDirectTransfer(type, building, nextBuildings);
+                            if (building.HasProductionType(type) && nextBuilding.HasCraftingRequirement(type))
+                                AddDirectTransfer(type, building, nextBuilding);
 
-                            if (nextBuildings.HasProductionType(type) && building.HasCraftingRequirement(type))
-                                AddDirectTransfer(type, nextBuildings, building);
+                            if (nextBuilding.HasProductionType(type) && building.HasCraftingRequirement(type))
+                                AddDirectTransfer(type, nextBuilding, building);
                         }
                     }
                 }
@@ -558,7 +558,7 @@ namespace meldenex.industry.transfer
                 return;
             
             Tile tile;
-            Building nextBuildings;
+            Building nextBuilding;
             List<Train> buildingTrains;
             List<Train> trains = new List<Train>();
             try
@@ -569,11 +569,11 @@ namespace meldenex.industry.transfer
 
                     if (tile != null && tile.hasBuilding)
                     {
-                        nextBuildings = tile.building;
+                        nextBuilding = tile.building;
 
-                        if (nextBuildings is TrainTracks)
+                        if (nextBuilding is TrainTracks)
                         {
-                            buildingTrains = (nextBuildings as TrainTracks).trackTrains;
+                            buildingTrains = (nextBuilding as TrainTracks).trackTrains;
 
                             for (int j = buildingTrains.Count - 1; j >= 0; j--)
                             {
@@ -581,7 +581,7 @@ namespace meldenex.industry.transfer
                                 {
                                     try
                                     {
-                                        TrainRouteControl.FindTypeBuildingStops(buildingTrains[j], type, building, nextBuildings as TrainTracks);
+                                        TrainRouteControl.FindTypeBuildingStops(buildingTrains[j], type, building, nextBuilding as TrainTracks);
                                     }
                                     catch(Exception e)
                                     {
@@ -594,11 +594,11 @@ namespace meldenex.industry.transfer
                         }
                         else
                         {
-                            if (building.HasProductionType(type) && nextBuildings.HasCraftingRequirement(type))
-                                AddDirectTransfer(type, building, nextBuildings);
+                            if (building.HasProductionType(type) && nextBuilding.HasCraftingRequirement(type))
+                                AddDirectTransfer(type, building, nextBuilding);
 
-                            if (nextBuildings.HasProductionType(type) && building.HasCraftingRequirement(type))
-                                AddDirectTransfer(type, nextBuildings, building);
+                            if (nextBuilding.HasProductionType(type) && building.HasCraftingRequirement(type))
+                                AddDirectTransfer(type, nextBuilding, building);
                         }
                     }
                 }
