@@ -45,7 +45,7 @@ namespace meldenex.industry.transport
 				{
                     try
                     {
-                        float _accumulatedDelta = Time.realtimeSinceStartup;
+                        float startTime = Time.realtimeSinceStartup;
                         int count = GameControl.game.map.trains.Count;
                         for (int i = 0; i < count; i++)
                         {
@@ -53,7 +53,7 @@ namespace meldenex.industry.transport
                             if (!train.hasPath && train.route.Count > 1)
                             {
                                 train.CreatePath(train.route);
-                                if (Time.realtimeSinceStartup - _accumulatedDelta >= 1.0f)
+                                if (Time.realtimeSinceStartup - startTime >= 1.0f)
                                 {
                                     break;
                                 }
