@@ -41,13 +41,12 @@ namespace meldenex.industry.cards
         {
             if (cards != null && cards.Count > 0)
             {
-                int a = 0;
-                for (int b = cards.Count; a < b; a++)
+                for (int i = 0, count = cards.Count; i < count; i++)
                 {
-                    AddCard(cards[a]);
+                    AddCard(cards[i]);
                     if (myCards != null)
                     {
-                        myCards.Add(cards[a]);
+                        myCards.Add(cards[i]);
                         GameControl.game.gameData.DataChanged(SerializeType.Static);
                     }
                 }
@@ -58,9 +57,8 @@ namespace meldenex.industry.cards
         {
             if (cards != null && cards.Count > 0)
             {
-                int a = 0;
-                for (int b = cards.Count; a < b; a++)
-                    AddCard(cards[a]);
+                for (int i = 0, count = cards.Count; i < count; i++)
+                    AddCard(cards[i]);
             }
         }
 
