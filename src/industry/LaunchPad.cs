@@ -149,13 +149,13 @@ namespace meldenex.industry {
 
         public override void Deserialize(object data, SerializeType type) {
             if (type == SerializeType.Static) {
-                string[] first = data as string[];
+                string[] parts = data as string[];
 
-                id = Convert.ToInt32(first[0]);
+                id = Convert.ToInt32(parts[0]);
 
-                lastLaunch = new DateTime(Convert.ToInt64(first[2]));
+                lastLaunch = new DateTime(Convert.ToInt64(parts[2]));
 
-                string cardID = first[3];
+                string cardID = parts[3];
 
                 if (cardID != "0") {
                     GameControl.game.cards.ActivateCard(this, cardID);
@@ -166,9 +166,9 @@ namespace meldenex.industry {
                 }
             }
             else if (type == SerializeType.Dynamic) {
-                string[] first = data as string[];
+                string[] parts = data as string[];
 
-                rockets = Convert.ToInt64(first[1]);
+                rockets = Convert.ToInt64(parts[1]);
             }
 
             changedData = true;

@@ -448,20 +448,20 @@ namespace meldenex.industry {
 
         public override void Deserialize(object data, SerializeType type) {
             if (type == SerializeType.Static) {
-                string[] first = data as string[];
-                id = Convert.ToInt32(first[0]);
+                string[] parts = data as string[];
+                id = Convert.ToInt32(parts[0]);
 
-                name = first[2];
-                baseLevel = Mathf.Max(1, Convert.ToInt32(first[3]));
-                techBoost = Convert.ToInt32(first[4]);
+                name = parts[2];
+                baseLevel = Mathf.Max(1, Convert.ToInt32(parts[3]));
+                techBoost = Convert.ToInt32(parts[4]);
 
-                xp = Convert.ToDouble(first[5]);
+                xp = Convert.ToDouble(parts[5]);
 
-                questsType = (MetropolisQuestsType) Convert.ToInt32(first[6]);
-                friendliness = Convert.ToInt32(first[7]);
-                engineers = Convert.ToInt32(first[8]);
+                questsType = (MetropolisQuestsType) Convert.ToInt32(parts[6]);
+                friendliness = Convert.ToInt32(parts[7]);
+                engineers = Convert.ToInt32(parts[8]);
 
-                string cardID = first[9];
+                string cardID = parts[9];
 
                 if (cardID != "0") {
                     GameControl.game.cards.ActivateCard(this, cardID);
@@ -478,12 +478,12 @@ namespace meldenex.industry {
             }
             else if (type == SerializeType.Dynamic) {
                 try {
-                    string[] first = data as string[];
-                    upgradeTime = Convert.ToInt32(first[1]);
-                    level = Mathf.Max(0, Convert.ToInt32(first[2]));
-                    factoryResource.ingredient1.type = (ResourceType)Convert.ToInt32(first[3]);
-                    factoryResource.ingredient1.quantity = Convert.ToInt64(first[4]);
-                    factoryResource.ingredient1.quantityTotal = Convert.ToInt64(first[5]);
+                    string[] parts = data as string[];
+                    upgradeTime = Convert.ToInt32(parts[1]);
+                    level = Mathf.Max(0, Convert.ToInt32(parts[2]));
+                    factoryResource.ingredient1.type = (ResourceType)Convert.ToInt32(parts[3]);
+                    factoryResource.ingredient1.quantity = Convert.ToInt64(parts[4]);
+                    factoryResource.ingredient1.quantityTotal = Convert.ToInt64(parts[5]);
 
                     if (upgradeTime > 0) {
                         upgrading = true;
