@@ -255,7 +255,6 @@ namespace meldenex.industry
                     object subdata;
                     for (int i = storageTypes.Count - 1; i >= 0; i--)
                     {
-                        subdata = new object();
                         storages[storageTypes[i]].Serialize(stype, out subdata);
                         objs.Add(subdata);
                     }
