@@ -179,7 +179,7 @@ namespace meldenex.tasks.quests
             GameControl.game.touchCamera.MoveCameraTo(new Vector3(4.44f, 3.84f), false);
             overlays.Tutorial.Tutorial_SelectTileWaterExtractor.SetActive(true);
 
-            overlays.Tutorial.SetTutorial(TextString1, "Tap on this tile!");
+            overlays.Tutorial.SetTutorial(TextString1, TextString1Action);
 
             GameControl.game.touchCamera.tileSelected += OnStep1;
         }
@@ -215,7 +215,7 @@ namespace meldenex.tasks.quests
                 overlays.Tutorial.MapBlock.gameObject.SetActive(false);
 
                 overlays.Tutorial.Tutorial_SelectTileCoalExtractor.SetActive(true);
-                overlays.Tutorial.SetTutorial(TextString2, "Tap on this tile!");
+                overlays.Tutorial.SetTutorial(TextString2, TextString2Action);
                 GameControl.game.touchCamera.MoveCameraTo(new Vector3(4.44f, 1.92f), false);
 
                 GameControl.game.touchCamera.tileSelected += OnStep3;
@@ -255,7 +255,7 @@ namespace meldenex.tasks.quests
                 overlays.Tutorial.MapBlock.gameObject.SetActive(false);
 
                 overlays.Tutorial.Tutorial_SelectTileCarbon.SetActive(true);
-                overlays.Tutorial.SetTutorial(TextString3, "Tap on this tile!");
+                overlays.Tutorial.SetTutorial(TextString3, TextString3Action);
                 GameControl.game.touchCamera.MoveCameraTo(new Vector3(0, 1.92f), false);
                 GameControl.game.touchCamera.tileSelected += OnStep5;
                 return;

@@ -72,7 +72,7 @@ namespace meldenex.tasks.quests
       overlays.Show(TaskOverlayType.Tutorial);
       overlays.Tutorial.Tutorial_FactoryStart.SetActive(false);
       overlays.Tutorial.Skip.gameObject.SetActive(true);
-      overlays.Tutorial.SetTutorial("Factories produce based on how many resources they have stored and their level.");
+      overlays.Tutorial.SetTutorial(TextString1);
       overlays.Tutorial.MapBlock.gameObject.SetActive(true);
       overlays.Tutorial.TapClick.gameObject.SetActive(true);
       overlays.Tutorial.TapClick.onClick.AddListener(OnStep1);
@@ -83,7 +83,7 @@ namespace meldenex.tasks.quests
     {
       overlays.Tutorial.TapClick.onClick.RemoveListener(OnStep1);
       overlays.Tutorial.Tutorial_FactoryCraftStorage.SetActive(true);
-      overlays.Tutorial.SetTutorial("The production storage holds raw wood resources that are ready to be processed by the Wood Factory.");
+      overlays.Tutorial.SetTutorial(TextString2);
 
       overlays.Tutorial.TapClick.onClick.AddListener(OnStep2);
     }
@@ -95,7 +95,7 @@ namespace meldenex.tasks.quests
       overlays.Tutorial.Tutorial_FactoryCraftStorage.SetActive(false);
 
       overlays.Tutorial.Tutorial_ExtractorUpgrade.SetActive(true);
-      overlays.Tutorial.SetTutorial("When you increase the Factory level, the required resources are also increased!", "Upgrade your Factory 10 times");
+      overlays.Tutorial.SetTutorial(TextString3, TextString3Action);
 
       overlayText = overlays.Tutorial.Tutorial_ExtractorUpgrade.GetComponentInChildren<TextMeshProUGUI>();
       overlayText.text = "10";
@@ -116,7 +116,7 @@ namespace meldenex.tasks.quests
         overlays.Tutorial.Tutorial_ExtractorUpgrade.SetActive(false);
 
         overlays.Tutorial.Tutorial_FactoryCraftStorage.SetActive(true);
-        overlays.Tutorial.SetTutorial("The required resources have been increased.");
+        overlays.Tutorial.SetTutorial(TextString4);
 
         DOVirtual.DelayedCall(2f, () =>
         {
