@@ -67,7 +67,7 @@ namespace meldenex.tasks
 
         public double CalculateReward(double baseValue, ResourceType type, long quantity)
         {
-            return baseValue * (double)quantity * REWARDMULTIPLIER;
+            return baseValue * quantity * REWARDMULTIPLIER;
         }
 
 
