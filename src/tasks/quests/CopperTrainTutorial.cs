@@ -165,7 +165,6 @@ namespace meldenex.tasks.quests
 
         IEnumerator OnStep0()
         {
-            bool ready = false;
             do
             {
                 yield return wait;
@@ -176,7 +175,7 @@ namespace meldenex.tasks.quests
                     control.LogTaskStart("CopperTutorial");
                     break;
                 }
-            }while(!ready);
+            }while(true);
 
             yield return wait;
         }
