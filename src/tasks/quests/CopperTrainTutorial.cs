@@ -381,20 +381,20 @@ namespace meldenex.tasks.quests
             overlays.Tutorial.Tutorial_SelectFactoryType.SetActive(true);
             overlays.Tutorial.SetTutorial(TextString6, TextString6BAction);
 
-            UICreateBuildingType createMineral = null;
+            UICreateBuildingType copperPlatesBtn = null;
             var items = GameControl.game.uiGame.createBuilding.RList.itemsList;
             for (int i = 0, j = items.Count; i < j; i++)
             {
                 if((items[i] as UICreateBuildingType).type == ResourceType.CopperPlates)
                 {
-                    createMineral = (items[i] as UICreateBuildingType);
+                    copperPlatesBtn = (items[i] as UICreateBuildingType);
                     break;
                 }
             }
-            if(createMineral != null)
+            if(copperPlatesBtn != null)
             {
                 var newPos = overlays.Tutorial.Tutorial_SelectFactoryType.transform.position;
-                newPos.Set(newPos.x, createMineral.transform.position.y, newPos.z);
+                newPos.Set(newPos.x, copperPlatesBtn.transform.position.y, newPos.z);
 
                 overlays.Tutorial.Tutorial_SelectFactoryType.transform.position = newPos;
             }
