@@ -78,7 +78,7 @@ namespace meldenex.ui.components
                 return item;
             }
 
-            GameObject go = (GameObject)Instantiate(TrainCell);
+            GameObject go = Instantiate(TrainCell);
             return go.GetComponent<UIBuildingListStationItem>();
         }
 

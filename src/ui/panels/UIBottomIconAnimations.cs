@@ -68,7 +68,7 @@ namespace meldenex.ui.panels
             if (playing) return;
             playing = true;
             animator.SetInteger(icon, (int)state);
-            DOVirtual.DelayedCall((float)loops * 0.7f, () => {
+            DOVirtual.DelayedCall(loops * 0.7f, () => {
                 animator.SetInteger(icon, (int)BottomIconsState.Idle);
                 if (delay > 0)
                 {

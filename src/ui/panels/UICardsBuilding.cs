@@ -40,7 +40,7 @@ namespace meldenex.ui.panels
         void OnRemoveCard()
         {
             double cost = GameControl.game.values.CardRemoveCost(receiver.card.cardData);
-            if (cost <= (double) GameControl.game.map.techPoints)
+            if (cost <= GameControl.game.map.techPoints)
             {
                 var map = GameControl.game.map;
                 map.techPoints -= cost;
@@ -88,7 +88,7 @@ namespace meldenex.ui.panels
                 PlacedCard.Setup(null, receiver.card.cardData, 1);
                 PlacedCard.gameObject.SetActive(true);
                 labelRemoveCost.text = Formater.FormatNumber(removeCost);
-                RemoveCard.interactable = removeCost <= (double) GameControl.game.map.techPoints;
+                RemoveCard.interactable = removeCost <= GameControl.game.map.techPoints;
             }
             else
             {

@@ -34,7 +34,7 @@ namespace meldenex.ui.panels
                     break;
 
                 case Planet.Asteroids:
-                    rocketCash = (long)launchPad.rockets * 122;
+                    rocketCash = launchPad.rockets * 122;
                     techpointsAmount.text = "TechPoints: " + Formater.FormatNumber(rocketCash, true);
                     break;
             }

@@ -648,7 +648,7 @@ namespace meldenex.ui.panels
             }
             else
             {
-                GameObject hxStop = GameObject.Instantiate(this.CellTrackTemplate) as GameObject;
+                GameObject hxStop = GameObject.Instantiate(this.CellTrackTemplate);
                 component = hxStop.GetComponent<UICargoStop>();
                 component.stopSelected += this.OnTrackStopSelected;
             }
@@ -674,7 +674,7 @@ namespace meldenex.ui.panels
             }
             else
             {
-                GameObject hxStop = GameObject.Instantiate(StopHexTemplate) as GameObject;
+                GameObject hxStop = GameObject.Instantiate(StopHexTemplate);
                 hex = hxStop.GetComponent<UITrainStopHex>();
                 hex.stopSelected += this.OnTrainStationHexEvent;
             }
@@ -699,7 +699,7 @@ namespace meldenex.ui.panels
             }
             else
             {
-                GameObject hxStop = GameObject.Instantiate(CargoHexTemplate) as GameObject;
+                GameObject hxStop = GameObject.Instantiate(CargoHexTemplate);
                 hex = hxStop.GetComponent<UITrainCargoHex>();
                 hex.transform.SetParent(this.mapUI, false);
             }
