@@ -107,14 +107,14 @@ namespace meldenex.ui.panels
             {
                 this.FocusOnCoords(this.train.currenTile.coords);
             });
-            this.buttonUpdateTrain.onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnUpdate));
+            this.buttonUpdateTrain.onClick.AddListener(this.OnUpdate);
 
             this.route = new List<TrainStation>();
             this.buttonCards.onClick.AddListener(delegate () {
                 GameControl.game.OpenCards(this.train);
             });
 
-            this.deleteTrain.onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnDelete));
+            this.deleteTrain.onClick.AddListener(this.OnDelete);
 
             this.toggleStations.onClick.AddListener(this.OnShowStations);
             this.toggleAdvanced.onClick.AddListener(this.OnShowAdvanced);
