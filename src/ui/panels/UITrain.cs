@@ -86,10 +86,6 @@ namespace meldenex.ui.panels
         private GameObject _poolStorage;
         private List<TrainStation> route;
 
-        public UITrain()
-        {
-        }
-
         private void Awake()
         {
             this._hexStations = new Dictionary<TrainStation, UITrainStopHex>();

@@ -10,10 +10,6 @@ namespace meldenex.ui.panels
 
         public Button Close;
 
-        public UIWelcome()
-        {
-        }
-
         public void Awake()
         {
             this.Close.onClick.AddListener(OnClose);
