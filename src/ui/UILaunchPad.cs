@@ -173,19 +173,19 @@ namespace meldenex.ui
                 {
                     if (launchPad.rockets > 0)
                     {
-                        double num = 0;
+                        double rocketCash = 0;
                         switch (GameControl.game.map.planet)
                         {
                             case Planet.Earth:
                             case Planet.Mars:
-                                num = launchPad.rockets * GameControl.game.map.mapValues.SpecialCashPerRocket * launchPad.launchBoost;
+                                rocketCash = launchPad.rockets * GameControl.game.map.mapValues.SpecialCashPerRocket * launchPad.launchBoost;
                                 break;
                             default:
-                                num = launchPad.rockets * 122L;
+                                rocketCash = launchPad.rockets * 122L;
                                 break;
                         }
                         rocketsToLaunch.text = Formater.FormatNumber(launchPad.rockets, true);
-                        techPoints.text = "+" + Formater.FormatNumber(num, true);
+                        techPoints.text = "+" + Formater.FormatNumber(rocketCash, true);
                         Reset.gameObject.SetActive(true);
                         Pressed.gameObject.SetActive(false);
                     }

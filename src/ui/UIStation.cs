@@ -98,8 +98,8 @@ namespace meldenex.ui
         {
             if (_trains != null)
             {
-                int num = _trains.Count;
-                for (int i = 0; i < num; i++)
+                int count = _trains.Count;
+                for (int i = 0; i < count; i++)
                 {
                     ReturnSlot(_trains[i]);
                 }

@@ -30,13 +30,13 @@ namespace meldenex.ui.panels
             {
                 while (true)
                 {
-                    var num = (BottomIconsState)UnityEngine.Random.Range(0, 8);
-                    switch (num)
+                    var state = (BottomIconsState)UnityEngine.Random.Range(0, 8);
+                    switch (state)
                     {
                         case BottomIconsState.SpecialTech:
                             if (meldenex.control.GameControl.game.map.techPoints > 0)
                             {
-                                AnimateIcon(num, 1);
+                                AnimateIcon(state, 1);
                                 return;
                             }
 
@@ -44,14 +44,14 @@ namespace meldenex.ui.panels
                         case BottomIconsState.TimeMachine:
                             if (meldenex.control.GameControl.game.gameData.crystals > 0)
                             {
-                                AnimateIcon(num, 1);
+                                AnimateIcon(state, 1);
                                 return;
                             }
 
                             break;
                         case BottomIconsState.Console:
                         case BottomIconsState.Shop:
-                            AnimateIcon(num, 1);
+                            AnimateIcon(state, 1);
                             return;
                         default:
                             return;

@@ -37,9 +37,9 @@ namespace meldenex.ui.panels
             OpenWindow();
             gameObject.SetActive(true);
             currentReward.transform.SetSiblingIndex(daysInARow);
-            string text = Formater.FormatNumber(GameControl.game.map.cashSession*0.123f);
+            string bonus = Formater.FormatNumber(GameControl.game.map.cashSession*0.123f);
             string amount;
-            string extra;
+            string day;
             bool sprinkle;
             {
                 int i;
@@ -68,18 +68,18 @@ namespace meldenex.ui.panels
                         amount = "Bonus!";
                         sprinkle = true;
                     }
-                    extra = (n + 1).ToString();
+                    day = (n + 1).ToString();
                     if (n < daysInARow)
                     {
-                        reward.Setup(icon, extra, "Collected!");
+                        reward.Setup(icon, day, "Collected!");
                     }
                     else if (n == daysInARow && sprinkle)
                     {
-                        reward.Setup(icon, extra, text);
+                        reward.Setup(icon, day, bonus);
                     }
                     else
                     {
-                        reward.Setup(icon, extra, amount);
+                        reward.Setup(icon, day, amount);
                     }
                 }
             }

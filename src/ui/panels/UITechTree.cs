@@ -70,8 +70,8 @@ namespace meldenex.ui.panels
 
             for (i = len - 1; i >= 0; --i)
             {
-                var item2 = tabItems[i];
-                item2.itemSelected += Show;
+                var tab = tabItems[i];
+                tab.itemSelected += Show;
             }
 
             items = new List<UITechItem>(Pages.GetComponentsInChildren<UITechItem>(true));
@@ -159,11 +159,11 @@ namespace meldenex.ui.panels
                     len = tabItems.Count;
                     for (i = len - 1; i >= 0; --i)
                     {
-                        var item2 = tabItems[i];
-                        bool active = map.mapValues.IsUnlocked(item2.TechType);
-                        item2.tabButton.interactable = active;
-                        item2.Icon.sprite = active ? GameControl.game.values.resourceIcons.ResolveType(item2.TechType) : GameControl.game.values.commonGraphicAssets.spriteTechLocked;
-                        item2.Label.text = active ? meldenex.utils.TypeUtil.GetTypeString(item2.TechType.ToString()) : "Locked\nTech Level Low";
+                        var tab = tabItems[i];
+                        bool active = map.mapValues.IsUnlocked(tab.TechType);
+                        tab.tabButton.interactable = active;
+                        tab.Icon.sprite = active ? GameControl.game.values.resourceIcons.ResolveType(tab.TechType) : GameControl.game.values.commonGraphicAssets.spriteTechLocked;
+                        tab.Label.text = active ? meldenex.utils.TypeUtil.GetTypeString(tab.TechType.ToString()) : "Locked\nTech Level Low";
                     }
                 }
             }

@@ -357,13 +357,13 @@ namespace meldenex.ui.panels
             int a;
             int count = this.route.Count;
             int b;
-            int foto = TrainStationItems.Count;
+            int itemsCount = TrainStationItems.Count;
             if (count <= 1)
             {
                 this.UpdateStops();
                 return;
             }
-            for (b = 0; b < foto; b++)
+            for (b = 0; b < itemsCount; b++)
             {
                 TrainStationItems[b].ShowWarning(false);
                 if (TrainStationItems[b].station != null)
@@ -385,7 +385,7 @@ namespace meldenex.ui.panels
                     path = GameControl.game.map.FindPath(from.tile, to.tile);
                     if (path == null || path.Count == 0)
                     {
-                        for (b = 0; b < foto; b++)
+                        for (b = 0; b < itemsCount; b++)
                         {
                             if (TrainStationItems[b].station == to)
                             {
