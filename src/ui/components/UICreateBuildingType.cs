@@ -42,8 +42,7 @@ namespace meldenex.ui.components {
 		}
 
 		public void TickUpdate(double cash) {
-			bool canAfford = cash >= baseCost;
-			this.canAfford = canAfford;
+			canAfford = cash >= baseCost;
 			clickArea.interactable = this.canAfford;
 			cost.color = this.canAfford ? Color.white : Color.red;
 

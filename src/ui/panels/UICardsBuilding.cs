@@ -42,8 +42,7 @@ namespace meldenex.ui.panels
             double cost = GameControl.game.values.CardRemoveCost(receiver.card.cardData);
             if (cost <= GameControl.game.map.techPoints)
             {
-                var map = GameControl.game.map;
-                map.techPoints -= cost;
+                GameControl.game.map.techPoints -= cost;
                 labelTechPoints.text = Formater.FormatNumber(GameControl.game.map.techPoints);
                 GameControl.game.cards.DeactivateCard(receiver, PlacedCard.cardData);
                 UpdatePlacedCard();
