@@ -311,14 +311,14 @@ namespace meldenex.ui.panels
 
         private void OnTrainStationHexEvent(TrainEventType type, UITrainStopHex stop)
         {
-            int stationID;
+            int routeIndex;
             bool create = false;
             switch (type)
             {
                 case TrainEventType.Create:
 
-                    stationID = this.route.IndexOf(stop.station);
-                    if (stationID == -1 || stationID != (this.route.Count - 1))
+                    routeIndex = this.route.IndexOf(stop.station);
+                    if (routeIndex == -1 || routeIndex != (this.route.Count - 1))
                     {
                         this.route.Add(stop.station);
                         create = true;
@@ -326,10 +326,10 @@ namespace meldenex.ui.panels
                     }
                     break;
                 case TrainEventType.DeleteStation:
-                    stationID = this.route.LastIndexOf(stop.station);
-                    if (stationID != -1)
+                    routeIndex = this.route.LastIndexOf(stop.station);
+                    if (routeIndex != -1)
                     {
-                        this.route.RemoveAt(stationID);
+                        this.route.RemoveAt(routeIndex);
                         // remove 
                         if (this.route.Count > 1)
                         {
