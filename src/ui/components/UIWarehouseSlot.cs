@@ -24,7 +24,7 @@ namespace meldenex.ui.components
         public UIResourceStorage storage;
 
         public UIWarehouse warehouseControl;
-        public global::meldenex.industry.buildings.Storage storageData;
+        public Storage storageData;
 
 
         /**
@@ -46,7 +46,7 @@ namespace meldenex.ui.components
         /**
          * Setup state
          */
-        internal void Setup(UIWarehouse warehouse, global::meldenex.industry.buildings.Storage storageData)
+        internal void Setup(UIWarehouse warehouse, Storage storageData)
         {
             this.warehouseControl = warehouse;
             this.storageData = storageData;
