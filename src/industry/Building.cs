@@ -188,13 +188,13 @@ namespace meldenex.industry{
 		public virtual void Deserialize (object data, SerializeType type){
 
 			if (type == SerializeType.Static) {
-				string[] ssullstring = data as string[];
-				id = Convert.ToInt32 (ssullstring [0]);
-				name = ssullstring [2];
-				mode = (BuildingMode)Convert.ToInt32 (ssullstring [3]);
+				string[] parts = data as string[];
+				id = Convert.ToInt32 (parts [0]);
+				name = parts [2];
+				mode = (BuildingMode)Convert.ToInt32 (parts [3]);
 
 				//De serialize card.
-				string cardID = ssullstring [4];
+				string cardID = parts [4];
 				if (cardID != "0") {
 					GameControl.game.cards.ActivateCard (this, cardID);
 				}
@@ -207,13 +207,13 @@ namespace meldenex.industry{
 					IDCOUNT = id + 1;
 				}
 			} else if (type == SerializeType.Dynamic) {
-				string[] ssullstring = data as string[];
-				if (ssullstring.Length == 2) {
-					baseLevel =  Mathf.Max(1,Convert.ToInt32 (ssullstring [1]));
+				string[] parts = data as string[];
+				if (parts.Length == 2) {
+					baseLevel =  Mathf.Max(1,Convert.ToInt32 (parts [1]));
 					level = baseLevel;
 				}else {
-					baseLevel =  Mathf.Max(1,Convert.ToInt32 (ssullstring [1]));				
-					level = Mathf.Max(1,Convert.ToInt32 (ssullstring[2]));
+					baseLevel =  Mathf.Max(1,Convert.ToInt32 (parts [1]));				
+					level = Mathf.Max(1,Convert.ToInt32 (parts[2]));
 				}
 			}
 
